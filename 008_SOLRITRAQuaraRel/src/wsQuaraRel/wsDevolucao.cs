@@ -37,56 +37,56 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
         [System.Web.Services.WebMethod(Description = "Consulta de Vendedores.")]
         public DataSet SelecionarRepresentante(Decimal Store, Decimal CodigoRE)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.SelecionarRepresentante(Store, CodigoRE);
         }
 
         [System.Web.Services.WebMethod(Description = "Consulta de Clientes.")]
         public DataSet SelecionarCLIENTE_VAREJO(Decimal Store, String CpfCnpj)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.SelecionarCLIENTE_VAREJO(Store, CpfCnpj);
         }
 
         [System.Web.Services.WebMethod(Description = "Consulta de Vendedores.")]
         public Boolean Obriga_Cpm_Caixa()
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.Obriga_Cpm_Caixa();
         }
 
         [System.Web.Services.WebMethod(Description = "Consulta de Motivos.")]
         public DataSet SelecionarMotivos()
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.SelecionarMotivos();
         }
 
         [System.Web.Services.WebMethod(Description = "Verifica se Produto está no Lote de Devolução.")]
         public DataSet VerificaProdutoDevolucao(Decimal CodDev, Decimal CodLoja, Decimal Cupom, Decimal CodProd)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.VerificaProdutoDevolucao(CodDev, CodLoja, Cupom, CodProd);
         }
 
         [System.Web.Services.WebMethod(Description = "Valida Produto.")]
         public DataSet ValidaProduto(decimal Store, decimal CodDev, decimal CodPro, Boolean Obriga_Cmp_Caixa, Decimal Data, Decimal Caixa, Decimal Cupom)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.ValidaProduto(Store, CodDev, CodPro, Obriga_Cmp_Caixa, Data, Caixa, Cupom);
         }
 
         [System.Web.Services.WebMethod(Description = "Recupera o valor unitario do produto.")]
         public Decimal Preco_Unitario(decimal Store, Decimal CodPro, Decimal Motivo)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.Preco_Unitario(Store, CodPro, Motivo);
         }
 
         [System.Web.Services.WebMethod(Description = "Valida Cliente.")]
         public void Cadastra_Cliente(Decimal Store, String SystemUser, Decimal CpfCnpj, String Nome, Decimal CEP, Decimal DDD, Decimal Telefone)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             objDev.Cadastra_Cliente(Store, SystemUser, CpfCnpj, Nome, CEP, DDD, Telefone);
            
         }
@@ -94,56 +94,56 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
         [System.Web.Services.WebMethod(Description = "Grava devolução.")]
         public Decimal GravaItem(Decimal Store, String SystemUser, String Operacao, Decimal CodDev, String CpfCnpj, Decimal caixa, Decimal cupom, Decimal dtVenda, Decimal prod, Decimal qtde, Decimal preco, Decimal preco_conc, Decimal natFiscal, Decimal motivo, String obs)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.GravaItem(Store, SystemUser, Operacao, CodDev, CpfCnpj, caixa, cupom, dtVenda, prod, qtde, preco, preco_conc, natFiscal, motivo, obs);
         }
 
         [System.Web.Services.WebMethod(Description = "Consulta de Registros.")]
         public DataSet SelecionarRegistros(decimal Store, decimal CodMov)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.SelecionarRegistros(Store, CodMov);
         }
 
         [System.Web.Services.WebMethod(Description = "Valida Parametros do sistemas.")]
         public void ValidaParametros()
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             objDev.ValidaParametros();
         }
 
         [System.Web.Services.WebMethod(Description = "Libera Devolução.")]
         public void FinalizaDevolucao(Decimal Store, String SystemUser, decimal CodDev)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             objDev.FinalizaDevolucao(Store, SystemUser, CodDev);
         }
 
         [System.Web.Services.WebMethod(Description = "Cancelar a Devolução lançada.")]
         public void CancelaDevolucao(Decimal Store, String SystemUser, decimal CodDev)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             objDev.CancelaDevolucao(Store, SystemUser, CodDev);
         }
 
         [System.Web.Services.WebMethod(Description = "Excluir Item da Devolução.")]
         public void ExcluirItem(decimal Store, String SystemUser, decimal CodDev, decimal CodProd)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             objDev.ExcluirItem(Store, SystemUser, CodDev, CodProd);
         }
 
         [System.Web.Services.WebMethod(Description = "Consulta de clientes.")]
         public DataSet ConsultaCliente(Decimal Store, String Nome)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.ConsultaCliente(Store, Nome);
         }
 
         [System.Web.Services.WebMethod(Description = "Impressão de Etiqueta de Gondola.")]
         public void Impressao(Decimal loja, String PrintName, String TipoEtiqueta, Decimal codigo)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             objDev.Impressao(loja, PrintName, TipoEtiqueta, codigo);
         }
 
@@ -153,14 +153,14 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
         [System.Web.Services.WebMethod(Description = "Carregar de venda cupom para Devolução")]
         public Decimal SelecionarCupom(Decimal Store, String SystemUser, Decimal Data, Decimal Caixa, Decimal Cupom, String CpfCnpj, Decimal Motivo)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.SelecionarCupom(Store, SystemUser, Data, Caixa, Cupom, CpfCnpj, Motivo);
         }
 
         [System.Web.Services.WebMethod(Description = "Recupera etiquetas para immpressão")]
         public String Impressao_Etiquetas(Decimal loja)
         {
-            wsQuaraRel.BLL.Devolucao objDev = new wsQuaraRel.BLL.Devolucao();
+            BLL.Devolucao objDev = new BLL.Devolucao();
             return objDev.Impressao_Etiquetas(loja);
         }
         #endregion

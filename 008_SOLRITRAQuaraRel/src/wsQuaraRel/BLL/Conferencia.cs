@@ -1,10 +1,10 @@
 using System.Data.OleDb;
 using System.Data;
-using SOLRITRA.QuaraRel.CommonDLG;
 using SOLRITRA.QuaraRel.wsQuaraRel.DAL;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 {
+    using wsQuaraRel = SOLRITRA.QuaraRel.wsQuaraRel;
 	/// <summary>
 	/// Business layer for checking received loads. Each method creates a new DAL.Conferencia and
 	/// forwards its arguments unchanged, so all checks and errors come from the data layer.

@@ -2,8 +2,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Security.Cryptography;
 using System.Web.Services.Protocols;
-using ProxyBiz = SOLRITRA.QuaraRel.wsQuaraRel.Proxy.Biz;
-using ProxyConcilidator = SOLRITRA.QuaraRel.wsQuaraRel.Proxy.Concilidator;
 using System.Web.Mail;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL

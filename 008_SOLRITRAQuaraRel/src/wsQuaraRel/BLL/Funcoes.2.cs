@@ -4,6 +4,7 @@ using System.Data;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 {
+    using wsQuaraRel = SOLRITRA.QuaraRel.wsQuaraRel;
     public class Funcoes
     {
         public Funcoes()

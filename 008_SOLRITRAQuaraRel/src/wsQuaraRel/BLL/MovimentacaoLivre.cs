@@ -2,6 +2,7 @@ using System.Data;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 {
+    using wsQuaraRel = SOLRITRA.QuaraRel.wsQuaraRel;
 	public class MovimentacaoLivre
 	{
 		public MovimentacaoLivre()

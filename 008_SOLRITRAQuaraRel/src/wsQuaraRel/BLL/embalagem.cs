@@ -1,8 +1,8 @@
-using SOLRITRA.QuaraRel.wsQuaraRel.DTO;
 using System.Data;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 {
+    using wsQuaraRel = SOLRITRA.QuaraRel.wsQuaraRel;
     public class embalagem
     {
         public embalagem()

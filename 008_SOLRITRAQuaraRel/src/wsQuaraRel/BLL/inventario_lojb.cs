@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using MSAL=Microsoft.ApplicationBlocks.Data;
 using SOLRITRA.QuaraRel.wsQuaraRel.DAL;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL

@@ -8,6 +8,7 @@ using SOLRITRAMobi.Print;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 {
+    using wsQuaraRel = SOLRITRA.QuaraRel.wsQuaraRel;
     public class Auditoria
     {
         #region construtor

@@ -1,7 +1,6 @@
 using System;
 using System.Data.OleDb;
 using System.Data;
-using SOLRITRA.QuaraRel.CommonDLG;
 using System.Globalization;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL

@@ -3,8 +3,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Security.Cryptography;
 using System.Web.Services.Protocols;
-using ProxyBiz = SOLRITRA.QuaraRel.wsQuaraRel.Proxy.Biz;
-using ProxyConcilidator = SOLRITRA.QuaraRel.wsQuaraRel.Proxy.Concilidator;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 {

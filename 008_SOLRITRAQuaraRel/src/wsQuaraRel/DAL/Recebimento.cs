@@ -7,7 +7,6 @@ using System.Data.OleDb;
 using System.Collections;
 using System.Globalization;
 
-using QuaraRel.Core.TipoProduto;
 using QuaraRel.Core.EAN.Model;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL

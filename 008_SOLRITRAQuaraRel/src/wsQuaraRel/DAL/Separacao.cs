@@ -43,7 +43,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -249,7 +249,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     if (pAtividadeEscolhida == 0)
                     {
                         OleDbCommand cmd = new OleDbCommand();
-                        OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                        OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 
                         cmd.Connection = conn;
                         cmd.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -369,7 +369,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
                 cmd.Connection = conn;
 
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -432,7 +432,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
 
@@ -523,7 +523,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
                 cmd.Connection = conn;
 
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
@@ -683,7 +683,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -777,7 +777,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 DataSet dsProduto = new DataSet();
-                QuaraRel.Core.Product produto = new QuaraRel.Core.Product();
+                Product produto = new Product();
                 // The input code is replaced with the COD_ITEM found by detProdutos before any
                 // further use. An input that detProdutos cannot resolve is rejected as an invalid
                 // product.
@@ -791,7 +791,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 decimal pAtividade = pAtividadeEscolhida;
 
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -899,7 +899,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(QuaraRel.Core.common.ConnectionString());
+                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;

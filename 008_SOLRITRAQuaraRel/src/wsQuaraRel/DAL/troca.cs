@@ -6,8 +6,6 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Data.OleDb;
 
-using SOLRITRA.QuaraRel.DAL;
-using SOLRITRA.QuaraRel.Core;
 
 namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 {
@@ -56,7 +54,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                         // narrows the list to that one item.
                         if (pCodigoEan > 0)
                         {
-                            SOLRITRA.QuaraRel.DAL.Product produto2 = new SOLRITRA.QuaraRel.DAL.Product();
+                            Product produto2 = new Product();
                             DataSet l_Result = produto2.detProdutos(pCodigoEan, pStore);
                             // An unknown EAN returns the product lookup's empty result rather than
                             // this method's columns.
