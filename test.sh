@@ -1,6 +1,9 @@
 #!/usr/bin/env bash
-# Builds the whole solution and runs every test under Mono.
+# Builds the whole solution, starts the back end (start.sh) and runs every test under Mono.
 set -e
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-dotnet test Backend.slnx
+dotnet build Backend.slnx
+trap './start.sh stop' EXIT
+./start.sh
+dotnet test Backend.slnx --no-build

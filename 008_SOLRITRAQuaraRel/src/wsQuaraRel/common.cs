@@ -209,7 +209,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
         }
 
         // Executa o select com os valores passados como parametros
-        private static DataSet ExecuteDataSet(string pSql, params System.Data.OleDb.OleDbParameter[] pParametros)
+        internal static DataSet ExecuteDataSet(string pSql, params System.Data.OleDb.OleDbParameter[] pParametros)
         {
             WriteSystemLog("Common", "ExecuteDataSet", "WARNING ***", "INICIO: " + pSql.ToUpper() + ";");
             System.Data.OleDb.OleDbConnection lcn = new System.Data.OleDb.OleDbConnection(ConnectionString());

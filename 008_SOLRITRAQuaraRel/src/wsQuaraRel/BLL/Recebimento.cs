@@ -76,8 +76,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 
 		public DataSet MotivosAvarias()
 		{
-			DAL.Funcoes obj = new DAL.Funcoes();
-			return obj.listaMotivos();
+			DAL.Recebimento obj = new DAL.Recebimento();
+			return obj.MotivosAvarias();
 		}
 
 		public void Grava_Avaria(string SystemUser, decimal Store, int Doca,

@@ -35,12 +35,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
         }
 
         /// <summary>
-        /// Exchange reasons come from DAL.Funcoes, not DAL.troca.
+        /// Exchange reasons (8000-8999) are the damage reasons of DAL.Recebimento, not DAL.troca.
         /// </summary>
         public DataSet listaMotivos()
         {
-            SOLRITRA.QuaraRel.wsQuaraRel.DAL.Funcoes oFun = new SOLRITRA.QuaraRel.wsQuaraRel.DAL.Funcoes();
-            return oFun.listaMotivos();
+            SOLRITRA.QuaraRel.wsQuaraRel.DAL.Recebimento oRec = new SOLRITRA.QuaraRel.wsQuaraRel.DAL.Recebimento();
+            return oRec.MotivosAvarias();
         }
 
         /// <summary>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="wsQuaraRel.Global" Language="C#" %>

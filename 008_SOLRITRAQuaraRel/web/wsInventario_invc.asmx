@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="SOLRITRA.QuaraRel.wsInventario_invc.wsInventario_invc" %>

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Xml.Linq;
+
+namespace Backend.Tests
+{
+    // Calls the started host as a terminal does: HTTP POST form fields to /<Service>.asmx/<Method>.
+    public static class Host
+    {
+        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromMinutes(2) };
+        private static readonly string url = Environment.GetEnvironmentVariable("BACKEND_URL") ?? "http://127.0.0.1:8080/";
+
+        public static HttpResponseMessage Post(string service, string method, params string[] fields)
+        {
+            List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i < fields.Length; i += 2)
+                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            return client.PostAsync(url + service + ".asmx/" + method, new FormUrlEncodedContent(form)).Result;
+        }
+
+        // The answer of a method that succeeds, as XML.
+        public static XElement Call(string service, string method, params string[] fields)
+        {
+            HttpResponseMessage response = Post(service, method, fields);
+            string body = response.Content.ReadAsStringAsync().Result;
+            if (response.StatusCode != HttpStatusCode.OK)
+                throw new InvalidOperationException(method + ": " + (int)response.StatusCode + " " + body);
+            return XElement.Parse(body);
+        }
+
+        // The error text of a method that fails.
+        public static string Fault(string service, string method, params string[] fields)
+        {
+            HttpResponseMessage response = Post(service, method, fields);
+            Xunit.Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            return WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // 008 through the started host: the jobs that need no database.
+    public class ServerTests
+    {
+        private static readonly string version =
+            FileVersionInfo.GetVersionInfo(typeof(SOLRITRA.QuaraRel.wsQuaraRel.common).Assembly.Location).FileVersion;
+
+        [Fact]
+        public void ServerTimeIsNow()
+        {
+            foreach (string method in new[] { "SyncDateTime", "DateTimeServer" })
+            {
+                DateTime server = DateTime.Parse(Host.Call("wsQuaraRel", method).Value, CultureInfo.InvariantCulture);
+                Assert.InRange(server, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+            }
+        }
+
+        [Fact]
+        public void VersionsAreTheServiceFileVersion()
+        {
+            Assert.Equal(version, Host.Call("wsQuaraRel", "GetVersao_WMS").Value);
+            Assert.Equal(version, Host.Call("wsQuaraRel", "GetVersao_Store").Value);
+        }
+
+        [Fact]
+        public void AmountInWords()
+        {
+            Assert.Equal("Um Mil, Duzentos e Trinta e Quatro Reais e Cinquenta e Seis Centavos",
+                Host.Call("wsQuaraRel", "GetValExtenso", "valor", "1234.56").Value);
+        }
+
+        [Fact]
+        public void LoginRefusesAWrongVersionAndTheLicence()
+        {
+            string[] login = { "user", "wms", "password", "x", "contexto", "1", "servidor", "127.0.0.1", "versao", "0.0", "programa", "WMS" };
+            Assert.Contains("Versão incompatível no servidor", Host.Fault("wsQuaraRel", "GetLogin", login));
+
+            login[9] = version;
+            Assert.Contains("Licença Expirada", Host.Fault("wsQuaraRel", "GetLogin", login));
+        }
+
+        [Fact]
+        public void CompareReleaseAgainstTheReleaseFolderAndPing()
+        {
+            Assert.Equal("OLD.EXE:DELETE;LEIAME.TXT:ADD",
+                Host.Call("wsAtualizacao", "CompareRelease", "strMobileRelease", "old.exe:1.0.0.0").Value);
+            Assert.Equal("true", Host.Call("wsAtualizacao", "Ping").Value);
+        }
+    }
+}
