@@ -5,5 +5,8 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build Backend.slnx
 trap './start.sh stop' EXIT
+# every run starts from a new database stand-in, loaded from stubs/oracle
+./start.sh stop
+rm -rf run/mariadb
 ./start.sh
 dotnet test Backend.slnx --no-build

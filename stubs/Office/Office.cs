@@ -1,0 +1,5 @@
+namespace Microsoft.Office.Core
+{
+	public interface _CommandBars { }
+	public interface CommandBar { }
+}

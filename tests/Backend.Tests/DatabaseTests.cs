@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // Jobs answered from the database stand-in's seed rows (stubs/oracle/seed.sql), through the started host.
+    public class DatabaseTests
+    {
+        // The rows of a DataSet answer.
+        public static XElement[] Rows(XElement dataSet)
+        {
+            return dataSet.Descendants().Where(e => e.Name.LocalName == "NewDataSet").Take(1).Elements().ToArray();
+        }
+
+        [Fact]
+        public void ParameterFromTheParameterTable()
+        {
+            Assert.Equal("STD", Host.Call("wsQuaraRel", "GetParameter", "code", "30", "access", "CLIENTE").Value);
+            Assert.Contains("nao encontrado", Host.Fault("wsQuaraRel", "GetParameter", "code", "30", "access", "NADA"));
+        }
+
+        [Fact]
+        public void StoreName()
+        {
+            Assert.Equal("CD CENTRAL", Host.Call("wsQuaraRel", "GetStore", "store", "1015").Value.Trim());
+            Assert.Contains("Filial inválida", Host.Fault("wsQuaraRel", "GetStore", "store", "9990"));
+        }
+
+        [Fact]
+        public void PriceInForceTimesTheSalesPack()
+        {
+            Assert.Equal(24.9m, decimal.Parse(Host.Call("wsProduto", "RetornaPrecoVigente", "Ean", "7890000012348", "Loja", "1015").Value,
+                System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void ProgramVersionsOfTheUpdateFolder()
+        {
+            // On a new database the version table is missing: the server's error makes LoadVersions answer null.
+            Assert.Equal("true", (string)Host.Call("wsAtualizacao", "ListarVersoesProgramas").Attribute(XName.Get("nil", "http://www.w3.org/2001/XMLSchema-instance")));
+
+            // The first run creates the table, a later one adds its module column (006 WMUpdate.LoadTable).
+            string done = "Atualização executada com sucesso!";
+            if (Host.Call("wsAtualizacao", "AtualizarVersoesProgramas").Value != done)
+                Assert.Equal(done, Host.Call("wsAtualizacao", "AtualizarVersoesProgramas").Value);
+
+            XElement row = Rows(Host.Call("wsAtualizacao", "ListarVersoesProgramas")).Single();
+            Assert.Equal("LEIAME.txt", row.Element("VRF_OBJETO").Value);
+            Assert.Equal("A", row.Element("VRF_STATUS").Value);
+            Assert.Equal("WMS", row.Element("VRF_MODULO").Value);
+        }
+
+        [Fact]
+        public void AddressLookupJoinsStockProductAndNames()
+        {
+            XElement row = Rows(Host.Call("wsConsultas", "Select_Endereco",
+                "Store", "1015", "Endereco", "1.001.002.01-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
+            Assert.Equal("1.001.002.01-1", row.Element("endereco").Value);
+            Assert.Equal("ZONA MERCEARIA", row.Element("nome_zona").Value);
+            Assert.Equal("12343", row.Element("codprod").Value);
+            Assert.Equal("7890000012348", row.Element("ean").Value);
+            Assert.Equal(60m, decimal.Parse(row.Element("qtdund").Value, System.Globalization.CultureInfo.InvariantCulture));
+
+            // A storage address: the stocked pallet's product, with the picking address of that product.
+            XElement storage = Rows(Host.Call("wsConsultas", "Select_Endereco",
+                "Store", "1015", "Endereco", "1.001.002.02-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
+            Assert.Equal("56782", storage.Element("codprod").Value);
+            Assert.Equal("100001", storage.Element("palete").Value);
+        }
+    }
+}
