@@ -4,7 +4,7 @@
 # "start.sh stop" stops them. It installs nothing (see README) and expects a built solution.
 set -e
 top="$(cd "$(dirname "$0")" && pwd)"
-run="$top/run"
+run="${RUN:-$top/run}"
 web="$top/008_SOLRITRAQuaraRel/web"
 port="${PORT:-8080}"
 fcgi="${FCGI_PORT:-9000}"

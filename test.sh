@@ -7,6 +7,6 @@ dotnet build Backend.slnx
 trap './start.sh stop' EXIT
 # every run starts from a new database stand-in, loaded from stubs/oracle
 ./start.sh stop
-rm -rf run/mariadb
+rm -rf "${RUN:-run}/mariadb"
 ./start.sh
 dotnet test Backend.slnx --no-build

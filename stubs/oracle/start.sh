@@ -1,11 +1,11 @@
 #!/usr/bin/env bash
 # The Oracle stand-in: MariaDB 10.11 in Oracle mode on 127.0.0.1:3310, data in run/mariadb.
-#   start.sh        start (first run: make the data folder, database wms, user wms/wms, load *.sql)
+#   start.sh        start (first run: make the data folder, database wms, user wms/wms, load *.sql); RUN sets the run folder
 #   start.sh stop   stop it
 # Idempotent; installs nothing; exits 0 once the server answers.
 set -e
 here="$(cd "$(dirname "$0")" && pwd)"
-run="$(cd "$here/../.." && pwd)/run"
+run="${RUN:-$(cd "$here/../.." && pwd)/run}"
 data="$run/mariadb"
 sock="$run/mariadb.sock"
 pid="$run/mariadb.pid"
@@ -54,8 +54,11 @@ GRANT ALL PRIVILEGES ON solritra_dbf.* TO 'wms'@'127.0.0.1';
 GRANT ALL PRIVILEGES ON solritra_dbf.* TO 'wms'@'localhost';
 FLUSH PRIVILEGES;
 SQL
+    # schema, functions, then the packages and procedures (every other file, in name order), seed last
     files=("$here/schema.sql" "$here/functions.sql")
-    for f in "$here"/pc_*.sql; do [ -e "$f" ] && files+=("$f"); done
+    for f in "$here"/*.sql; do
+        case "$(basename "$f")" in schema.sql|functions.sql|seed.sql) ;; *) files+=("$f") ;; esac
+    done
     files+=("$here/seed.sql")
     for f in "${files[@]}"; do
         mariadb --no-defaults -h127.0.0.1 -P$port -uwms -pwms wms <"$f" \
