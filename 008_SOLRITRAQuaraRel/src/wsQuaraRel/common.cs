@@ -172,7 +172,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
 
                 bRetValue = true;
             }
-            catch (System.IO.FileNotFoundException)
+            catch (System.IO.IOException)
             {
                 //Nao esta conseguindo gravar o log, deixa sem fazer nada
             }

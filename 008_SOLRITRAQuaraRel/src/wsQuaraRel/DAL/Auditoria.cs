@@ -290,6 +290,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 lcommand.Parameters.Add("P_NIVEL_DST", OleDbType.Numeric);
                 lcommand.Parameters.Add("P_APTO_DST", OleDbType.Numeric);
 
+                lcommand.Parameters["P_LOJA"].Value = pStore;
+                lcommand.Parameters["P_USUARIO"].Value = pSystemUser;
+                lcommand.Parameters["P_INVENT"].Value = pNumeroAuditoria;
+                lcommand.Parameters["P_LOTE"].Value = pLote;
+                lcommand.Parameters["P_SEQUENCIA"].Value = pSequencial;
+                lcommand.Parameters["P_TIPO"].Value = pTipo;
+
                 // A product code of 0 is passed as 0. Any other code goes through GetCode first.
                 if (lProduto != 0)
                     lcommand.Parameters["P_PRODUTO"].Value = common.GetCode(lProduto);
