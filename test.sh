@@ -9,4 +9,4 @@ trap './start.sh stop' EXIT
 ./start.sh stop
 rm -rf "${RUN:-run}/mariadb"
 ./start.sh
-dotnet test Backend.slnx --no-build
+xvfb-run -a dotnet test Backend.slnx --no-build

@@ -213,7 +213,7 @@ namespace C1.Web.C1WebSpell{
 					// The option dialog and the check only run for a project kind other than None
 					// or Document; otherwise the command is still reported as handled and nothing
 					// happens.
-					if(CurrentKind != DocumentKind.None && CurrentKind != DocumentKind.Document)
+					if(CurrentKind != DocumentKind.VB && CurrentKind != DocumentKind.CS)
 					{
 						CheckOptionsForm dialog = new CheckOptionsForm();
 						dialog.MissingOption = settings.CheckObject;
@@ -221,18 +221,18 @@ namespace C1.Web.C1WebSpell{
 						DialogResult result = dialog.ShowDialog();
 						
 						//if the person pressed cancel, don't check spelling
-						if (result == DialogResult.OK && Engine.Dictionaries())
+						if (result == DialogResult.OK && Engine.ValidateDictionaries())
 						{
 							//assign the dialog settings to the settings
 							settings.CheckObject = dialog.MissingOption;
 
 							switch (settings.CheckObject)
 							{
-								case C1.Web.C1WebSpell.Settings.CheckMode.CheckCurrentDoc:
+								case C1.Web.C1WebSpell.Settings.CheckMode.CurrentDocument:
 									acceptClicked(out Finished);
 									break;
 								
-								case C1.Web.C1WebSpell.Settings.CheckMode.CheckAllOpenDocs:
+								case C1.Web.C1WebSpell.Settings.CheckMode.CurrentProject:
 									acceptClickedAll(); 
 									break;
 								default:
@@ -284,18 +284,18 @@ namespace C1.Web.C1WebSpell{
 
 				// "nbsp" is added as an exception word on every call because HTML entity names
 				// would otherwise be flagged.
-				Engine.ExceptionWords.Add("nbsp");
+				Engine.customWords.Add("nbsp");
 
 				this.ActiveText = (TextDocument)applicationObject.ActiveDocument.Object("TextDocument");
 				// The whole text from start point to end point is read once and passed to the
 				// engine along with the extracted words.
 				string oText = this.ActiveText.StartPoint.CreateEditPoint().GetText(this.ActiveText.EndPoint);		
-				Engine.SetErrors(this.ActiveText);
+				Engine.SetDocument(this.ActiveText);
 
 				switch(type)
 				{
 					case "aspx":
-						Engine.CheckText(Engine.Get_aspx(oText),oText, out Blocked);
+						Engine.CheckText(Engine.ParseHtmlWithSettings(oText),oText, out Blocked);
 						break;
 					case "vb":
 						Engine.CheckText(Engine.GetVBC(oText, type),oText, out Blocked);
@@ -326,7 +326,7 @@ namespace C1.Web.C1WebSpell{
 				if(Finished == true){return;}
 
 				string fileName = SpellUtils.GetExtension(pi.Name);
-				if(CurrentKind == DocumentKind.Web || CurrentKind == DocumentKind.DLL)
+				if(CurrentKind == DocumentKind.ASPVB || CurrentKind == DocumentKind.ASPCS)
 				{
 					if(fileName == "aspx" || fileName == "cs" || fileName == "vb")
 					{
@@ -346,7 +346,7 @@ namespace C1.Web.C1WebSpell{
 							// The code-behind name is the page's full name plus an extension
 							// chosen by project kind, e.g. "Default.aspx" becomes
 							// "Default.aspx.cs" for DLL and "Default.aspx.vb" otherwise.
-							string extension = (CurrentKind == DocumentKind.DLL) ? ".cs" : ".vb";
+							string extension = (CurrentKind == DocumentKind.ASPCS) ? ".cs" : ".vb";
 							try
 							{
 								window = applicationObject.OpenFile("{7651A703-06E5-11D1-8EBD-00A0C90F26EA}", 

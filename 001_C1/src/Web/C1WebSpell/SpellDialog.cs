@@ -349,7 +349,7 @@ namespace C1.Web.C1WebSpell
 		{
 			m_addWordComb.Items.Clear();
 
-			int nLen = m_wsChecker.m_dicts.Count;
+			int nLen = m_wsChecker.m_dicts.CustomDictionaryCount();
 
 			if (nLen > 0)
 			{
@@ -357,7 +357,7 @@ namespace C1.Web.C1WebSpell
 				m_addButton.Enabled = true;
 				for(int i = 0; i < nLen; i++ )
 				{
-					Settings.DictionaryItem di = m_wsChecker.m_dicts[i];
+					Settings.DictionaryItem di = m_wsChecker.m_dicts.GetCustomDictionary(i);
 					if (di.IsChecked) 
 					{
 						string szName = di.ItemText;
@@ -442,7 +442,7 @@ namespace C1.Web.C1WebSpell
 			suggestionsList.Items.Clear();
 			// An empty suggestion collection shows the placeholder, so the list is never left
 			// blank.
-			if (m_wsChecker.m_coll.Count == 0)
+			if (m_wsChecker.lookupBuffer.Count == 0)
 			{
 				FillOneItemList();
 				return;
@@ -450,7 +450,7 @@ namespace C1.Web.C1WebSpell
 
 			System.Collections.Specialized.StringEnumerator  myEnumerator;
 			string        	szWord;
-			myEnumerator = m_wsChecker.m_coll.GetEnumerator();
+			myEnumerator = m_wsChecker.lookupBuffer.GetEnumerator();
 
 			while (myEnumerator.MoveNext())
 			{
@@ -635,7 +635,7 @@ namespace C1.Web.C1WebSpell
 			// Clearing this flag marks the close as an action and not a cancel. OnClosing, which
 			// reads it, is not shown here.
 			_bClosingByButton = false;
-			m_wsChecker.Change(AnalyzeSelText ());
+			m_wsChecker.ReplaceCurrentWord(AnalyzeSelText ());
 			Close();
 		}
 
@@ -646,23 +646,23 @@ namespace C1.Web.C1WebSpell
 		private void OnChangeAllButtonClick(object sender, System.EventArgs e)
 		{
 			string szNewWord = AnalyzeSelText();
-			m_wsChecker.m_changeAllWords.Add(m_wsChecker.m_szCurBadWord, szNewWord);
-			m_wsChecker.Change(szNewWord);
+			m_wsChecker.Replacements.Add(m_wsChecker.m_szCurBadWord, szNewWord);
+			m_wsChecker.ReplaceCurrentWord(szNewWord);
 			_bClosingByButton = false;
 			Close();
 		}
 
 		private void OnIgnoreButtonClick(object sender, System.EventArgs e)
 		{
-			m_wsChecker.m_bIgnoreAll = true;
+			m_wsChecker.SkipCurrentWord = true;
 			_bClosingByButton = false;
 			Close();
 		}
 
 		private void OnIgnoreAllButtonClick(object sender, System.EventArgs e)
 		{
-			C1.Win.C1Spell.C1SpellBase.SpellUtils.AddToIgnoreList(
-									m_wsChecker.m_objDicts,
+			C1.Win.C1Spell.C1SpellBase.SpellUtils.AddIfMissing(
+									m_wsChecker.customWords,
 									m_wsChecker.m_szCurBadWord,
 									true);
 			_bClosingByButton = false;
@@ -695,9 +695,9 @@ namespace C1.Web.C1WebSpell
 				// shown in order, while m_list can contain null slots. posIndex counts the
 				// non-null slots only. For example, with m_list = [A, null, B] and combo index 1,
 				// posIndex reaches 1 at i = 2, so n becomes 2.
-				for(int i = 0; i < m_wsChecker.m_dictTable.m_list.Length; i++) //count of all dics
+				for(int i = 0; i < m_wsChecker.Engine.UserDictionaryPaths.Length; i++) //count of all dics
 				{
-					if (m_wsChecker.m_dictTable.m_list[i] != null) 
+					if (m_wsChecker.Engine.UserDictionaryPaths[i] != null) 
 						posIndex++;
 
 					if ( n == posIndex ) 
@@ -725,9 +725,9 @@ namespace C1.Web.C1WebSpell
 			OptionsForm dlg = new OptionsForm ( m_wsChecker.m_dicts );
 
 			bool bReloadDics = ( dlg.ShowDialog(this) == DialogResult.OK);
-			m_wsChecker.m_dicts.UpdateDicts();
+			m_wsChecker.m_dicts.Load();
 
-			m_wsChecker.UpdateOptionsState( bReloadDics );
+			m_wsChecker.ApplySettings( bReloadDics );
 
 			// After a reload, the saved index may point at a different dictionary, so it is reset
 			// and FillComboWithDics falls back to the first entry.
@@ -803,7 +803,7 @@ namespace C1.Web.C1WebSpell
 		private void OnSuggCheckBoxClick(object sender, System.EventArgs e)
 		{
 			m_wsChecker.m_dicts.HasSuggestion = suggestCheckBox.Checked;
-			m_wsChecker.m_dictTable.m_hasSuggestion = suggestCheckBox.Checked;
+			m_wsChecker.Engine.SuggestionsEnabled = suggestCheckBox.Checked;
 
 			if (suggestCheckBox.Checked == false)
 			{

@@ -55,13 +55,31 @@ namespace C1.Web.C1WebSpell {
         
         internal EnvDTE.TextDocument document;
         
-        internal C1.Win.C1Spell.BadWordDialogEnum badWordResult;
+        internal C1.Win.C1Spell.BadWordDialogEnum Lang;
         
-        internal System.Drawing.Point dialogLocation;
+        internal System.Drawing.Point m_DlgPos;
         
         private System.ComponentModel.License license;
         
         private System.Reflection.Assembly assembly;
+        
+        internal int m_nComboAddWordDicIndex = -1;
+        
+        internal string WordDialogTitle = "Spelling Check";
+        
+        /// <summary>
+        /// The licence is asked of the type's licence provider first; the words to ignore, the
+        /// replacements and the suggestion buffer start empty.
+        /// </summary>
+        internal SpellEngine(C1.Web.C1WebSpell.Settings.SettingsBase settings) {
+            this.license = System.ComponentModel.LicenseManager.Validate(typeof(SpellEngine), this);
+            this.settings = settings;
+            this.spellChecker = new C1.Win.C1Spell.C1SpellBase.SpellChecker();
+            this.lookupBuffer = new System.Collections.Specialized.StringCollection();
+            this.customWords = new System.Collections.Specialized.StringCollection();
+            this.replacements = new C1.Win.C1Spell.StringPairCollection();
+            this.wordDelimiters = " \t\r\n.,;:!?\"()[]{}<>/\\|=+*&%$#@^~`".ToCharArray();
+        }
         
         internal C1.Win.C1Spell.StringPairCollection Replacements {
             get {
@@ -69,7 +87,7 @@ namespace C1.Web.C1WebSpell {
             }
         }
         
-        internal C1.Web.C1WebSpell.Settings.SettingsBase Settings {
+        internal C1.Web.C1WebSpell.Settings.SettingsBase m_dicts {
             get {
                 return this.settings;
             }
@@ -93,7 +111,7 @@ namespace C1.Web.C1WebSpell {
             }
         }
         
-        internal string CurrentWord {
+        internal string m_szCurBadWord {
             get {
                 return this.currentWord;
             }
@@ -134,7 +152,7 @@ namespace C1.Web.C1WebSpell {
             this.spellChecker.IgnoreInvalid = this.settings.IgnoreMixedCase;
             this.spellChecker.IgnoreCapitalized = this.settings.IgnoreWithNumbers;
             this.spellChecker.IgnoreUnlisted = this.settings.IgnoreUpperCase;
-            int count = this.settings.GetSuggestionCount();
+            int count = this.settings.CustomDictionaryCount();
             // With no entries, user dictionaries are cleared and loading is skipped even when
             // loadUserDictionaries is true.
             if ((count == 0)) {
@@ -146,8 +164,8 @@ namespace C1.Web.C1WebSpell {
                 // leaves a null slot at its index.
                 this.spellChecker.UserDictionaryPaths = new string[count];
                 for (int i = 0; (i < count); i = (i + 1)) {
-                    if (this.settings.GetSuggestion(i).L0) {
-                        this.spellChecker.UserDictionaryPaths[i] = this.settings.GetSuggestion(i).KZ;
+                    if (this.settings.GetCustomDictionary(i).IsChecked) {
+                        this.spellChecker.UserDictionaryPaths[i] = this.settings.GetCustomDictionary(i).ItemText;
                     }
                 }
                 spellChecker.LoadUserWordLists();
@@ -165,7 +183,7 @@ namespace C1.Web.C1WebSpell {
             }
             ApplySettings(true);
             C1.Win.C1Spell.ErrorTypeEnum result = spellChecker.Initialize();
-            if ((result != C1.Win.C1Spell.ErrorTypeEnum.NoError)) {
+            if ((result != C1.Win.C1Spell.ErrorTypeEnum.NoErrors)) {
                 C1.Win.C1Spell.ErrorTypeEnum error = result;
                 switch (error) {
                     case C1.Win.C1Spell.ErrorTypeEnum.CanNotFindMainDict:
@@ -367,8 +385,8 @@ namespace C1.Web.C1WebSpell {
         /// </summary>
         internal WordPositionList ParseHtmlWithSettings(string html) {
             System.Collections.Specialized.StringCollection attributeNames = new System.Collections.Specialized.StringCollection();
-            for (int i = 0; (i < this.settings.GetCustomDictionaryCount()); i = (i + 1)) {
-                attributeNames.Add(this.settings.GetCustomDictionaryPath(i));
+            for (int i = 0; (i < this.settings.WordCount()); i = (i + 1)) {
+                attributeNames.Add(this.settings.GetWord(i));
             }
             return ParseHtml(html, attributeNames);
         }
@@ -379,7 +397,7 @@ namespace C1.Web.C1WebSpell {
         /// double quote, and an empty literal adds nothing. Each offset points at the first
         /// character inside the quotes.
         /// </summary>
-        internal WordPositionList ExtractStringConstants(string code, string language) {
+        internal WordPositionList GetVBC(string code, string language) {
             WordPositionList result = new WordPositionList();
             int pairIndex;
             char[] whitespace = new char[4];
@@ -451,7 +469,7 @@ namespace C1.Web.C1WebSpell {
         /// original fragment. The walk stops once IsCancelled is set, and finished reports
         /// FinishedChecking after the last dialog shown.
         /// </summary>
-        internal void SpellCheckFragments(WordPositionList fragments, string documentText, out bool finished) {
+        internal void CheckText(WordPositionList fragments, string documentText, out bool finished) {
             finished = false;
             this.text = documentText;
             this.positionShift = 0;
@@ -459,7 +477,7 @@ namespace C1.Web.C1WebSpell {
             this.wordOffset = 0;
             for (int i = 0; ((i < fragments.Count) 
                         && (this.isCancelled == false)); i = (i + 1)) {
-                int length = fragments[i].KM.Length;
+                int length = fragments[i].Word.Length;
                 this.wordStart = 0;
                 this.currentWord = string.Empty;
                 for (
@@ -468,17 +486,17 @@ namespace C1.Web.C1WebSpell {
                 ) {
                     this.wordSkipped = false;
                     int pairIndex;
-                    this.wordStart = C1.Win.C1Spell.C1SpellBase.SpellUtils.SkipDelimiters(fragments[i].KM, this.wordStart, this.wordDelimiters, null, out pairIndex);
+                    this.wordStart = C1.Win.C1Spell.C1SpellBase.SpellUtils.SkipDelimiters(fragments[i].Word, this.wordStart, this.wordDelimiters, null, out pairIndex);
                     if ((this.wordStart == -1)) {
                         break;
                     }
-                    int wordEnd = C1.Win.C1Spell.C1SpellBase.SpellUtils.FindTokenEnd(fragments[i].KM, this.wordStart, this.wordDelimiters, null, -1);
-                    this.currentWord = fragments[i].KM.Substring(this.wordStart, (wordEnd - this.wordStart));
+                    int wordEnd = C1.Win.C1Spell.C1SpellBase.SpellUtils.FindTokenEnd(fragments[i].Word, this.wordStart, this.wordDelimiters, null, -1);
+                    this.currentWord = fragments[i].Word.Substring(this.wordStart, (wordEnd - this.wordStart));
                     // Fragment offsets were taken from the unedited text. positionShift carries
                     // the net length change of every replacement so far, which maps those offsets
                     // into the edited text. Example: after "colour" became "color" (shift -1), a
                     // word at index 12 of a fragment at 100 maps to 111.
-                    this.wordOffset = (fragments[i].KN + (this.wordStart + this.positionShift));
+                    this.wordOffset = (fragments[i].Position + (this.wordStart + this.positionShift));
                     if ((CheckWord(this.currentWord) == false)) {
                         SelectCurrentWord();
                         SpellDialog dialog = new SpellDialog();
@@ -579,7 +597,7 @@ namespace C1.Web.C1WebSpell {
         /// the write is tried, so it is accepted for the rest of the session even when writing the
         /// custom file fails.
         /// </summary>
-        internal bool AddWordToDictionary(string word, int dictionaryIndex) {
+        internal bool AddWord(string word, int dictionaryIndex) {
             if ((dictionaryIndex < 0)) {
                 System.Windows.Forms.MessageBox.Show(NoCustomDictionaryError, "Error");
                 return false;

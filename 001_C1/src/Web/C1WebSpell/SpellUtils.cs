@@ -88,6 +88,15 @@ namespace C1.Web.C1WebSpell
 		}
 
 		/// <summary>
+		/// The short form of a file path shown in lists: its file name, e.g. "user.txt" for a custom
+		/// dictionary file of that name.
+		/// </summary>
+		public static string shortMailFormat(string path)
+		{
+			return System.IO.Path.GetFileName(path);
+		}
+
+		/// <summary>
 		/// A start of -1 propagates so chained searches stop once one misses.
 		/// </summary>
 		public static int IndexOfFrom(string source, string search, int start, bool ignorecase)

@@ -7,7 +7,7 @@ namespace C1.Web.C1WebSpell
 {
 	internal class CheckOptionsForm : System.Windows.Forms.Form
 	{
-        public C1.Web.C1WebSpell.Settings.CheckMode Scope
+        public C1.Web.C1WebSpell.Settings.CheckMode MissingOption
         {
             get
             {
@@ -168,6 +168,6 @@ namespace C1.Web.C1WebSpell
 
 	internal enum DocumentKind 
 	{
-		Main, Custom, Excluded, Ignored
+		ASPVB, ASPCS, VB, CS
 	}
 }

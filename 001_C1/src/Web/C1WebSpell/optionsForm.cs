@@ -413,9 +413,9 @@ namespace C1.Web.C1WebSpell
 
       // List positions must match the settings' custom-file indexes, because selection, removal
       // and checking all pass the list index straight to m_parse.
-      for (int i=0;i<m_parse.CustomListFilesCount();i++)
+      for (int i=0;i<m_parse.CustomDictionaryCount();i++)
       {
-        C1.Web.C1WebSpell.Settings.DictionaryItem temp = m_parse.GetCustomListAt(i);
+        C1.Web.C1WebSpell.Settings.DictionaryItem temp = m_parse.GetCustomDictionary(i);
         // The list shows a shortened name; the full path is fetched by index when an item is
         // selected.
         lstCustomDict.Items.Add(SpellUtils.shortMailFormat(temp.ItemText),temp.IsChecked);
@@ -431,18 +431,18 @@ namespace C1.Web.C1WebSpell
       // Any other mode leaves both radio buttons unchecked.
       switch(m_parse.CheckObject)
       {
-        case C1.Web.C1WebSpell.Settings.CheckMode.Document:
+        case C1.Web.C1WebSpell.Settings.CheckMode.CurrentDocument:
           rCurrDoc.Checked = true;
           break;
 
-        case C1.Web.C1WebSpell.Settings.CheckMode.Project:
+        case C1.Web.C1WebSpell.Settings.CheckMode.CurrentProject:
           rCurrProj.Checked = true;
           break;
       }
 
-      for (int i=0;i<m_parse.AttributeCount();i++)
+      for (int i=0;i<m_parse.WordCount();i++)
       {
-        lstAttributes.Items.Add(m_parse.GetAttributeAt(i));
+        lstAttributes.Items.Add(m_parse.GetWord(i));
       }
     }
 
@@ -451,7 +451,7 @@ namespace C1.Web.C1WebSpell
     private void btnOK_Click(object sender, System.EventArgs e)
     {
       // Closing with OK is the only place settings are persisted.
-      m_parse.SaveSetting();
+      m_parse.Save();
       this.Close();
     }
 
@@ -494,7 +494,7 @@ namespace C1.Web.C1WebSpell
       {
         // Returns false when the path is already in the list, so the same file never appears
         // twice.
-        if (m_parse.AddCustomFile(OpenDlg.FileName,true))
+        if (m_parse.AddCustomDictionary(OpenDlg.FileName,true))
         {
           // Items.Add returns the new index; selecting it shows the full path at once.
           lstCustomDict.SelectedIndex = lstCustomDict.Items.Add(
@@ -515,7 +515,7 @@ namespace C1.Web.C1WebSpell
       if (indx < 0)
         txtFullPath.Text = "";
       else
-        txtFullPath.Text = m_parse.GetCustomFileAt(indx);
+        txtFullPath.Text = m_parse.GetCustomDictionaryPath(indx);
     }
 
     // Summary:
@@ -535,7 +535,7 @@ namespace C1.Web.C1WebSpell
         // Removing from the list first and then from settings keeps both at the same length with
         // the same order.
         lstCustomDict.Items.RemoveAt(indx);
-        m_parse.RemoveCustomFile(indx);
+        m_parse.RemoveCustomDictionaryAt(indx);
         if (lstCustomDict.Items.Count >0)
         {
           // After removing the last item, selection moves to the new last item, e.g. removing
@@ -573,7 +573,7 @@ namespace C1.Web.C1WebSpell
       }
 
       // The trimmed text is what is stored, so " alt " and "alt" count as the same attribute.
-      if (m_parse.AddAttribute(txtAttribute.Text.Trim()))
+      if (m_parse.AddWord(txtAttribute.Text.Trim()))
       {
         lstAttributes.Items.Add(txtAttribute.Text.Trim());
         txtAttribute.Text = string.Empty;
@@ -596,7 +596,7 @@ namespace C1.Web.C1WebSpell
       
       // Index is shared with the settings' attribute list, so both removals use the same position.
       lstAttributes.Items.RemoveAt(indx);
-      m_parse.RemoveAttributeAt(indx);
+      m_parse.RemoveWordAt(indx);
     }
 
     /// <summary>
@@ -605,18 +605,18 @@ namespace C1.Web.C1WebSpell
     /// </summary>
     private void rCurrDoc_CheckedChanged(object sender, System.EventArgs e)
     {
-      m_parse.CheckObject = C1.Web.C1WebSpell.Settings.CheckMode.Document;
+      m_parse.CheckObject = C1.Web.C1WebSpell.Settings.CheckMode.CurrentDocument;
     }
 
     private void rCurrProj_CheckedChanged(object sender, System.EventArgs e)
     {
-      m_parse.CheckObject = C1.Web.C1WebSpell.Settings.CheckMode.Project;
+      m_parse.CheckObject = C1.Web.C1WebSpell.Settings.CheckMode.CurrentProject;
     }
 
     private void lstCustomDict_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
     {
       // NewValue is used because Checked state has not yet changed while ItemCheck runs.
-      m_parse.ChangeCustomListAt(e.Index, m_parse.GetCustomFileAt(e.Index), (e.NewValue==CheckState.Checked));
+      m_parse.SetCustomDictionary(e.Index, m_parse.GetCustomDictionaryPath(e.Index), (e.NewValue==CheckState.Checked));
     }
 
     //Summary:

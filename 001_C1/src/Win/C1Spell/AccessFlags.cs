@@ -12,6 +12,6 @@ namespace C1.Win.C1Spell
 		Write = 2,
 		Execute = 4,
 		Hidden = 8,
-		Archive = 16
+		HasUpper = 16
 	}
 }

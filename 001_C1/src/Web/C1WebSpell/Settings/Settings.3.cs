@@ -3,8 +3,8 @@ using System.Collections.Specialized;
 namespace C1.Web.C1WebSpell.Settings
 {
 	/// <summary>
-	/// Custom dictionaries and suggestions are addressed by index. GetCustomDictionaryCount and
-	/// GetSuggestionCount give the valid counts.
+	/// Custom dictionaries and attribute words are addressed by index. CustomDictionaryCount and
+	/// WordCount give the valid counts.
 	/// </summary>
 	internal interface SettingsBase
 	{
@@ -15,24 +15,19 @@ namespace C1.Web.C1WebSpell.Settings
 		bool IgnoreWithNumbers{get;set;}
 		bool IgnoreMixedCase{get;set;}
 		bool HasSuggestion{get;set;}
-		bool ContainsWord(string word);
+		bool AddWord(string word);
 		string GetCustomDictionaryPath(int custDictIndex);
-		int FindCustomDictionary(string dictionary);
-		void AddCustomDictionary(string dictionary);
-		void RemoveCustomDictionary(int custDictIndex);
+		void RemoveCustomDictionaryAt(int custDictIndex);
 		void ClearCustomDictionaries();
-		int GetCustomDictionaryCount();
-		StringCollection GetAllCustomDictionariesPath();
-		bool IsWordPresent(string word, bool ignoreCase);
-		DictionaryItem GetSuggestion(int index);
-		string GetSuggestionText(int index); 
-		void UpdateSuggestion(int index, string word, bool ignoreMixedCase);
-		void SaveSettings();
-		void RemoveSuggestion(int index);
-		void AddToMainDictionary(string word);
-		int GetSuggestionCount();
-		void ReloadSettings();
-		void ApplySettings();
+		int CustomDictionaryCount();
+		bool AddCustomDictionary(string dictionary, bool active);
+		DictionaryItem GetCustomDictionary(int index);
+		string GetWord(int index); 
+		void SetCustomDictionary(int index, string path, bool active);
+		void Save();
+		void RemoveWordAt(int index);
+		int WordCount();
+		void Load();
 	}
 	/// <summary>
 	/// CurrentDocument is 0, so any unset CheckMode field reads as CurrentDocument.

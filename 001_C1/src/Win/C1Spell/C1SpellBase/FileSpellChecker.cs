@@ -76,7 +76,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 
 				int position;
 				// check to ensure that the word is not already present in the cache
-				if(!SpellUtils.StringArrayContainsExact(m_strIgnoreCache, word, true, out position))
+				if(!SpellUtils.FindWord(m_strIgnoreCache, word, true, out position))
 					m_strIgnoreCache.Insert(position, word);
 			}
 			ReadDictWordsEnd();

@@ -66,7 +66,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		public bool ContainsWord(string strWord)
 		{
 			//It will be always a lowercase..even if the word is capitalised.
-			strWord = SpellUtils.ToLowerInvariant(strWord);
+			strWord = strWord.ToLowerInvariant();
 
 			// "ZZZZZ" serves as the end marker in the block index, so it is never reported as a
 			// word.

@@ -7,7 +7,11 @@ namespace C1.Win.C1Spell.C1SpellBase
 	{
 		Idle,
 		Checking,
-		Done
+		Done,
+		SpellModeReadOnly,
+		SpellModeReadWrite,
+		MainDictNotFoundError,
+		MainDictLoadError
 	}
 }
 

@@ -280,13 +280,13 @@ namespace C1.Win.C1Spell.C1SpellBase
 			else
 				subTbl.Clear();
 
-			WordFlags type = SpellUtils.GetWordFlags(word);
+			AccessFlags type = SpellUtils.GetWordFlags(word);
 
 			// Words filtered out by the ignore options count as correct and get no suggestions.
-			if ((type & WordFlags.NoLetters) != 0
-				|| (_ignoreCapitalized && (type & WordFlags.Capitalized) != 0)
-				|| (_ignoreUnlisted && (type & WordFlags.HasLowerCase) == 0)
-				|| (_ignoreInvalid && (type & WordFlags.Invalid) != 0)
+			if ((type & AccessFlags.Write) != 0
+				|| (_ignoreCapitalized && (type & AccessFlags.Read) != 0)
+				|| (_ignoreUnlisted && (type & AccessFlags.Execute) == 0)
+				|| (_ignoreInvalid && (type & AccessFlags.Hidden) != 0)
 				)
 				return true;
 
@@ -308,11 +308,11 @@ namespace C1.Win.C1Spell.C1SpellBase
 			{
 				case CommonWordCacheEnum.EnglishCommonCache:
 					// The counts passed are the table sizes these lookups search.
-					if ( SpellUtils.FindInTable( CommonWords.English, 1284, word ) )
+					if ( SpellUtils.ContainsSorted( CommonWords.English, 1284, word ) )
 						return true;
 					break;
 				case CommonWordCacheEnum.SpanishCommonCache:
-					if ( SpellUtils.FindInTable( CommonWords.Spanish, 26, word ) )
+					if ( SpellUtils.ContainsSorted( CommonWords.Spanish, 26, word ) )
 						return true;
 					break;
 				default:
@@ -360,7 +360,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		{	
 			// Blank candidates and duplicates are skipped, so each event reports the index of a
 			// newly added suggestion.
-			if ( ns.Trim().Length > 0 && SpellUtils.InsertUnique(sugTbl, ns, true) )
+			if ( ns.Trim().Length > 0 && SpellUtils.AddIfMissing(sugTbl, ns, true) )
 			{		
 					bool dataTypeSuggest = false;
 

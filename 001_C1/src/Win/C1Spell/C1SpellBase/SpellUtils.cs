@@ -446,7 +446,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		/// On a miss, index is where word would be inserted to keep the order; a null list gives
 		/// false and 0. The list must be sorted with the same comparison and ignoreCase.
 		/// </summary>
-		public static bool TryFindSorted(StringCollection sortedList, string word, bool ignoreCase, out int index)
+		public static bool FindWord(StringCollection sortedList, string word, bool ignoreCase, out int index)
 		{
 			bool found = false;
 			int low = 0;
@@ -560,7 +560,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		}
 		public static string GetDirectory(string path)
 		{
-			int index = path.LastIndexOf('\\');
+			int index = path.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			return path.Substring(0, index);
 		}
 		public static string GetAssemblyDirectory(object component)
