@@ -7,6 +7,8 @@
 //   TRUNC(x[, n])       -> TRUNCATE(x, n or 0)       (numbers only: the code truncs no dates)
 //   TO_NUMBER(x)        -> CAST(x AS DOUBLE)
 //   PKG.VERSAO          -> PKG.VERSAO()              (a package constant; the stand-in package has a function)
+//   PC_DST_CONTROLE_LOTE.F_VALIDADE_VIDAUTIL(a, b, c) -> (a, b, c, NULL): the code calls it with 3 or 4 arguments
+//                       (Recebimento.cs); MariaDB has no defaults, so the stand-in function takes 4, a NULL product last
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -32,6 +34,8 @@ namespace System.Data.OleDb
             sql = Calls(sql, "TO_CHAR", ToChar);
             sql = Calls(sql, "TRUNC", a => "TRUNCATE(" + a[0] + ", " + (a.Length > 1 ? a[1] : "0") + ")");
             sql = Calls(sql, "TO_NUMBER", a => "CAST(" + a[0] + " AS DOUBLE)");
+            sql = Calls(sql, @"PC_DST_CONTROLE_LOTE\.F_VALIDADE_VIDAUTIL",
+                a => "PC_DST_CONTROLE_LOTE.F_VALIDADE_VIDAUTIL(" + string.Join(", ", a) + (a.Length == 3 ? ", NULL" : "") + ")");
             m = Mask(sql);
             foreach (Match v in Regex.Matches(m, @"(?<![\w$#.])[A-Za-z_][\w$#]*\.VERSAO(?![\w$#]|\s*\()", I).Cast<Match>().Reverse())
                 sql = sql.Insert(v.Index + v.Length, "()");

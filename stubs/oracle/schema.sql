@@ -833,8 +833,8 @@ ALTER TABLE AA1DITEM ADD (DET_ITEM_MONTAVEL VARCHAR2(1));
 -- PROC_GERA_COLETA_MANUAL writes it into the picking lines' MIT_DOCA_DEST, read by wsSeparacao.Seleciona_DocaDestino)
 ALTER TABLE AG1PICKL ADD PLN_DOCA NUMBER(15);
 
--- issue 10: the dock, driver (code with digit) and vehicle of a pallet's load (PC_SOLRITRA_RF_EXP.PROC_GERA_CONFERENCIA
--- reads the staging dock, PC_SOLRITRA_RF_EMB.PROC_FINALIZA_EMBARQUE writes the dispatch), and the adjustment log that
+-- issue 10: the dock, driver (code with digit) and vehicle a pallet's load was dispatched with (PC_SOLRITRA_RF_EMB.
+-- PROC_FINALIZA_EMBARQUE writes them), and the adjustment log that
 -- PC_SOLRITRA_RF_EXP.PROC_GRAVA_LOG writes (DAL/Movimentacao.GravaLog_Ajuste), one row per call
 ALTER TABLE AG5CPALL ADD (PALE_DOCA NUMBER(15), PALE_MOTORISTA NUMBER(15), PALE_VEICULO VARCHAR2(8));
 CREATE TABLE AG5LOGAJ (

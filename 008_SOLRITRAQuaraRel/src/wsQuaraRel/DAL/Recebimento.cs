@@ -98,6 +98,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             catch (Exception ex)
             {
                 common.WriteSystemLog("Recebimento", "ValidaVeiculo", "ERRO ***", ex.Message);
+                throw;
             }
 
             common.WriteSystemLog("Recebimento", "ValidaVeiculo", "ValidaVeiculo", "FIM: " + retorno[0].ToString() + "; " + retorno[1].ToString() + "; " + retorno[2].ToString() + ";");
