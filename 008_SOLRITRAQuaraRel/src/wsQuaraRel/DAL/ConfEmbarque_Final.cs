@@ -250,11 +250,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 strSql += " and pali_produto = " + common.GetCode(oProd.GetProduct(Codigo));
                 strSql += " and pale_carga > 0 ";
                 strSql += " and pale_tipo = 1 ";
-                // The line-to-pallet join needs deposito, destino and carga all matching. Dropping
-                // any of them would attach lines to other pallets' headers.
+                // The line-to-pallet join needs deposito, destino, carga and palete all matching.
+                // Dropping any of them would attach lines to other pallets' headers.
                 strSql += " and pali_deposito = pale_deposito ";
                 strSql += " and pali_destino = pale_destino ";
                 strSql += " and pali_carga = pale_carga ";
+                strSql += " and pali_palete = pale_palete ";
                 strSql += " and git_cod_item = pali_produto ";
 
                 Log = DateTime.Now.TimeOfDay.ToString();
