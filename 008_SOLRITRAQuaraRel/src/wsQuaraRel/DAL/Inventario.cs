@@ -39,7 +39,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                 Funcoes internacional = new Funcoes();
 
-                if (internacional.Pais(pStore) == "BRA")
+                if (internacional.Pais(pStore * 10) == "BRA")
                 {                    
                     OleDbConnection connection = new OleDbConnection(common.ConnectionString());
                     OleDbCommand    command = new OleDbCommand();
