@@ -14,17 +14,6 @@ namespace Backend.Tests
     {
         const string Ws = "wsAuditoria";
 
-        static string[] Values(XElement array)
-        {
-            return array.Elements().Select(e => e.Value).ToArray();
-        }
-
-        // A method that answers nothing (void).
-        static void Done(string method, params string[] fields)
-        {
-            Assert.Equal(HttpStatusCode.OK, Host.Post(Ws, method, fields).StatusCode);
-        }
-
         // A value read from the stand-in's tables.
         static string Db(string sql)
         {
@@ -58,7 +47,7 @@ namespace Backend.Tests
         {
             // sequence, type, reserved product, galpao, rua, predio, nivel, apto, lot, stocked product, address type, zone, occupied, random
             Assert.Equal(new[] { "1", "E", "73016", "1", "73", "1", "1", "1", "L7301A", "73016", "1", "1", "1", "N" },
-                Values(Host.Call(Ws, "ProxEndereco", Audit("7301"))));
+                Host.Values(Host.Call(Ws, "ProxEndereco", Audit("7301"))));
             Assert.Contains("Auditoria 9999 inexistente ou finalizada", Host.Fault(Ws, "ProxEndereco", Audit("9999")));
         }
 
@@ -75,10 +64,10 @@ namespace Backend.Tests
         [Fact]
         public void CaptureRecordsTheCountAndMovesToTheNextAddress()
         {
-            Done("Grava_Auditoria", Capture("7302", "1", "73016", "29.5"));
+            Host.Run(Ws, "Grava_Auditoria", Capture("7302", "1", "73016", "29.5"));
             Assert.Equal("1|7301|29.500|L7301A|OPERADOR1|73|11", Db("SELECT AUDD_STATUS || '|' || AUDD_PRODUTO || '|' || AUDD_QTD_UN || '|' ||"
                 + " AUDD_COD_LOTE || '|' || AUDD_USUARIO || '|' || AUDD_RUA_DST || '|' || AUDD_APT_DST FROM AG3AUDID WHERE AUDD_CODIGO = 7302 AND AUDD_SEQUENCIA = 1"));
-            Assert.Equal("2", Values(Host.Call(Ws, "ProxEndereco", Audit("7302")))[0]);
+            Assert.Equal("2", Host.Values(Host.Call(Ws, "ProxEndereco", Audit("7302")))[0]);
 
             Assert.Contains("Sequência 9 não pertence à auditoria", Host.Fault(Ws, "Grava_Auditoria", Capture("7302", "9", "73016", "1")));
             Assert.Contains("Produto 9999 não cadastrado", Host.Fault(Ws, "Grava_Auditoria", Capture("7302", "2", "99990", "1")));
@@ -88,8 +77,8 @@ namespace Backend.Tests
         public void FinishingClosesTheAuditOnceEveryAddressIsCounted()
         {
             Assert.Contains("Existem 1 endereços não auditados", Host.Fault(Ws, "Finaliza_Auditoria", Audit("7303")));
-            Done("Grava_Auditoria", Capture("7303", "1", "0", "0"));
-            Done("Finaliza_Auditoria", Audit("7303"));
+            Host.Run(Ws, "Grava_Auditoria", Capture("7303", "1", "0", "0"));
+            Host.Run(Ws, "Finaliza_Auditoria", Audit("7303"));
             Assert.Equal("7", Db("SELECT AUDC_STATUS FROM AG3AUDIC WHERE AUDC_CODIGO = 7303"));
             Assert.Contains("Número inválido de Auditoria", Host.Fault(Ws, "validaAuditoria", "Store", "1015", "NumAuditoria", "7303"));
         }
@@ -97,21 +86,21 @@ namespace Backend.Tests
         [Fact]
         public void ProductDetailAndLots()
         {
-            Assert.Equal(new[] { "73016", "MACA GALA KG", "CX18", "500" }, Values(Host.Call(Ws, "detProduto", "CodItem", "7301")));
+            Assert.Equal(new[] { "73016", "MACA GALA KG", "CX18", "500" }, Host.Values(Host.Call(Ws, "detProduto", "CodItem", "7301")));
             Assert.Contains("Produto Inválido", Host.Fault(Ws, "detProduto", "CodItem", "9999"));
 
             Assert.Equal("1", Host.Call(Ws, "Controle_Lote", "CodItem", "73016").Value);
             Assert.Equal("0", Host.Call(Ws, "Controle_Lote", "CodItem", "73024").Value);
 
-            Done("valida_lote", "Store", "1015", "fabricante", "0", "produto", "73016", "lote", "L7301A");
+            Host.Run(Ws, "valida_lote", "Store", "1015", "fabricante", "0", "produto", "73016", "lote", "L7301A");
             Assert.Contains("Lote XX inválido para o produto", Host.Fault(Ws, "valida_lote", "Store", "1015", "fabricante", "0", "produto", "73016", "lote", "XX"));
         }
 
         [Fact]
         public void AuditFileParameterOfTheStore()
         {
-            Assert.Equal("S", Values(Host.Call(Ws, "Parametros", "SystemUser", "OPERADOR1", "Store", "1015")).Single());
-            Assert.Equal("N", Values(Host.Call(Ws, "Parametros", "SystemUser", "OPERADOR1", "Store", "9990")).Single());
+            Assert.Equal("S", Host.Values(Host.Call(Ws, "Parametros", "SystemUser", "OPERADOR1", "Store", "1015")).Single());
+            Assert.Equal("N", Host.Values(Host.Call(Ws, "Parametros", "SystemUser", "OPERADOR1", "Store", "9990")).Single());
         }
 
         [Fact]

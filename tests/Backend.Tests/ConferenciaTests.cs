@@ -10,11 +10,6 @@ namespace Backend.Tests
     {
         const string S = "wsConferencia";
 
-        static void Ok(string method, params string[] fields)
-        {
-            Assert.Equal(System.Net.HttpStatusCode.OK, Host.Post(S, method, fields).StatusCode);
-        }
-
         static XElement[] Cargas(string cliente, string doca)
         {
             return DatabaseTests.Rows(Host.Call(S, "SelectCargas", "Cliente", cliente, "doca", doca));
@@ -25,14 +20,14 @@ namespace Backend.Tests
         {
             Assert.Contains("Nenhum item separado para a carga 8099", Host.Fault(S, "Gera_Conferencia",
                 "Store", "1015", "SystemUser", "OPERADOR1", "carga", "8099", "pedido", "0", "destino", "7404", "palete", "0"));
-            Ok("Gera_Conferencia", "Store", "1015", "SystemUser", "OPERADOR1", "carga", "8001", "pedido", "0", "destino", "7404", "palete", "0");
+            Host.Run(S, "Gera_Conferencia", "Store", "1015", "SystemUser", "OPERADOR1", "carga", "8001", "pedido", "0", "destino", "7404", "palete", "0");
 
             XElement carga = Cargas("7404", "4").Single(r => r.Element("CEX_CARGA").Value == "8001");
             Assert.Equal("AB", carga.Element("CEX_STA_CONFER").Value);
             Assert.Equal("2", carga.Element("CEX_QTD_ITENS").Value);
             string ordem = carga.Element("CEX_COD_ATIV").Value;
 
-            Ok("Inicia_Conferencia", "Store", "1015", "SystemUser", "OPERADOR1", "ordem", ordem);
+            Host.Run(S, "Inicia_Conferencia", "Store", "1015", "SystemUser", "OPERADOR1", "ordem", ordem);
             Assert.Equal("EC", Cargas("0", "4").Single(r => r.Element("CEX_COD_ATIV").Value == ordem).Element("CEX_STA_CONFER").Value);
             Assert.Contains("inexistente", Host.Fault(S, "Inicia_Conferencia", "Store", "1015", "SystemUser", "OPERADOR1", "ordem", "6999"));
 
@@ -55,7 +50,7 @@ namespace Backend.Tests
             Assert.Equal("0", Host.Call(S, "Qtd_Conferida", "Store", "1015", "CodAtiv", "7002").Descendants("cit_confirma").Single().Value);
 
             conta[9] = "2"; // the recount: 2 packs of 12 = the 24 to check
-            Ok("Confirma_Conferencia", conta);
+            Host.Run(S, "Confirma_Conferencia", conta);
             Assert.Equal("1", Host.Call(S, "Qtd_Conferida", "Store", "1015", "CodAtiv", "7002").Descendants("cit_confirma").Single().Value);
         }
 
@@ -69,7 +64,7 @@ namespace Backend.Tests
             Assert.Equal("DV", Cargas("7404", "3").Single(r => r.Element("CEX_COD_ATIV").Value == "7003").Element("CEX_STA_CONFER").Value);
 
             Assert.Contains("não está divergente", Host.Fault(S, "Libera_Conferencia", ordem.Concat(new[] { "produto", "35815" }).ToArray()));
-            Ok("Libera_Conferencia", ordem.Concat(new[] { "produto", "46922" }).ToArray());
+            Host.Run(S, "Libera_Conferencia", ordem.Concat(new[] { "produto", "46922" }).ToArray());
             Assert.Empty(DatabaseTests.Rows(Host.Call(S, "Finaliza_Conferencia", ordem)));
             Assert.DoesNotContain(Cargas("7404", "3"), r => r.Element("CEX_COD_ATIV").Value == "7003");
         }
@@ -79,7 +74,7 @@ namespace Backend.Tests
         {
             Assert.Equal("1", Host.Call(S, "Controle_Lote", "CodItem", "35815").Value);
             Assert.Equal("0", Host.Call(S, "Controle_Lote", "CodItem", "46922").Value);
-            Ok("valida_lote", "Store", "1015", "fabricante", "5002", "produto", "35815", "lote", "L3581A");
+            Host.Run(S, "valida_lote", "Store", "1015", "fabricante", "5002", "produto", "35815", "lote", "L3581A");
             Assert.Contains("Lote L9 inválido", Host.Fault(S, "valida_lote", "Store", "1015", "fabricante", "5002", "produto", "35815", "lote", "L9"));
         }
     }

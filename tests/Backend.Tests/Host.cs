@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Xml.Linq;
@@ -28,6 +29,19 @@ namespace Backend.Tests
             if (response.StatusCode != HttpStatusCode.OK)
                 throw new InvalidOperationException(method + ": " + (int)response.StatusCode + " " + body);
             return XElement.Parse(body);
+        }
+
+        // A method that answers nothing (void) and succeeds.
+        public static void Run(string service, string method, params string[] fields)
+        {
+            HttpResponseMessage response = Post(service, method, fields);
+            Xunit.Assert.True(response.StatusCode == HttpStatusCode.OK, method + ": " + response.Content.ReadAsStringAsync().Result);
+        }
+
+        // The items of an array answer.
+        public static string[] Values(XElement array)
+        {
+            return array.Elements().Select(e => e.Value).ToArray();
         }
 
         // The error text of a method that fails.

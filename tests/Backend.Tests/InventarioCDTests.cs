@@ -12,11 +12,6 @@ namespace Backend.Tests
     {
         private const string A = "wsInventario_inva", B = "wsInventario_invb", C = "wsInventario_invc";
 
-        private static string[] Values(XElement answer)
-        {
-            return answer.Elements().Select(e => e.Value).ToArray();
-        }
-
         // The form of a count: inva by sequence of street 8 side 1 of inventory 801; invb/invc by address.
         private static string[] Rua(string seq, string prod, string lote)
         {
@@ -30,21 +25,14 @@ namespace Backend.Tests
                 "Pallet", "0", "qtdemb", "2", "qtduni", "40", "validade", "1271231", "Lote", lote, "Lote_Anterior", lote }.Concat(more).ToArray();
         }
 
-        // A method without an answer (void): the host answers 200 with an empty body.
-        private static void Run(string service, string method, params string[] fields)
-        {
-            System.Net.Http.HttpResponseMessage response = Host.Post(service, method, fields);
-            Assert.True(response.IsSuccessStatusCode, method + ": " + response.Content.ReadAsStringAsync().Result);
-        }
-
         private static string[] ProxEnderecoB(string inv, string prod)
         {
-            return Values(Host.Call(B, "ProxEndereco", "NumInv", inv, "Store", "1015", "SystemUser", "OPERADOR1", "Prod", prod));
+            return Host.Values(Host.Call(B, "ProxEndereco", "NumInv", inv, "Store", "1015", "SystemUser", "OPERADOR1", "Prod", prod));
         }
 
         private static string ProxItem(string inv)
         {
-            return Values(Host.Call(B, "ProxItem", "NumInv", inv, "Store", "1015", "SystemUser", "OPERADOR1"))[0];
+            return Host.Values(Host.Call(B, "ProxItem", "NumInv", inv, "Store", "1015", "SystemUser", "OPERADOR1"))[0];
         }
 
         [Fact]
@@ -62,17 +50,17 @@ namespace Backend.Tests
         public void StreetSideIsCountedAddressByAddressThenFinished()
         {
             string[] side = { "NumInv", "801", "Store", "1015", "Rua", "8", "lado", "1", "SystemUser", "OPERADOR1" };
-            Assert.Equal(new[] { "1", "1", "8", "1", "1", "1", "L8801A", "1271231" }, Values(Host.Call(A, "ProxEndereco", side)));
-            Run(A, "Grava_invent", Rua("1", "88013", "L8801A"));
+            Assert.Equal(new[] { "1", "1", "8", "1", "1", "1", "L8801A", "1271231" }, Host.Values(Host.Call(A, "ProxEndereco", side)));
+            Host.Run(A, "Grava_invent", Rua("1", "88013", "L8801A"));
             // the next odd building of street 8: 1.008.003.01-1, a product without lot
-            Assert.Equal(new[] { "3", "1", "8", "3", "1", "1", "", "1270331" }, Values(Host.Call(A, "ProxEndereco", side)));
+            Assert.Equal(new[] { "3", "1", "8", "3", "1", "1", "", "1270331" }, Host.Values(Host.Call(A, "ProxEndereco", side)));
 
             Assert.Contains("Endereço não pertence ao inventário", Host.Fault(A, "Grava_invent", Rua("2", "88013", "L8801B")));
             Assert.Contains("Lote XX inválido", Host.Fault(A, "Grava_invent", Rua("3", "88013", "XX")));
             Assert.Contains("Não há endereços pendentes na rua 9", Host.Fault(A, "ProxEndereco",
                 "NumInv", "801", "Store", "1015", "Rua", "9", "lado", "1", "SystemUser", "OPERADOR1"));
 
-            Run(A, "Finaliza_invent", side);
+            Host.Run(A, "Finaliza_invent", side);
             Assert.Contains("Não há contagens a finalizar", Host.Fault(A, "Finaliza_invent", side));
             Assert.Contains("já finalizada", Host.Fault(A, "Grava_invent", Rua("1", "88013", "L8801A")));
         }
@@ -82,15 +70,15 @@ namespace Backend.Tests
         {
             Assert.Equal("88013", ProxItem("803"));
             Assert.Equal(new[] { "1", "1", "8", "1", "1", "1", "L8801A", "1271231" }, ProxEnderecoB("803", "88013"));
-            Run(B, "Grava_invent", Endereco("803", "88013", "1.008.001.01-1", "L8801A"));
+            Host.Run(B, "Grava_invent", Endereco("803", "88013", "1.008.001.01-1", "L8801A"));
             Assert.Equal(new[] { "2", "1", "8", "2", "1", "1", "L8801B", "1280630" }, ProxEnderecoB("803", "88013"));
-            Run(B, "Grava_invent", Endereco("803", "88013", "1.008.002.01-1", "L8801B"));
+            Host.Run(B, "Grava_invent", Endereco("803", "88013", "1.008.002.01-1", "L8801B"));
             Assert.Equal("-1", ProxEnderecoB("803", "88013")[0]);
             Assert.Equal("88021", ProxItem("803"));
 
             Assert.Contains("Produto 1234 não pertence ao inventário", Host.Fault(B, "Grava_invent", Endereco("803", "12343", "1.008.001.01-1", "")));
             string[] all = { "NumInv", "803", "Store", "1015", "Rua", "0", "lado", "0", "SystemUser", "OPERADOR1" };
-            Run(B, "Finaliza_invent", all);
+            Host.Run(B, "Finaliza_invent", all);
             Assert.Contains("Não há contagens a finalizar", Host.Fault(B, "Finaliza_invent", all));
         }
 
@@ -98,15 +86,15 @@ namespace Backend.Tests
         public void AddressesOfAProductAreExcludedAndCleared()
         {
             string[] exclui = { "NumInv", "804", "Store", "1015", "SystemUser", "OPERADOR1", "Prod", "88021", "endereco", "1.008.003.01-1" };
-            Run(B, "ExcluiEndereco", exclui);
+            Host.Run(B, "ExcluiEndereco", exclui);
             Assert.Equal(new[] { "2", "1", "8", "4", "1", "1", "", "1270331" }, ProxEnderecoB("804", "88021"));
             Assert.Contains("Endereço não pertence ao inventário", Host.Fault(B, "ExcluiEndereco", exclui));
 
-            Run(B, "Grava_invent", Endereco("804", "88021", "1.008.004.01-1", " "));
+            Host.Run(B, "Grava_invent", Endereco("804", "88021", "1.008.004.01-1", " "));
             Assert.Equal("-1", ProxEnderecoB("804", "88021")[0]);
             Assert.Equal("0", ProxItem("804"));
 
-            Run(B, "LimparEnderecos", "NumInv", "804", "Store", "1015", "SystemUser", "OPERADOR1", "Prod", "88021");
+            Host.Run(B, "LimparEnderecos", "NumInv", "804", "Store", "1015", "SystemUser", "OPERADOR1", "Prod", "88021");
             Assert.Equal("2", ProxEnderecoB("804", "88021")[0]);
             Assert.Equal("88021", ProxItem("804"));
         }
@@ -115,24 +103,24 @@ namespace Backend.Tests
         public void AddressesAreCountedByInventoryLot()
         {
             string[] inv = { "NumInv", "805", "Store", "1015", "SystemUser", "OPERADOR1" };
-            Assert.Equal(new[] { "1", "1", "8", "1", "1", "1", "L8801A", "1271231", "1", "1", "1" }, Values(Host.Call(C, "ProxEndereco", inv)));
-            Run(C, "Grava_invent", Endereco("805", "88013", "1.008.001.01-1", "L8801A", "NLote", "1", "Secao", "1"));
+            Assert.Equal(new[] { "1", "1", "8", "1", "1", "1", "L8801A", "1271231", "1", "1", "1" }, Host.Values(Host.Call(C, "ProxEndereco", inv)));
+            Host.Run(C, "Grava_invent", Endereco("805", "88013", "1.008.001.01-1", "L8801A", "NLote", "1", "Secao", "1"));
             XElement lote = DatabaseTests.Rows(Host.Call(C, "ConsultaLotes", "CodInv", "805", "Store", "1015", "CodProd", "88013",
                 "Endereco", "1.008.001.01-1")).Single();
             Assert.Equal("L8801A", lote.Element("inv_loteorig").Value);
             Assert.Equal(2m, decimal.Parse(lote.Element("inv_qtdemb").Value, System.Globalization.CultureInfo.InvariantCulture));
             // next: 1.008.003.01-1, a storage address (type 2) of the same inventory lot
-            Assert.Equal(new[] { "2", "1", "8", "3", "1", "1", "", "1270331", "2", "1", "1" }, Values(Host.Call(C, "ProxEndereco", inv)));
+            Assert.Equal(new[] { "2", "1", "8", "3", "1", "1", "", "1270331", "2", "1", "1" }, Host.Values(Host.Call(C, "ProxEndereco", inv)));
 
             Assert.Contains("Endereço fora do lote 1", Host.Fault(C, "Grava_invent", Endereco("805", "88013", "1.008.002.01-1", "L8801B", "NLote", "1", "Secao", "1")));
             Assert.Contains("Lote XX inválido", Host.Fault(C, "Grava_invent", Endereco("805", "88013", "1.008.002.01-1", "XX", "NLote", "2", "Secao", "1")));
-            Run(C, "Grava_invent", Endereco("805", "88021", "1.008.003.01-1", " ", "NLote", "1", "Secao", "1"));
-            Run(C, "Grava_invent", Endereco("805", "88013", "1.008.002.01-1", "L8801B", "NLote", "2", "Secao", "1"));
-            Assert.Equal("-1", Values(Host.Call(C, "ProxEndereco", inv))[0]);
+            Host.Run(C, "Grava_invent", Endereco("805", "88021", "1.008.003.01-1", " ", "NLote", "1", "Secao", "1"));
+            Host.Run(C, "Grava_invent", Endereco("805", "88013", "1.008.002.01-1", "L8801B", "NLote", "2", "Secao", "1"));
+            Assert.Equal("-1", Host.Values(Host.Call(C, "ProxEndereco", inv))[0]);
             Assert.All(DatabaseTests.Rows(Host.Call(C, "ConsultaItens", "CodInv", "805", "Store", "1015", "SystemUser", "OPERADOR1")),
                 item => Assert.Equal("1", item.Element("itv_digitado").Value));
 
-            Run(C, "Finaliza_invent", "NumInv", "805", "Store", "1015", "Rua", "0", "lado", "0", "SystemUser", "OPERADOR1");
+            Host.Run(C, "Finaliza_invent", "NumInv", "805", "Store", "1015", "Rua", "0", "lado", "0", "SystemUser", "OPERADOR1");
             Assert.Contains("já finalizada", Host.Fault(C, "Grava_invent", Endereco("805", "88013", "1.008.001.01-1", "L8801A", "NLote", "1", "Secao", "1")));
         }
 
@@ -155,7 +143,7 @@ namespace Backend.Tests
             Assert.Equal("FD10", produto.Element("git_emb_for").Value);
             Assert.Equal("1", Host.Call(C, "valida_ProdInvent", "Store", "1015", "CodInv", "805", "CodProd", "88013").Value);
             Assert.Equal("0", Host.Call(C, "valida_ProdInvent", "Store", "1015", "CodInv", "805", "CodProd", "12343").Value);
-            Assert.Equal("STD", Values(Host.Call(C, "Parametros", "SystemUser", "OPERADOR1", "Store", "1015")).Single());
+            Assert.Equal("STD", Host.Values(Host.Call(C, "Parametros", "SystemUser", "OPERADOR1", "Store", "1015")).Single());
         }
 
         [Fact]
@@ -166,7 +154,7 @@ namespace Backend.Tests
                 Assert.Equal("OLEO DE SOJA 900ML", DatabaseTests.Rows(Host.Call(service, "Valida_Prod", "CodItem", "88013", "Store", "1015")).Single().Element("GIT_DESCRICAO").Value);
                 Assert.Equal("1", Host.Call(service, "Controle_Lote", "CodItem", "88013").Value);
                 Assert.Equal("0", Host.Call(service, "Controle_Lote", "CodItem", "88021").Value);
-                Run(service, "valida_lote", "Store", "1015", "fabricante", "500", "produto", "88013", "lote", "L8801B");
+                Host.Run(service, "valida_lote", "Store", "1015", "fabricante", "500", "produto", "88013", "lote", "L8801B");
                 Assert.Contains("Lote XX inválido para o produto", Host.Fault(service, "valida_lote", "Store", "1015", "fabricante", "500", "produto", "88013", "lote", "XX"));
             }
             Assert.Contains("Item não cadastrado", Host.Fault(A, "Valida_Prod", "CodItem", "99990", "Store", "1015"));
@@ -177,8 +165,8 @@ namespace Backend.Tests
 
             Assert.True(bool.Parse(Host.Call(C, "Digitar_Lote", "Store", "1015").Value));
             Assert.False(bool.Parse(Host.Call(C, "Digitar_Lote", "Store", "3018").Value));
-            Assert.Equal(new[] { "88013", "L8801A" }, Values(Host.Call(C, "valida_CodLote", "Store", "1015", "CodLote", "88001")));
-            Assert.Equal(new[] { "", "" }, Values(Host.Call(C, "valida_CodLote", "Store", "1015", "CodLote", "99999")));
+            Assert.Equal(new[] { "88013", "L8801A" }, Host.Values(Host.Call(C, "valida_CodLote", "Store", "1015", "CodLote", "88001")));
+            Assert.Equal(new[] { "", "" }, Host.Values(Host.Call(C, "valida_CodLote", "Store", "1015", "CodLote", "99999")));
         }
     }
 }

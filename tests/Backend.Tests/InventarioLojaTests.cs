@@ -24,15 +24,9 @@ namespace Backend.Tests
             return decimal.Parse(row.Element(column).Value, CultureInfo.InvariantCulture);
         }
 
-        private static void Run(string service, string method, params string[] fields)
-        {
-            System.Net.Http.HttpResponseMessage response = Host.Post(service, method, fields);
-            Assert.True(response.IsSuccessStatusCode, method + ": " + response.Content.ReadAsStringAsync().Result);
-        }
-
         private static void Conta(string inv, string user, string store, string item, string emb, string oper, string qtde, string ean)
         {
-            Run(Inv, "atualizaInventario", "pNumeroInventario", inv, "pSystemUser", user, "pStore", store, "pCodigoItem", item,
+            Host.Run(Inv, "atualizaInventario", "pNumeroInventario", inv, "pSystemUser", user, "pStore", store, "pCodigoItem", item,
                 "pEmbalagem", emb, "pOperador", oper, "pQuantidade", qtde, "pEAN", ean, "pLoteFabricacao", "L1", "pDataValidade", "31/12/27");
         }
 
@@ -116,7 +110,7 @@ namespace Backend.Tests
             Conta(inv, user, store, item, "1", "+", "4", ean);
             Assert.Equal(4m, Num(Detalhe(inv, item, user, store), "INV_QTDEUN"));
 
-            Run(Inv, "FechaInventario", "NumInv", inv, "Store", store, "SystemUser", user);
+            Host.Run(Inv, "FechaInventario", "NumInv", inv, "Store", store, "SystemUser", user);
             XElement row = Detalhe(inv, item, user, store);
             Assert.Equal(user, row.Element("USUARIO").Value.Trim());
             Assert.Equal(decimal.Parse(DateTime.Now.ToString("ddMMyy")), Num(row, "INV_DATACARGA"));
@@ -161,7 +155,7 @@ namespace Backend.Tests
         [Fact]
         public void CountInALot()
         {
-            Run(Lojb, "atualizaInventario", ContaLote("LOJB2", "12343", "7", "7890000012348", "G02-L1", "2"));
+            Host.Run(Lojb, "atualizaInventario", ContaLote("LOJB2", "12343", "7", "7890000012348", "G02-L1", "2"));
 
             XElement row = Rows(Lojb, "ListaProdutos", "NumInv", "705", "SystemUser", "LOJB2", "Store", "1015").Single();
             Assert.Equal(7m, Num(row, "INV_QTDEUN"));
@@ -178,12 +172,12 @@ namespace Backend.Tests
         [Fact]
         public void CloseOfALotThenCountAgain()
         {
-            Run(Lojb, "atualizaInventario", ContaLote("LOJB3", "12343", "3", "7890000012348", "G03-L1", "3"));
+            Host.Run(Lojb, "atualizaInventario", ContaLote("LOJB3", "12343", "3", "7890000012348", "G03-L1", "3"));
             string[] detalhe = { "NumInv", "705", "NumLote", "3", "CodItem", "12343", "SystemUser", "LOJB3", "Store", "1015", "localizacao", "G03-L1" };
             Assert.Equal(3m, Num(Rows(Lojb, "ListaDetalhesProduto", detalhe).Single(), "INV_QTDEUN"));
             Assert.Empty(Rows(Lojb, "ProximoEndereco", "NumInv", "705", "NumLote", "3", "SystemUser", "LOJB3", "Store", "1015"));
 
-            Run(Lojb, "FechaInventario", "NumInv", "705", "Store", "1015", "SystemUser", "LOJB3");
+            Host.Run(Lojb, "FechaInventario", "NumInv", "705", "Store", "1015", "SystemUser", "LOJB3");
             // A closed item scanned again: its count is cleared (proc_zera_lancamento_anterior) and the product details come back.
             XElement again = Rows(Lojb, "ListaDetalhesProduto", detalhe).Single();
             Assert.NotNull(again.Element("GET_ESTOQUE"));

@@ -59,7 +59,7 @@ namespace Backend.Tests
                 "pCodigoAgregacao", "", "pDataFabricacao", "01/03/25" };
             Assert.Contains("Endereço de destino incorreto", Host.Fault(M, "GravaMov", move));
             move[13] = "2.001.001.01-1";
-            SeparacaoTests.Ok(M, "GravaMov", move);
+            Host.Run(M, "GravaMov", move);
             Assert.Equal(108m, Stock("24686", "2.001.002.01-1", "200001"));
             Assert.Equal(108m, Num(Rows(L, "ConsultaLotes", "Store", "1015", "CodItem", "24686", "Endereco", "2.001.002.01-1").Single().Element("ELT_QUANTIDADE")));
             Assert.DoesNotContain("9302", Activities(Rows(M, "MovPendente", "SystemUser", "OPERADOR1", "Store", "1015", "enderecamento", "false"), "MIT_COD_ATIV"));
@@ -72,7 +72,7 @@ namespace Backend.Tests
                 "DocaOrigem", "0", "Destino", "2.001.001.02-1", "DocaDestino", "0", "Qtde", "5", "Lote", "" };
             Assert.Contains("Quantidade maior que a solicitada", Host.Fault(M, "SalvaMovimentacao", move));
             move[17] = "2";
-            SeparacaoTests.Ok(M, "SalvaMovimentacao", move);
+            Host.Run(M, "SalvaMovimentacao", move);
             Assert.Equal(40m, Stock("13579", "2.001.003.02-1", "200003"));
         }
 
@@ -81,7 +81,7 @@ namespace Backend.Tests
         {
             string[] other = { "SystemUser", "OUTRO", "codAtiv", "9304", "tipoMovimentacao", "RR" };
             Assert.Empty(Rows(M, "BuscaAtividade", other));
-            SeparacaoTests.Ok(M, "DesalocaTarefa", "SystemUser", "OPERADOR1", "Store", "1015", "Atividade_Escolhida", "9304");
+            Host.Run(M, "DesalocaTarefa", "SystemUser", "OPERADOR1", "Store", "1015", "Atividade_Escolhida", "9304");
             Assert.Equal("200003", Rows(M, "BuscaAtividade", other).Single().Element("mit_pallet_ean").Value);
             Assert.Contains("não está alocada", Host.Fault(M, "DesalocaTarefa", "SystemUser", "OPERADOR1", "Store", "1015", "Atividade_Escolhida", "9304"));
         }
@@ -89,7 +89,7 @@ namespace Backend.Tests
         [Fact]
         public void CollectPalletTask()
         {
-            SeparacaoTests.Ok(M, "GeraAtividadeRecolhePallet", "Store", "1015", "CodMov", "9302", "Origem", "2.001.002.01-1");
+            Host.Run(M, "GeraAtividadeRecolhePallet", "Store", "1015", "CodMov", "9302", "Origem", "2.001.002.01-1");
             Assert.Equal("2.001.002", Rows(M, "ListaMovimentacoes", "SystemUser", "OPERADOR1", "Store", "1015", "tipoMovimentacao", "RE")
                 .Single().Elements().Last().Value);
             Assert.Contains("Atividade não encontrada", Host.Fault(M, "GeraAtividadeRecolhePallet", "Store", "1015", "CodMov", "1", "Origem", "2.001.002.01-1"));
@@ -104,7 +104,7 @@ namespace Backend.Tests
             fix[7] = "2.001.003.01-1"; fix[9] = "2";
             Assert.Contains("Endereço bloqueado", Host.Fault(M, "Corrige_Endereco", fix));
             fix[7] = "2.001.005.01-1"; fix[11] = "30"; fix[15] = "200005";
-            SeparacaoTests.Ok(M, "Corrige_Endereco", fix);
+            Host.Run(M, "Corrige_Endereco", fix);
             Assert.Equal(30m, Stock("24686", "2.001.005.01-1", "200005"));
         }
 
@@ -113,7 +113,7 @@ namespace Backend.Tests
         {
             Assert.Equal("AVARIA", Rows(M, "Motivos_Ajuste").Single(r => r.Element("cod_motivo").Value.Trim() == "01").Element("tab_conteudo").Value);
             // the log (PC_SOLRITRA_RF_EXP) is read by no method
-            SeparacaoTests.Ok(M, "GravaLog_Ajuste", "Store", "1015", "Transacao", "SEP", "atividade", "9401", "CodProd", "24686", "qtdeIni", "12",
+            Host.Run(M, "GravaLog_Ajuste", "Store", "1015", "Transacao", "SEP", "atividade", "9401", "CodProd", "24686", "qtdeIni", "12",
                 "qtdeAj", "10", "SystemUser", "OPERADOR1", "Motivo", "2", "Observ", "FALTA", "Mapa", "9102");
         }
 
@@ -127,7 +127,7 @@ namespace Backend.Tests
                 "Quant", "50", "Usuario", "OPERADOR1" };
             Assert.Contains("Quantidade maior que a do palete de origem", Host.Fault(M, "JuntaPallet", join));
             join[13] = "5";
-            SeparacaoTests.Ok(M, "JuntaPallet", join);
+            Host.Run(M, "JuntaPallet", join);
             Assert.Equal(7m, Num(Rows(M, "Quant_Pallet", "pallet", "200011", "produto", "2468").Single().Element("quant")));
             Assert.Equal(5m, Num(Rows(M, "Quant_Pallet", "pallet", "200012", "produto", "2468").Single().Element("quant")));
         }
@@ -140,7 +140,7 @@ namespace Backend.Tests
             Assert.Equal(new[] { "200004", "1", "1", "2", "0", "002 - GALPAO CROSS" }, answer);
             check[7] = "2.001.003.01-1";
             Assert.Contains("Endereço bloqueado", Host.Fault(L, "Valida_Movimentacao", check));
-            SeparacaoTests.Ok(L, "Continua_mov", "Store", "1015", "SystemUser", "OPERADOR1", "Prod", "24686", "Pallet", "200004", "EndOrigem", "2.001.004.01-1", "Tipo", "O");
+            Host.Run(L, "Continua_mov", "Store", "1015", "SystemUser", "OPERADOR1", "Prod", "24686", "Pallet", "200004", "EndOrigem", "2.001.004.01-1", "Tipo", "O");
 
             string[] move = { "Store", "1015", "SystemUser", "OPERADOR1", "Prod", "24686", "Pallet", "200004", "EndOrigem", "2.001.004.01-1",
                 "EndDestino", "2.009.009.09-9", "Lote", "L2468B", "Validade", "1270331", "QtdeMov", "96" };

@@ -14,9 +14,7 @@ namespace Backend.Tests
     public class RecebimentoTests
     {
         static readonly XNamespace ns = "http://localhost/wsRecebimento/";
-        static string[] Values(XElement array) { return array.Elements().Select(e => e.Value).ToArray(); }
         static XElement Call(string method, params string[] fields) { return Host.Call("wsRecebimento", method, fields); }
-        static void Do(string method, params string[] fields) { LoteTests.Do("wsRecebimento", method, fields); }
         static string Fault(string method, params string[] fields) { return Host.Fault("wsRecebimento", method, fields); }
         static XElement[] Rows(string method, params string[] fields) { return DatabaseTests.Rows(Call(method, fields)); }
 
@@ -52,18 +50,18 @@ namespace Backend.Tests
         public void SetUpAndProductLookups()
         {
             Assert.Equal("PALETE PBR", Rows("DsUnitizacao")[0].Element("UNI_DESCRICAO").Value);
-            Assert.Equal(new[] { "N", "S", "STD" }, Values(Call("Parametros", "SystemUser", "OPERADOR1", "Store", "1015")).Take(3));
+            Assert.Equal(new[] { "N", "S", "STD" }, Host.Values(Call("Parametros", "SystemUser", "OPERADOR1", "Store", "1015")).Take(3));
             Assert.NotEqual("", Call("country", "Store", "1015").Value);
             Assert.Contains(Rows("MotivosAvarias"), r => r.Element("tab_conteudo").Value == "EMBALAGEM AMASSADA");
             Assert.Equal(new[] { "0", "1", "2" }, new[] { "17890000062012", "17890000062029", "0" }.Select(d => Call("ValidaDUN14", "dun14", d).Value));
             Assert.Equal("7890000062015", Rows("RetornaEAN", "dun14", "17890000062012").Single().Element("git_codigo_ean13").Value);
             Assert.Equal("62014", Call("GetProduct", "CodItem", "7890000062015").Value);
-            Assert.Equal(new[] { "S", "62014", "0" }, Values(Call("ValidaProdNCad", "EAN", "7890000062015", "Atividade", "6001")));
+            Assert.Equal(new[] { "S", "62014", "0" }, Host.Values(Call("ValidaProdNCad", "EAN", "7890000062015", "Atividade", "6001")));
             Assert.Contains("Produto nao encontrado na carga", Fault("ValidaProdNCad", "EAN", "7890000099999", "Atividade", "6001"));
 
             // 6201 needs 30 days left at receipt; without a product the given term counts.
-            Do("valida_vida_util", "Validade", "1991231", "Prazo", "10", "codProd", "62014");
-            Do("valida_vida_util", "Validade", "1991231", "Prazo", "10", "codProd", "0");
+            Host.Run("wsRecebimento", "valida_vida_util", "Validade", "1991231", "Prazo", "10", "codProd", "62014");
+            Host.Run("wsRecebimento", "valida_vida_util", "Validade", "1991231", "Prazo", "10", "codProd", "0");
             Assert.Contains("Validade inferior ao limite", Fault("valida_vida_util", "Validade", "1250101", "Prazo", "10", "codProd", "62014"));
             Assert.Contains("Validade inferior ao limite", Fault("valida_vida_util", "Validade", "1250101", "Prazo", "10", "codProd", "0"));
         }
@@ -71,7 +69,7 @@ namespace Backend.Tests
         [Fact]
         public void TruckCaptureAndDamage()
         {
-            Assert.Equal(new[] { "6001", "EC", "OPERADOR1" }, Values(Call("ValidaVeiculo", "SystemUser", "OPERADOR1", "Store", "1015", "Doca", "3", "Placa", "RCP6001", "CodAtiv", "0")));
+            Assert.Equal(new[] { "6001", "EC", "OPERADOR1" }, Host.Values(Call("ValidaVeiculo", "SystemUser", "OPERADOR1", "Store", "1015", "Doca", "3", "Placa", "RCP6001", "CodAtiv", "0")));
             Assert.Contains("Veiculo sem recebimento pendente", Fault("ValidaVeiculo", "SystemUser", "OPERADOR1", "Store", "1015", "Doca", "3", "Placa", "NADA", "CodAtiv", "0"));
             Assert.Contains(Rows("ListaConf", "Store", "1015", "SystemUser", "OPERADOR1", "finalizacao", "false"), r => r.Element("rcp_pla_veic").Value == "RCP6001");
 
@@ -81,22 +79,22 @@ namespace Backend.Tests
             Assert.Contains("Item não cadastrado", Fault("ValidaEAN", "EAN", "7890000099999", "CodRec", "6001", "Store", "1015", "SystemUser", "OPERADOR1", "Doca", "3", "Placa", "RCP6001"));
             Assert.Contains("Item não pertence à carga", Fault("ValidaEAN", "EAN", "7890000012348", "CodRec", "6001", "Store", "1015", "SystemUser", "OPERADOR1", "Doca", "3", "Placa", "RCP6001"));
 
-            Do("Grava_Recebimento", Grava("RCP6001", "3", "6001", "62014", "1", "1")); // 1 pallet of 2 x 2 boxes + 1 box of 12 = 60
+            Host.Run("wsRecebimento", "Grava_Recebimento", Grava("RCP6001", "3", "6001", "62014", "1", "1")); // 1 pallet of 2 x 2 boxes + 1 box of 12 = 60
             Assert.Contains("Quantidade maior que a pedida", Fault("Grava_Recebimento", Grava("RCP6001", "3", "6001", "62014", "6")));
             XElement pallet = Rows("ListarPallets", "SystemUser", "OPERADOR1", "Store", "1015", "CodAtiv", "6001", "CodItem", "62014").Single();
             Assert.Equal(new[] { "900001", "60.000" }, new[] { pallet.Element("ltv_palete").Value, pallet.Element("ltv_qtd_rec").Value });
             Assert.Equal("QUEIJO MUSSARELA KG", Rows("ListaItensNaoColetados", "CodAtiv", "6001").Single().Element("GIT_DESCRICAO").Value);
 
             string[] item = { "SystemUser", "OPERADOR1", "Store", "1015", "Doca", "3", "Placa", "RCP6001", "CodItem", "62014", "CodAtiv", "6001" };
-            Do("ValidaItemAvaria", item);
+            Host.Run("wsRecebimento", "ValidaItemAvaria", item);
             item[9] = "12343";
             Assert.Contains("Item nao pertence a carga", Fault("ValidaItemAvaria", item));
             string[] avaria = { "SystemUser", "OPERADOR1", "Store", "1015", "Doca", "3", "Placa", "RCP6001", "CodItem", "62014", "Qtde", "50",
                 "Motivo", "801", "Validade", "1271231", "Lote", "L1", "Atividade", "6001" };
-            Do("Grava_Avaria", avaria);
+            Host.Run("wsRecebimento", "Grava_Avaria", avaria);
             Assert.Contains("Quantidade avariada maior que a recebida", Fault("Grava_Avaria", avaria)); // 100 > 60
 
-            Do("GravaErro", "pFilial", "1015", "pPlaca", "RCP6001", "pAtividade", "6001", "pItem", "62014");
+            Host.Run("wsRecebimento", "GravaErro", "pFilial", "1015", "pPlaca", "RCP6001", "pAtividade", "6001", "pItem", "62014");
             Assert.Contains("Item nao pertence a carga", Fault("GravaErro", "pFilial", "1015", "pPlaca", "RCP6001", "pAtividade", "6001", "pItem", "12343"));
             XElement linha = Rows("Busca_Item_Divergente", "SystemUser", "OPERADOR1", "Store", "1015", "Atividade", "6001", "CodItem", "62014", "Placa", "RCP6001", "Doca", "3").Single();
             Assert.Equal(new[] { "CO", "60.000", "9" }, new[] { "RIT_STA_RECEPCAO", "RIT_QTD_REC1", "RIT_TIPO" }.Select(c => linha.Element(c).Value));
@@ -107,13 +105,13 @@ namespace Backend.Tests
         {
             string[] truck = { "SystemUser", "OPERADOR1", "Store", "1015", "Doca", "4", "Placa", "RCP6002", "CodAtiv", "6002" };
             Call("ValidaVeiculo", truck);
-            Do("Grava_Recebimento", Grava("RCP6002", "4", "6002", "62014", "1"));  // 12 of 24
-            Do("Grava_Recebimento", Grava("RCP6002", "4", "6002", "62022", "10")); // 10 kg of 10
+            Host.Run("wsRecebimento", "Grava_Recebimento", Grava("RCP6002", "4", "6002", "62014", "1"));  // 12 of 24
+            Host.Run("wsRecebimento", "Grava_Recebimento", Grava("RCP6002", "4", "6002", "62022", "10")); // 10 kg of 10
             Assert.Contains("não foi possível endereçar a carga", Fault("EnderecarCarga", "Store", "1015", "SystemUser", "OPERADOR1", "Placa", "RCP6002", "Doca", "4", "CodAtiv", "6002"));
 
             Assert.Equal("62014", Rows("Fin_Recebimento", truck).Single().Element("RIT_COD_PROD").Value);
             Assert.Contains(Rows("ListaConf", "Store", "1015", "SystemUser", "OPERADOR1", "finalizacao", "true"), r => r.Element("rcp_cod_ativ").Value == "6002");
-            Do("Cancela_Finalizacao", truck);
+            Host.Run("wsRecebimento", "Cancela_Finalizacao", truck);
             Assert.Contains("Recebimento nao esta finalizado", Fault("Cancela_Finalizacao", truck));
             Assert.Equal("62014", Rows("Fin_Recebimento", truck).Single().Element("RIT_COD_PROD").Value);
 
@@ -121,11 +119,11 @@ namespace Backend.Tests
             Assert.Equal(HttpStatusCode.OK, Soap("CriticaItens", Table("RIT_COD_ATIV", 6002m, "RIT_COD_PROD", 62014m),
                 "itens", "SystemUser", "OPERADOR1", "Store", "1015", "Placa", "RCP6002", "Doca", "4").StatusCode);
             Assert.Equal("6201", Rows("VerificaContagens", "SystemUser", "OPERADOR1", "Store", "1015", "CodAtiv", "6002").Single().Element("RIT_COD_PROD").Value);
-            Do("Grava_Recebimento", Grava("RCP6002", "4", "6002", "62014", "1"));
+            Host.Run("wsRecebimento", "Grava_Recebimento", Grava("RCP6002", "4", "6002", "62014", "1"));
             string[] item = { "SystemUser", "OPERADOR1", "Store", "1015", "Atividade", "6002", "CodItem", "62014", "Placa", "RCP6002", "Doca", "4" };
             Assert.Contains("Recontagem diverge do pedido", Fault("Busca_Item_Divergente", item));
             string[] libera = { "SystemUser", "OPERADOR1", "Store", "1015", "Placa", "RCP6002", "Doca", "4", "CodAtiv", "6002", "CodItem", "62014" };
-            Do("LiberarItem", libera);
+            Host.Run("wsRecebimento", "LiberarItem", libera);
             Assert.Contains("Item sem divergencia na carga", Fault("LiberarItem", libera));
 
             XElement[] enderecos = Rows("EnderecarCarga", "Store", "1015", "SystemUser", "OPERADOR1", "Placa", "RCP6002", "Doca", "4", "CodAtiv", "6002");

@@ -12,13 +12,6 @@ namespace Backend.Tests
 
         static decimal Num(XElement e) { return decimal.Parse(e.Value, CultureInfo.InvariantCulture); }
 
-        // a method that answers nothing
-        public static void Ok(string service, string method, params string[] fields)
-        {
-            System.Net.Http.HttpResponseMessage response = Host.Post(service, method, fields);
-            Assert.True(response.StatusCode == System.Net.HttpStatusCode.OK, response.Content.ReadAsStringAsync().Result);
-        }
-
         static XElement[] Pallet(string pallet, string item)
         {
             return DatabaseTests.Rows(Host.Call("wsMovimentacao", "Quant_Pallet", "pallet", pallet, "produto", item));
@@ -49,7 +42,7 @@ namespace Backend.Tests
             Assert.Equal("5", Host.Call(S, "Seleciona_DocaDestino", "Store", "1015", "CodAtiv", ativ).Value);
 
             string pallet = Host.Call(S, "Novo_Pallet").Value;
-            Ok(S, "Abre_Novo_Pallet", "Store", "1015", "SystemUser", "OPERADOR1", "Pallet", pallet, "Atividade", ativ, "destino", "7005");
+            Host.Run(S, "Abre_Novo_Pallet", "Store", "1015", "SystemUser", "OPERADOR1", "Pallet", pallet, "Atividade", ativ, "destino", "7005");
             XElement[] lines = DatabaseTests.Rows(Host.Call(S, "SelectMovimentos", "SystemUser", "OPERADOR1", "Store", "1015", "Atividade_Escolhida", ativ));
             Assert.Equal(new[] { "13579", "24686" }, lines.Select(l => l.Element("CODPRO").Value).OrderBy(c => c));
             Assert.All(lines, l => Assert.Equal(pallet, l.Element("MIT_PALLET_EAN").Value));
@@ -58,11 +51,11 @@ namespace Backend.Tests
                 "DocaOrigem", "0", "Destino", "", "DocaDestino", "5", "QtdeEmb", "2", "QtdeUnid", "0", "produto", "24686", "Lote", "L2468A", "Validade", "0" };
             Assert.Contains("Endereço de origem incorreto", Host.Fault(S, "GravaMov", pick));
             pick[9] = "2.001.001.01-1";
-            Ok(S, "GravaMov", pick);
+            Host.Run(S, "GravaMov", pick);
             Assert.Contains("itens pendentes", Host.Fault(S, "Fecha_Coleta", "Store", "1015", "CodMov", ativ));
             pick[9] = "2.001.001.02-1"; pick[17] = "1"; pick[19] = "5"; pick[21] = "13579"; pick[23] = "";
-            Ok(S, "GravaMov", pick);
-            Ok(S, "Fecha_Coleta", "Store", "1015", "CodMov", ativ);
+            Host.Run(S, "GravaMov", pick);
+            Host.Run(S, "Fecha_Coleta", "Store", "1015", "CodMov", ativ);
 
             XElement oil = Pallet(pallet, "2468").Single();
             Assert.Equal(24m, Num(oil.Element("quant")));
@@ -106,7 +99,7 @@ namespace Backend.Tests
             XElement lot = DatabaseTests.Rows(Host.Call(S, "ConsultaLotes", "Store", "1015", "CodItem", "24686", "Endereco", "2.001.005.01-1")).Single();
             Assert.Equal("L2468A", lot.Element("ELT_LOTE").Value);
             Assert.Equal(24m, Num(lot.Element("ELT_QUANTIDADE")));
-            Ok(S, "valida_lote", "Store", "1015", "fabricante", "0", "produto", "24686", "lote", "L2468B");
+            Host.Run(S, "valida_lote", "Store", "1015", "fabricante", "0", "produto", "24686", "lote", "L2468B");
             Assert.Contains("Lote XX inválido", Host.Fault(S, "valida_lote", "Store", "1015", "fabricante", "0", "produto", "24686", "lote", "XX"));
         }
     }

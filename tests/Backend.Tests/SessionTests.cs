@@ -9,21 +9,9 @@ namespace Backend.Tests
     // Tests that open sessions use users of their own, so that they don't see each other's rows.
     public class SessionTests
     {
-        private static string[] Values(XElement answer)
-        {
-            return answer.Elements().Select(e => e.Value).ToArray();
-        }
-
-        // A method that answers nothing (void).
-        private static void Run(string method, params string[] fields)
-        {
-            System.Net.Http.HttpResponseMessage response = Host.Post("wsQuaraRel", method, fields);
-            Assert.True(response.IsSuccessStatusCode, method + ": " + response.Content.ReadAsStringAsync().Result);
-        }
-
         private static void Grava_Equipamentos(string store, string user, string equip1, string equip2)
         {
-            Run("Grava_Equipamentos", "Store", store, "SystemUser", user, "Motivo", "1", "Equip1", equip1, "Equip2", equip2,
+            Host.Run("wsQuaraRel", "Grava_Equipamentos", "Store", store, "SystemUser", user, "Motivo", "1", "Equip1", equip1, "Equip2", equip2,
                 "Equip3", "0", "Equip4", "0", "Equip5", "0", "Equip6", "0", "Equip7", "0", "Equip8", "0", "Equip9", "0", "Equip10", "0");
         }
 
@@ -44,9 +32,9 @@ namespace Backend.Tests
             Assert.Equal("0", Host.Call("wsQuaraRel", "Rec_CodEquipamento", "Store", "1015", "Equip", "NADA").Value);
 
             // ValidaEqpto checks the equipment only where active tasking is on.
-            Run("ValidaEqpto", "Store", "1015", "Eqto", "COLETOR01");
+            Host.Run("wsQuaraRel", "ValidaEqpto", "Store", "1015", "Eqto", "COLETOR01");
             Assert.Contains("NADA não cadastrado", Host.Fault("wsQuaraRel", "ValidaEqpto", "Store", "1015", "Eqto", "NADA"));
-            Run("ValidaEqpto", "Store", "3018", "Eqto", "NADA");
+            Host.Run("wsQuaraRel", "ValidaEqpto", "Store", "3018", "Eqto", "NADA");
         }
 
         [Fact]
@@ -64,12 +52,12 @@ namespace Backend.Tests
             // active tasking on the control map opened by the ping too.
             Grava_Equipamentos("1015", "SESSAO2", "1", "0");
             Host.Call("wsQuaraRel", "Convocacao_Ativa", "Store", "1015", "SystemUser", "SESSAO2", "Equip", "COLETOR01", "Modulo", "5");
-            Run("Logoff", "servidor", "127.0.0.1", "sessao", "1", "Store", "1015", "User", "SESSAO2", "Equip", "COLETOR01");
+            Host.Run("wsQuaraRel", "Logoff", "servidor", "127.0.0.1", "sessao", "1", "Store", "1015", "User", "SESSAO2", "Equip", "COLETOR01");
             Assert.False(Logoff_Inesperado("1015", "SESSAO2"));
 
             // At a store ('L') with active tasking off, the logoff leaves the equipment in use.
             Grava_Equipamentos("3018", "SESSAO2", "1", "0");
-            Run("Logoff", "servidor", "127.0.0.1", "sessao", "1", "Store", "3018", "User", "SESSAO2", "Equip", "COLETOR01");
+            Host.Run("wsQuaraRel", "Logoff", "servidor", "127.0.0.1", "sessao", "1", "Store", "3018", "User", "SESSAO2", "Equip", "COLETOR01");
             Assert.True(Logoff_Inesperado("3018", "SESSAO2"));
         }
 
@@ -85,16 +73,16 @@ namespace Backend.Tests
         public void ActiveTaskingHandsOutTheNextTaskUntilAnswered()
         {
             string[] ping = { "Store", "1015", "SystemUser", "OPERADOR1", "Equip", "COLETOR01", "Modulo", "5" };
-            Assert.Equal(new[] { "502", "5", "MOVIMENTAR PALETE 100001" }, Values(Host.Call("wsQuaraRel", "Convocacao_Ativa", ping)));
+            Assert.Equal(new[] { "502", "5", "MOVIMENTAR PALETE 100001" }, Host.Values(Host.Call("wsQuaraRel", "Convocacao_Ativa", ping)));
             // Task 502 is OPERADOR1's alone; another user gets the task for anyone.
-            Assert.Equal("501", Values(Host.Call("wsQuaraRel", "Convocacao_Ativa",
+            Assert.Equal("501", Host.Values(Host.Call("wsQuaraRel", "Convocacao_Ativa",
                 "Store", "1015", "SystemUser", "SESSAO3", "Equip", "COLETOR02", "Modulo", "5"))[0]);
 
             // A refused task doesn't come back to who refused it; an accepted one goes to no one else.
-            Run("Aceita_Tarefa_Convocada", "TarefaAceita", "N", "Store", "1015", "SystemUser", "OPERADOR1", "Equip", "COLETOR01", "Tarefa", "502");
-            Assert.Equal("501", Values(Host.Call("wsQuaraRel", "Convocacao_Ativa", ping))[0]);
-            Run("Aceita_Tarefa_Convocada", "TarefaAceita", "S", "Store", "1015", "SystemUser", "OPERADOR1", "Equip", "COLETOR01", "Tarefa", "501");
-            Assert.Equal("0", Values(Host.Call("wsQuaraRel", "Convocacao_Ativa", ping))[0]);
+            Host.Run("wsQuaraRel", "Aceita_Tarefa_Convocada", "TarefaAceita", "N", "Store", "1015", "SystemUser", "OPERADOR1", "Equip", "COLETOR01", "Tarefa", "502");
+            Assert.Equal("501", Host.Values(Host.Call("wsQuaraRel", "Convocacao_Ativa", ping))[0]);
+            Host.Run("wsQuaraRel", "Aceita_Tarefa_Convocada", "TarefaAceita", "S", "Store", "1015", "SystemUser", "OPERADOR1", "Equip", "COLETOR01", "Tarefa", "501");
+            Assert.Equal("0", Host.Values(Host.Call("wsQuaraRel", "Convocacao_Ativa", ping))[0]);
         }
 
         [Fact]
@@ -140,7 +128,7 @@ namespace Backend.Tests
         [Fact]
         public void DatabaseObjectsAreChecked()
         {
-            Run("VerificarObjetos", "strObjetos", "AG5CEQPT;dac, USER_OBJECTS");
+            Host.Run("wsQuaraRel", "VerificarObjetos", "strObjetos", "AG5CEQPT;dac, USER_OBJECTS");
             string fault = Host.Fault("wsQuaraRel", "VerificarObjetos", "strObjetos", "AG5CEQPT;NAOEXISTE");
             Assert.Contains("Objetos não encontrados no banco de dados: NAOEXISTE", fault);
         }
