@@ -856,3 +856,38 @@ CREATE TRIGGER AA3CCEAN_SEM_ALT BEFORE INSERT ON AA3CCEAN FOR EACH ROW SET NEW.E
 -- issue 15: the quantity of a production order counted on the RF (PC_SOLRITRA_RF_ORDE.PROC_LANCAR_PRODUCAO adds to it and
 -- answers the total, PROC_ZERA_CONTAGEM resets it; ORPRO_RFCOLPROD says whether it was counted)
 ALTER TABLE AA2ORPRO ADD ORPRO_QTDE_RFCOLPROD NUMBER(15,3);
+
+-- issue 13: what PC_SOLRITRA_RF_DEVCLI and PROC_GRAVA_TROCA are given and the inventory has no column for: the contact
+-- of a retail customer registered at the store, the PDV of a return's receipt, the lot of an exchange
+ALTER TABLE AA1CCVAR ADD CLV_CEP NUMBER(15), ADD CLV_DDD NUMBER(15), ADD CLV_TELEFONE NUMBER(15), ADD CLV_DATA_CAD NUMBER(15);
+ALTER TABLE DEV_CLI_CP ADD CAIXA NUMBER(15);
+ALTER TABLE AG3TTRDV ADD NR_LOTE VARCHAR2(20);
+
+-- issue 14: the purchase transactions a user may do (DAL/Suggest.ParametrosCompras reads TRAN_TRANSACAO_1..14 of
+-- program PGCMSITM from SELECT *: 'S' = allowed)
+ALTER TABLE AA1ATRAN ADD (TRAN_TRANSACAO_1 VARCHAR2(1), TRAN_TRANSACAO_2 VARCHAR2(1), TRAN_TRANSACAO_3 VARCHAR2(1),
+  TRAN_TRANSACAO_4 VARCHAR2(1), TRAN_TRANSACAO_5 VARCHAR2(1), TRAN_TRANSACAO_6 VARCHAR2(1), TRAN_TRANSACAO_7 VARCHAR2(1),
+  TRAN_TRANSACAO_8 VARCHAR2(1), TRAN_TRANSACAO_9 VARCHAR2(1), TRAN_TRANSACAO_10 VARCHAR2(1), TRAN_TRANSACAO_11 VARCHAR2(1),
+  TRAN_TRANSACAO_12 VARCHAR2(1), TRAN_TRANSACAO_13 VARCHAR2(1), TRAN_TRANSACAO_14 VARCHAR2(1));
+-- issue 14: tables of two stand-alone procedures that no SQL of the code reads (not in the inventory):
+-- campaign prices of an item at a store (item and store without digit, dates CyyMMdd) read by PROC_CALCSTPR_CAMP,
+-- and the words sent for translation, written by GRAVA_PALAVRA_TRAD (TRA_TRADUCAO empty until translated)
+CREATE TABLE AG2CAMPI (
+  CAMP_NUMERO NUMBER(15),
+  CAMP_FILIAL NUMBER(15),
+  CAMP_COD_ITEM NUMBER(15),
+  CAMP_DAT_INI NUMBER(7),
+  CAMP_DAT_FIM NUMBER(7),
+  CAMP_PRECO NUMBER(15,2),
+  CAMP_PERC NUMBER(15,3)
+);
+CREATE TABLE AG5TRADU (
+  TRA_PALAVRA VARCHAR2(100),
+  TRA_TRADUCAO VARCHAR2(100),
+  TRA_DATA DATE
+);
+
+-- issue 12: what PC_SOLRITRA_REAB_GONDOLA keeps that the inventory has no column for: the units a restocker picked of
+-- an item of the list, the type of the last replenishment order, the units brought back from the sales floor and by whom
+ALTER TABLE AG1REABP ADD REAP_QTD_COLETADA NUMBER(15,3);
+ALTER TABLE AG1REABR ADD (REAR_TIPO NUMBER(15), REAR_QTD_RETORNO NUMBER(15,3), REAR_OPER_RETORNO VARCHAR2(10));

@@ -198,7 +198,7 @@ DataSet myDataSet = new DataSet();
 try
 { 
 myStringBuilder.Append("SELECT CD_PROD AS CODIGO, EAN_COD_EAN AS EAN13, ");
-myStringBuilder.Append("CD_MTVO_DEV AS MOTIVO, QTDE_DEV AS QTDE, ");
+myStringBuilder.Append("CD_MTVO_DEV AS MOTIVO, D.QTDE_DEV AS QTDE, ");
 myStringBuilder.Append("VLR_PRC_UNIT AS PRECO, OBSERV AS OBS ");
 myStringBuilder.Append("FROM DEV_CLI_PROD D, AA3CCEAN C, DEV_CLI_CP DC ");
 myStringBuilder.Append("WHERE D.NR_SEQ_DEV = "+pCodigoDevolucao.ToString()+" ");
@@ -555,7 +555,7 @@ string mySQL="";
 
 // The outer join to dev_cli_cp keeps products whose return header is missing. In that case the
 // header values fall back to a blank observation and zero totals.
-mySQL = " SELECT distinct d.cd_prod || i.git_digito as cd_prod, d.qtde_dev , d.vlr_prc_unit , d.cd_mtvo_dev, trim(i.git_descricao) as git_descricao, d.figura_fiscal, p.tab_conteudo as motivo, vlr_prc_unit_conc, nvl(c.observ,' ') as observ, nvl(c.vlr_ttl_dev,0) as QtdeItens, nvl(c.qtde_dev,0) as ValorTotal ";
+mySQL = " SELECT distinct d.cd_prod || i.git_digito as cd_prod, d.qtde_dev , d.vlr_prc_unit , d.cd_mtvo_dev, trim(i.git_descricao) as git_descricao, d.figura_fiscal, p.tab_conteudo as motivo, vlr_prc_unit_conc, nvl(c.observ,' ') as observ, nvl(c.qtde_dev,0) as QtdeItens, nvl(c.vlr_ttl_dev,0) as ValorTotal ";
 mySQL += " FROM dev_cli_prod d, aa3citem i, Aa2ctabe p, dev_cli_cp c ";
 mySQL += " WHERE d.nr_seq_dev = "+CodMov.ToString();
 mySQL += " AND   i.git_cod_item  = d.cd_prod ";
