@@ -891,3 +891,15 @@ CREATE TABLE AG5TRADU (
 -- an item of the list, the type of the last replenishment order, the units brought back from the sales floor and by whom
 ALTER TABLE AG1REABP ADD REAP_QTD_COLETADA NUMBER(15,3);
 ALTER TABLE AG1REABR ADD (REAR_TIPO NUMBER(15), REAR_QTD_RETORNO NUMBER(15,3), REAR_OPER_RETORNO VARCHAR2(10));
+
+-- issue 16: labels requested from the RF terminals (PROC_GERA_ETIQUETA_RF, wsProduto.Impressao), for the store's label
+-- program to print: store and item with digit, EAN, description, price in force, date, ETQ_STATUS 'P' pending
+CREATE TABLE AG5ETQRF (
+  ETQ_FILIAL NUMBER(5),
+  ETQ_COD_ITEM NUMBER(15),
+  ETQ_EAN NUMBER(15),
+  ETQ_DESCRICAO VARCHAR2(50),
+  ETQ_PRECO NUMBER(15,2),
+  ETQ_DATA DATE,
+  ETQ_STATUS VARCHAR2(1)
+);

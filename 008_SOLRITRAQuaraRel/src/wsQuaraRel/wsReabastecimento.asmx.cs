@@ -50,7 +50,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel {
         [WebMethod(Description = "Consulta o detalhe do Produto.")]
         public DataSet Det_Produto(decimal Store, decimal Prod) {
             Product o = new Product();
-            return o.detProdutos(Store, Prod);
+            return o.detProdutos(Prod, Store);
         }
 
         /// <summary>
