@@ -587,9 +587,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                         StrSQl = StrSQl + " SELECT distinct(decode(aspro_cod_associado,0,ASPRO_COD_COMPONENTE,aspro_cod_associado))  as prod ";
                         StrSQl = StrSQl + " FROM aa2aspro ";
                         StrSQl = StrSQl + " WHERE aspro_documento = " + ds.Tables[0].Rows[i]["Romaneio"].ToString();
-                        // This filter excludes entregue = 'N', while the outer query requires
-                        // entregue <> 'S'.
-                        StrSQl = StrSQl + " and    aspro_entregue  <> 'N' ";
+                        // Only the products not yet delivered are counted, as the outer query lists them.
+                        StrSQl = StrSQl + " and    aspro_entregue  <> 'S' ";
                         StrSQl = StrSQl + " and    aspro_coleta\t= 'S' ";
                         StrSQl = StrSQl + " and    (aspro_cod_componente IN (";
                         StrSQl = StrSQl + "      SELECT TRUNC(cole_produto/10) FROM AG1COLEX ";
