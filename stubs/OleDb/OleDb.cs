@@ -132,6 +132,7 @@ namespace System.Data.OleDb
         public OleDbParameter Add(string parameterName, OleDbType oleDbType) { return Add(new OleDbParameter(parameterName, oleDbType)); }
         public OleDbParameter AddWithValue(string parameterName, object value) { return Add(new OleDbParameter(parameterName, OleDbType.VarChar) { OleType = null, Value = value }); }
         public void AddRange(OleDbParameter[] values) { Items.AddRange(values); }
+        public void Clear() { Items.Clear(); }
     }
 
     public sealed class OleDbCommand : IDisposable

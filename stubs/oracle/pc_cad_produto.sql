@@ -1,7 +1,8 @@
 -- PC_CAD_PRODUTO: product master data. F_ME_PRINCIPAL for receiving (DAL/Recebimento.cs ValidaEAN); the PROC_TRANS_*
 -- procedures of the packaging jobs (DAL/embalagem.cs, wsEmbalagem) update the item's packaging columns of AA3CITEM
--- (and AA1DITEM), each taking the parameter list its own call site adds (db-inventory [PROCEDURES], without the
--- parameters carried over from an earlier call on the same command). The item code is taken with or without digit.
+-- (and AA1DITEM), each taking the parameter list its own call site adds (db-inventory [PROCEDURES]; DAL/embalagem.cs
+-- clears those of the earlier call on the same command). The item code is taken with or without digit.
+-- The stacking limit goes to AA1DITEM too, where DAL/embalagem.valida_ean reads it.
 DELIMITER //
 CREATE OR REPLACE PACKAGE PC_CAD_PRODUTO AS
   FUNCTION F_ME_PRINCIPAL(p_item NUMBER) RETURN NUMBER;
@@ -99,7 +100,8 @@ CREATE OR REPLACE PACKAGE BODY PC_CAD_PRODUTO AS
     UPDATE AA3CITEM SET GIT_TIPO_PALLET = pGIT_TIPO_PALLET, GIT_BASE_PALLET = pGIT_BASE_PALLET,
       GIT_ALTURA_PALLET = pGIT_ALTURA_PALLET, GIT_EMPIL_MAX = PGIT_EMPIL_MAX, GIT_TIPO_END = pGIT_TIPO_END
      WHERE GIT_COD_ITEM = v_item;
-    UPDATE AA1DITEM SET DET_NORMATIZACAO = pDET_NORMATIZACAO, DET_ITEM_MONTAVEL = pDET_ITEM_MONTAVEL
+    UPDATE AA1DITEM SET DET_NORMATIZACAO = pDET_NORMATIZACAO, DET_ITEM_MONTAVEL = pDET_ITEM_MONTAVEL,
+      DET_EMPIL_MAX = PGIT_EMPIL_MAX
      WHERE DET_COD_ITEM = v_item;
   END;
 END;

@@ -974,7 +974,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 MyCommand.Parameters.Add("pSEGMENTACAO", OleDbType.VarChar);			
 			
 				//Data de hoje
-				decimal pData = Convert.ToDecimal((DateTime.Now.Day.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.ToString("yy")));            				
+				decimal pData = Convert.ToDecimal(DateTime.Now.ToString("ddMMyy"));            				
 
 				MyCommand.Parameters["CDITEM"].Value	 = pCodigoItem;
 				MyCommand.Parameters["DATESIS"].Value   = pData;

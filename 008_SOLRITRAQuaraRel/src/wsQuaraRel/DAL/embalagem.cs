@@ -212,6 +212,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				cmd.CommandText = "PC_CAD_PRODUTO.PROC_TRANS_03_DUN14";
 				cmd.ExecuteNonQuery();
 				cmd.Dispose();    
+				cmd.Parameters.Clear();
 
 				// TIPO E QUANTIDADE DE EMBALAGEM
 				cmd.Connection = conn;
@@ -243,6 +244,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
     
 				cmd.ExecuteNonQuery();
 				cmd.Dispose();  
+				cmd.Parameters.Clear();
 
 				// DIMENSOES DE EMBALAGEM DO FORNECEDOR
 				cmd.Connection = conn;
@@ -328,6 +330,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				cmd.CommandText = "PC_CAD_PRODUTO.PROC_TRANS_03_DUN14";
 				cmd.ExecuteNonQuery();
 				cmd.Dispose();    
+				cmd.Parameters.Clear();
 
 				// TIPO E QUANTIDADE DE EMBALAGEM
 				cmd.Connection = conn;
@@ -358,6 +361,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
     
 				cmd.ExecuteNonQuery();
 				cmd.Dispose();  
+				cmd.Parameters.Clear();
 
 				// DIMENSOES DE EMBALAGEM DA TRANSF
 				cmd.Connection = conn;
@@ -454,6 +458,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
     
 				cmd.ExecuteNonQuery();
 				cmd.Dispose();  
+				cmd.Parameters.Clear();
 
 				// DIMENSOES DE EMBALAGEM DA VENDA
 				cmd.Connection = conn;
