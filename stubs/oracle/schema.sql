@@ -869,18 +869,8 @@ ALTER TABLE AA1ATRAN ADD (TRAN_TRANSACAO_1 VARCHAR2(1), TRAN_TRANSACAO_2 VARCHAR
   TRAN_TRANSACAO_4 VARCHAR2(1), TRAN_TRANSACAO_5 VARCHAR2(1), TRAN_TRANSACAO_6 VARCHAR2(1), TRAN_TRANSACAO_7 VARCHAR2(1),
   TRAN_TRANSACAO_8 VARCHAR2(1), TRAN_TRANSACAO_9 VARCHAR2(1), TRAN_TRANSACAO_10 VARCHAR2(1), TRAN_TRANSACAO_11 VARCHAR2(1),
   TRAN_TRANSACAO_12 VARCHAR2(1), TRAN_TRANSACAO_13 VARCHAR2(1), TRAN_TRANSACAO_14 VARCHAR2(1));
--- issue 14: tables of two stand-alone procedures that no SQL of the code reads (not in the inventory):
--- campaign prices of an item at a store (item and store without digit, dates CyyMMdd) read by PROC_CALCSTPR_CAMP,
--- and the words sent for translation, written by GRAVA_PALAVRA_TRAD (TRA_TRADUCAO empty until translated)
-CREATE TABLE AG2CAMPI (
-  CAMP_NUMERO NUMBER(15),
-  CAMP_FILIAL NUMBER(15),
-  CAMP_COD_ITEM NUMBER(15),
-  CAMP_DAT_INI NUMBER(7),
-  CAMP_DAT_FIM NUMBER(7),
-  CAMP_PRECO NUMBER(15,2),
-  CAMP_PERC NUMBER(15,3)
-);
+-- issue 14: the words sent for translation, written by GRAVA_PALAVRA_TRAD (TRA_TRADUCAO empty until translated);
+-- no SQL of the code reads them (not in the inventory)
 CREATE TABLE AG5TRADU (
   TRA_PALAVRA VARCHAR2(100),
   TRA_TRADUCAO VARCHAR2(100),
