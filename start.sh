@@ -21,6 +21,27 @@ if [ "$1" = stop ]; then stop; exit 0; fi
 [ -f "$web/bin/SOLRITRA.QuaraRel.dll" ] || { echo "build first: dotnet build" >&2; exit 1; }
 [ -x "$top/stubs/oracle/start.sh" ] && "$top/stubs/oracle/start.sh"
 
+# The printers' stand-in: Debian's CUPS. One scheduler serves every stack of the machine (its socket is
+# shared across network namespaces), so it is started only when not running and never stopped here.
+# Queues named as the seed's printers (AG5CEQPT), made when missing: LASER01, a cups-pdf queue (its PDFs
+# land in ~/PDF of the user who prints), and ZEBRA01, for raw ZPL, which writes each job over the file
+# /var/spool/zebra/ZEBRA01 (file devices need FileDevice Yes in cups-files.conf; stubs/cups/zpl.ppd).
+(
+    flock 9
+    running() { lpstat -r 2>/dev/null | grep -q 'scheduler is running'; }
+    conf=/etc/cups/cups-files.conf
+    if ! grep -q '^FileDevice Yes' "$conf"; then
+        echo 'FileDevice Yes' >> "$conf"
+        running && kill -HUP "$(cat /run/cups/cupsd.pid)" && sleep 3
+    fi
+    for i in $(seq 1 30); do running && break; [ "$i" = 1 ] && cupsd; sleep 1; done
+    mkdir -p /var/spool/zebra
+    lpstat -v LASER01 >/dev/null 2>&1 ||
+        lpadmin -p LASER01 -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
+    lpstat -v ZEBRA01 >/dev/null 2>&1 ||
+        lpadmin -p ZEBRA01 -E -v file:///var/spool/zebra/ZEBRA01 -P "$top/stubs/cups/zpl.ppd"
+) 9>/tmp/cups-start.lock
+
 if ! [ -f "$run/fastcgi.pid" ] || ! kill -0 "$(cat "$run/fastcgi.pid")" 2>/dev/null; then
     cd "$web"
     MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:$fcgi \

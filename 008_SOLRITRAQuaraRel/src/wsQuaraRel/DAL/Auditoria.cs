@@ -970,9 +970,9 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
 
                 #region diretorio
-                string lmaintainPath = ConfigurationSettings.AppSettings["ArquivoEtiqueta"];
-                // This appends a trailing backslash only when the configured folder lacks one, so
-                // the file names below can be concatenated directly.
+                string lmaintainPath = System.IO.Path.GetDirectoryName(ConfigurationSettings.AppSettings["ArquivoEtiqueta"]);
+                // The files go to the folder of the label file. This appends a trailing backslash
+                // only when the folder lacks one, so the file names below can be concatenated directly.
                 while (lmaintainPath.Substring(lmaintainPath.Length - 1, 1) != "\\")
                 {
                     if (lmaintainPath.Substring(lmaintainPath.Length - 1, 1) != "\\")

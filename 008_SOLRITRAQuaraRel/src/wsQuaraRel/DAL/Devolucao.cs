@@ -157,6 +157,8 @@ catch
 VdlETQDEV = "";
 }	
 
+// The default is read only when the store has no label of its own.
+if (VdlETQDEV == "")
 try
 {
 VdlETQDEV = common.GetParameter(3,"ETQDEVPADR");

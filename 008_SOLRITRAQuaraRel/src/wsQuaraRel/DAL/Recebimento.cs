@@ -1478,7 +1478,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.Log(nickMsg);
 
                 DataSet tables = common.ExecuteDataSet(cSql);
-                if (tables.Tables.Count > 0)
+                if (tables.Tables[0].Rows.Count > 0)
                 {
 
                     Hashtable ht = new Hashtable();

@@ -1,0 +1,8 @@
+-- PC_DST_FORMACARGA: the DC's load building, run by the back office; the back end only reads its version
+-- (common.ObterVersaoProcedure selects PC_DST_FORMACARGA.VERSAO at each login, GetLogin).
+DELIMITER //
+CREATE OR REPLACE PACKAGE PC_DST_FORMACARGA AS FUNCTION VERSAO RETURN VARCHAR2; END;
+//
+CREATE OR REPLACE PACKAGE BODY PC_DST_FORMACARGA AS FUNCTION VERSAO RETURN VARCHAR2 AS BEGIN RETURN '1.0'; END; END;
+//
+DELIMITER ;
