@@ -849,10 +849,6 @@ CREATE TABLE AG5LOGAJ (
   LOG_OBSERVACAO VARCHAR2(200),
   LOG_DATA DATE
 );
--- issue 6: a code without alternate EAN keeps EAN_COD_EAN_ALT NULL, not 0: DAL/Product.cs detProdutos looks an
--- unknown code up as 0 (ValidaEAN's "not found") in that column, and 0 there would make every unknown code an item.
-CREATE TRIGGER AA3CCEAN_SEM_ALT BEFORE INSERT ON AA3CCEAN FOR EACH ROW SET NEW.EAN_COD_EAN_ALT = NULLIF(NEW.EAN_COD_EAN_ALT, 0);
-
 -- issue 15: the quantity of a production order counted on the RF (PC_SOLRITRA_RF_ORDE.PROC_LANCAR_PRODUCAO adds to it and
 -- answers the total, PROC_ZERA_CONTAGEM resets it; ORPRO_RFCOLPROD says whether it was counted)
 ALTER TABLE AA2ORPRO ADD ORPRO_QTDE_RFCOLPROD NUMBER(15,3);
