@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Xml.Linq;
-using MySqlConnector;
 using Xunit;
 
 namespace Backend.Tests
@@ -13,16 +12,6 @@ namespace Backend.Tests
     public class AuditoriaTests
     {
         const string Ws = "wsAuditoria";
-
-        // A value read from the stand-in's tables.
-        static string Db(string sql)
-        {
-            using (var con = new MySqlConnection("Server=127.0.0.1;Port=3310;Database=wms;User ID=wms;Password=wms;SslMode=None"))
-            {
-                con.Open();
-                return Convert.ToString(new MySqlCommand(sql, con).ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
-        }
 
         static string[] Audit(string audit, string user = "OPERADOR1")
         {
@@ -65,7 +54,7 @@ namespace Backend.Tests
         public void CaptureRecordsTheCountAndMovesToTheNextAddress()
         {
             Host.Run(Ws, "Grava_Auditoria", Capture("7302", "1", "73016", "29.5"));
-            Assert.Equal("1|7301|29.500|L7301A|OPERADOR1|73|11", Db("SELECT AUDD_STATUS || '|' || AUDD_PRODUTO || '|' || AUDD_QTD_UN || '|' ||"
+            Assert.Equal("1|7301|29.500|L7301A|OPERADOR1|73|11", Host.Db("SELECT AUDD_STATUS || '|' || AUDD_PRODUTO || '|' || AUDD_QTD_UN || '|' ||"
                 + " AUDD_COD_LOTE || '|' || AUDD_USUARIO || '|' || AUDD_RUA_DST || '|' || AUDD_APT_DST FROM AG3AUDID WHERE AUDD_CODIGO = 7302 AND AUDD_SEQUENCIA = 1"));
             Assert.Equal("2", Host.Values(Host.Call(Ws, "ProxEndereco", Audit("7302")))[0]);
 
@@ -79,7 +68,7 @@ namespace Backend.Tests
             Assert.Contains("Existem 1 endereços não auditados", Host.Fault(Ws, "Finaliza_Auditoria", Audit("7303")));
             Host.Run(Ws, "Grava_Auditoria", Capture("7303", "1", "0", "0"));
             Host.Run(Ws, "Finaliza_Auditoria", Audit("7303"));
-            Assert.Equal("7", Db("SELECT AUDC_STATUS FROM AG3AUDIC WHERE AUDC_CODIGO = 7303"));
+            Assert.Equal("7", Host.Db("SELECT AUDC_STATUS FROM AG3AUDIC WHERE AUDC_CODIGO = 7303"));
             Assert.Contains("Número inválido de Auditoria", Host.Fault(Ws, "validaAuditoria", "Store", "1015", "NumAuditoria", "7303"));
         }
 
@@ -137,7 +126,7 @@ namespace Backend.Tests
         public void LocalisationIsStored()
         {
             Assert.Equal("true", Host.Call(Ws, "AtualizaLocalizacao", "pCodigoItem", "7303", "pLocaliacao", "S", "pLoja", "1015").Value);
-            Assert.Equal("S", Db("SELECT AUDPR_LOCALIZADO FROM AG1AUDPR WHERE AUDPR_COD_ITEM = 7303 AND AUDPR_FILIAL = 101"));
+            Assert.Equal("S", Host.Db("SELECT AUDPR_LOCALIZADO FROM AG1AUDPR WHERE AUDPR_COD_ITEM = 7303 AND AUDPR_FILIAL = 101"));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Backend.Tests
 
         static string Item1404(string columns)
         {
-            return ComprasTests.Db("SELECT CONCAT_WS(' ', " + columns + ") FROM AA3CITEM, AA1DITEM WHERE GIT_COD_ITEM = 1404 AND DET_COD_ITEM = 1404");
+            return Host.Db("SELECT CONCAT_WS(' ', " + columns + ") FROM AA3CITEM, AA1DITEM WHERE GIT_COD_ITEM = 1404 AND DET_COD_ITEM = 1404");
         }
 
         [Fact]
@@ -110,7 +110,7 @@ namespace Backend.Tests
                 "qtd_emb_vnd", "1", "peso_for", "6.5", "altura_for", "20", "largura_for", "30", "comprimento_for", "40");
             Assert.Equal("17890000014042 CX 12 FD 24 6.500 20.000 30.000 40.000", Item1404("GIT_EAN_EMB_FOR, GIT_TPO_EMB_FOR, " +
                 "GIT_EMB_FOR, GIT_TPO_EMB_TRANSF, GIT_EMB_TRANSF, GIT_PESO, GIT_ALTURA_EMB, GIT_LARGURA_EMB, GIT_COMPRIMENTO_EMB"));
-            Assert.Equal("D", ComprasTests.Db("SELECT EAN_TIPO_EAN FROM AA3CCEAN WHERE EAN_COD_EAN = 17890000014042 AND EAN_COD_PRO_ALT = 14044"));
+            Assert.Equal("D", Host.Db("SELECT EAN_TIPO_EAN FROM AA3CCEAN WHERE EAN_COD_EAN = 17890000014042 AND EAN_COD_PRO_ALT = 14044"));
         }
 
         [Fact]
@@ -150,7 +150,7 @@ namespace Backend.Tests
         {
             Host.Run("wsTraducao", "Grava_palavra", "palavra", "ENDERECO");
             Host.Run("wsTraducao", "Grava_palavra", "palavra", "ENDERECO");
-            Assert.Equal("1", ComprasTests.Db("SELECT COUNT(*) FROM AG5TRADU WHERE TRA_PALAVRA = 'ENDERECO'"));
+            Assert.Equal("1", Host.Db("SELECT COUNT(*) FROM AG5TRADU WHERE TRA_PALAVRA = 'ENDERECO'"));
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using MySqlConnector;
 using Xunit;
 
 namespace Backend.Tests
@@ -12,16 +11,6 @@ namespace Backend.Tests
     public class ComprasTests
     {
         const string Ws = "wsCompras";
-
-        // A value read from the stand-in's tables.
-        internal static string Db(string sql)
-        {
-            using (var con = new MySqlConnection("Server=127.0.0.1;Port=3310;Database=wms;User ID=wms;Password=wms;SslMode=None"))
-            {
-                con.Open();
-                return Convert.ToString(new MySqlCommand(sql, con).ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
-        }
 
         internal static string[] Fields(XElement row, params string[] columns)
         {
@@ -70,7 +59,7 @@ namespace Backend.Tests
                 "CodItem", "7890000014021", "SystemUser", "OPERADOR1", "Store", "1015" };
             XElement row = DatabaseTests.Rows(Host.Call(Ws, "ListaDetalhesProduto", details)).Single();
             Assert.Equal(new[] { "14028", "0.000", "9.8000" }, Fields(row, "COD_PROD", "QTD", "CUSTO"));
-            Assert.Equal("1", Db("SELECT COUNT(*) FROM AG4SPEDL WHERE MOV_COD_ITEM = 1402 AND MOV_COMPRADOR = 50 AND MOV_COD_FOR = 140"));
+            Assert.Equal("1", Host.Db("SELECT COUNT(*) FROM AG4SPEDL WHERE MOV_COD_ITEM = 1402 AND MOV_COMPRADOR = 50 AND MOV_COD_FOR = 140"));
             details[9] = "999";
             Assert.Contains("Produto inválido: 999", Host.Fault(Ws, "ListaDetalhesProduto", details));
         }

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Xml.Linq;
-using MySqlConnector;
 using Xunit;
 
 namespace Backend.Tests
@@ -14,19 +13,9 @@ namespace Backend.Tests
     {
         const string Ws = "wsDevolucao";
 
-        static string Db(string sql)
-        {
-            using (var con = new MySqlConnection("Server=127.0.0.1;Port=3310;Database=wms;User ID=wms;Password=wms;SslMode=None"))
-            {
-                con.Open();
-                return Convert.ToString(new MySqlCommand(sql, con).ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
-        }
-
         static XElement[] Rows(string method, params string[] fields) { return DatabaseTests.Rows(Host.Call(Ws, method, fields)); }
-        static void Done(string method, params string[] fields) { Assert.Equal(HttpStatusCode.OK, Host.Post(Ws, method, fields).StatusCode); }
         static string[] Dev(string dev, params string[] more) { return new[] { "Store", "1015", "SystemUser", "OPERADOR1", "CodDev", dev }.Concat(more).ToArray(); }
-        static string Totals(string dev) { return Db("SELECT QTDE_DEV || '|' || VLR_TTL_DEV FROM DEV_CLI_CP WHERE CD_LOJ_EMTT = 101 AND NR_SEQ_DEV = " + dev); }
+        static string Totals(string dev) { return Host.Db("SELECT QTDE_DEV || '|' || VLR_TTL_DEV FROM DEV_CLI_CP WHERE CD_LOJ_EMTT = 101 AND NR_SEQ_DEV = " + dev); }
 
         static string[] Item(string op, string dev, string prod, string qtde, string preco)
         {
@@ -42,7 +31,7 @@ namespace Backend.Tests
             Assert.Equal("98765432100", Rows("ConsultaCliente", "Store", "1015", "Nome", "MARIA DEV").Single().Element("clv_cgc_cpf").Value);
             Assert.Contains(Rows("SelecionarMotivos"), r => r.Element("TAB_ACESSO").Value == "0131" && r.Element("TAB_CONTEUDO").Value == "PRODUTO COM DEFEITO");
             Assert.Equal("true", Host.Call(Ws, "Obriga_Cpm_Caixa").Value);
-            Done("ValidaParametros");
+            Host.Run(Ws, "ValidaParametros");
             Assert.Equal("9.9", Host.Call(Ws, "Preco_Unitario", "Store", "1015", "CodPro", "13013", "Motivo", "131").Value);
         }
 
@@ -59,10 +48,10 @@ namespace Backend.Tests
             Assert.Equal("3.000", Rows("VerificaProdutoDevolucao", "CodDev", dev, "CodLoja", "101", "Cupom", "1301", "CodProd", "7890000013017")
                 .Single().Element("QTDE").Value);
 
-            Done("ExcluirItem", Dev(dev, "CodProd", "13021"));
-            Done("FinalizaDevolucao", Dev(dev));
-            Assert.Equal("3.000|29.70|1", Totals(dev) + "|" + Db("SELECT SIGN(NRO_VALECOMPRA) FROM DEV_CLI_CP WHERE CD_LOJ_EMTT = 101 AND NR_SEQ_DEV = " + dev));
-            Assert.Equal("1301S,1301S,1302N", Db("SELECT GROUP_CONCAT(DET_COD_ITEM || DET_DEVOLUCAO ORDER BY DET_COD_ITEM) FROM DETCUPOM WHERE DET_NR_CUPOM = 1301"));
+            Host.Run(Ws, "ExcluirItem", Dev(dev, "CodProd", "13021"));
+            Host.Run(Ws, "FinalizaDevolucao", Dev(dev));
+            Assert.Equal("3.000|29.70|1", Totals(dev) + "|" + Host.Db("SELECT SIGN(NRO_VALECOMPRA) FROM DEV_CLI_CP WHERE CD_LOJ_EMTT = 101 AND NR_SEQ_DEV = " + dev));
+            Assert.Equal("1301S,1301S,1302N", Host.Db("SELECT GROUP_CONCAT(DET_COD_ITEM || DET_DEVOLUCAO ORDER BY DET_COD_ITEM) FROM DETCUPOM WHERE DET_NR_CUPOM = 1301"));
             Assert.Contains("já liberada", Host.Fault(Ws, "CancelaDevolucao", Dev(dev)));
         }
 
@@ -83,10 +72,10 @@ namespace Backend.Tests
             Assert.Equal("3.000|15.90", Totals(dev));
             Assert.Contains("já está na devolução", Host.Fault(Ws, "GravaItem", Item("I", dev, "13013", "1", "9.9")));
 
-            Done("ExcluirItem", Dev(dev, "CodProd", "13013"));
+            Host.Run(Ws, "ExcluirItem", Dev(dev, "CodProd", "13013"));
             Assert.Equal("2.000|6.00", Totals(dev));
-            Done("CancelaDevolucao", Dev(dev));
-            Assert.Equal("0", Db("SELECT COUNT(*) FROM DEV_CLI_PROD WHERE CD_LOJ_EMTT = 101 AND NR_SEQ_DEV = " + dev));
+            Host.Run(Ws, "CancelaDevolucao", Dev(dev));
+            Assert.Equal("0", Host.Db("SELECT COUNT(*) FROM DEV_CLI_PROD WHERE CD_LOJ_EMTT = 101 AND NR_SEQ_DEV = " + dev));
             Assert.Contains("Devolução " + dev + " não encontrada", Host.Fault(Ws, "CancelaDevolucao", Dev(dev)));
         }
 
@@ -94,8 +83,8 @@ namespace Backend.Tests
         public void CustomerIsRegistered()
         {
             string[] cliente = { "Store", "1015", "SystemUser", "OPERADOR1", "CpfCnpj", "11144477735", "CEP", "13000000", "DDD", "19", "Telefone", "33334444" };
-            Done("Cadastra_Cliente", cliente.Concat(new[] { "Nome", "Joao Novo Cliente" }).ToArray());
-            Assert.Equal("JOAO NOVO CLIENTE|19|33334444", Db("SELECT CLV_RAZAO_SOCIAL || '|' || CLV_DDD || '|' || CLV_TELEFONE FROM AA1CCVAR WHERE CLV_CGC_CPF = 11144477735"));
+            Host.Run(Ws, "Cadastra_Cliente", cliente.Concat(new[] { "Nome", "Joao Novo Cliente" }).ToArray());
+            Assert.Equal("JOAO NOVO CLIENTE|19|33334444", Host.Db("SELECT CLV_RAZAO_SOCIAL || '|' || CLV_DDD || '|' || CLV_TELEFONE FROM AA1CCVAR WHERE CLV_CGC_CPF = 11144477735"));
             Assert.Contains("Nome do cliente não informado", Host.Fault(Ws, "Cadastra_Cliente", cliente.Concat(new[] { "Nome", "" }).ToArray()));
         }
     }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Xml.Linq;
+using MySqlConnector;
 
 namespace Backend.Tests
 {
@@ -42,6 +44,16 @@ namespace Backend.Tests
         public static string[] Values(XElement array)
         {
             return array.Elements().Select(e => e.Value).ToArray();
+        }
+
+        // A value read from the database stand-in's tables.
+        public static string Db(string sql)
+        {
+            using (MySqlConnection con = new MySqlConnection("Server=127.0.0.1;Port=3310;Database=wms;User ID=wms;Password=wms;SslMode=None"))
+            {
+                con.Open();
+                return Convert.ToString(new MySqlCommand(sql, con).ExecuteScalar(), CultureInfo.InvariantCulture);
+            }
         }
 
         // The error text of a method that fails.

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using MySqlConnector;
 using SOLRITRAMobi.Print;
 using Xunit;
 
@@ -50,15 +49,6 @@ namespace Backend.Tests
                 if (File.Exists(zebra) && File.GetLastWriteTimeUtc(zebra) >= start && File.ReadAllText(zebra).Contains(expected))
                     return File.ReadAllText(zebra);
             throw new TimeoutException("ZEBRA01 printed no " + expected);
-        }
-
-        static string Db(string sql)
-        {
-            using (var con = new MySqlConnection("Server=127.0.0.1;Port=3310;Database=wms;User ID=wms;Password=wms;SslMode=None"))
-            {
-                con.Open();
-                return Convert.ToString(new MySqlCommand(sql, con).ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
         }
 
         [Fact]
@@ -159,7 +149,7 @@ namespace Backend.Tests
         public void LabelRequestedFromTheTerminal()
         {
             Host.Run("wsProduto", "Impressao", "filial", "1015", "CodItem", "16012");
-            Assert.Equal("16012|7890000016018|18.90|P", Db("SELECT ETQ_COD_ITEM || '|' || ETQ_EAN || '|' || ETQ_PRECO || '|' || ETQ_STATUS "
+            Assert.Equal("16012|7890000016018|18.90|P", Host.Db("SELECT ETQ_COD_ITEM || '|' || ETQ_EAN || '|' || ETQ_PRECO || '|' || ETQ_STATUS "
                 + "FROM AG5ETQRF WHERE ETQ_FILIAL = 1015"));
             Assert.Contains("Produto nao cadastrado", Host.Fault("wsProduto", "Impressao", "filial", "1015", "CodItem", "99990"));
         }

@@ -17,7 +17,6 @@ namespace Backend.Tests
 
         static decimal Number(string text) { return decimal.Parse(text, CultureInfo.InvariantCulture); }
 
-        static void Do(string method, params string[] fields) { Host.Run(Ws, method, fields); }
 
         static XElement[] Products(string prod, string separados, string nSeparados, string secao)
         {
@@ -53,15 +52,15 @@ namespace Backend.Tests
                 "CodOP", "1501", "Separados", "S", "N_Separados", "S", "Secao", "0"));
             Assert.Contains("não pertence à requisição 1501", Host.Fault(Ws, "Grava_Requisicao", Pick("12343", "1")));
 
-            Do("Grava_Requisicao", Pick("15024", "10"));
-            Do("Grava_Requisicao", Pick("15032", "0"));
+            Host.Run(Ws, "Grava_Requisicao", Pick("15024", "10"));
+            Host.Run(Ws, "Grava_Requisicao", Pick("15032", "0"));
             XElement picked = Products("0", "S", "N", "0").First();
             Assert.Equal(new[] { "15024", "10.000", "AO" }, new[] { picked.Element("COLE_PRODUTO").Value, picked.Element("COLE_QTD_UN_SEP").Value, picked.Element("COLE_STA_SEP").Value });
             Assert.Equal("1", Host.Call(Ws, "Valida_FechaColeta", "store", "1015", "CodOP", "1501").Value);
-            Do("Grava_Requisicao", Pick("15032", "2"));
+            Host.Run(Ws, "Grava_Requisicao", Pick("15032", "2"));
             Assert.Equal("0", Host.Call(Ws, "Valida_FechaColeta", "store", "1015", "CodOP", "1501").Value);
 
-            Do("Fechar_Requisicao", "store", "1015", "SystemUser", "OPERADOR1", "CodOP", "1501");
+            Host.Run(Ws, "Fechar_Requisicao", "store", "1015", "SystemUser", "OPERADOR1", "CodOP", "1501");
             Assert.Equal(new[] { "FC", "FC" }, Column(Products("0", "N", "N", "0"), "COLE_STA_SEP"));
             Assert.DoesNotContain("1501", Column(Rows("ConsultaDocumentos", "store", "1015"), "Romaneio"));
             Assert.Contains("1501", Column(Rows("ConsultaDocumentos_Entrega", "store", "1015"), "Romaneio"));
@@ -83,7 +82,7 @@ namespace Backend.Tests
             Assert.Equal(new[] { "C", "A" }, Column(rows, "Associado"));
             Assert.Equal(new[] { "3.000", "1.000" }, Column(rows, "qtdeEntrega"));
 
-            Do("Grava_Entrega", deliver);
+            Host.Run(Ws, "Grava_Entrega", deliver);
             Assert.Equal(new[] { "15032" }, Column(Rows("ConsultaProdutos_Entrega", pending), "CodProduto"));
             Assert.Equal(new[] { "15024" }, Column(Rows("ConsultaProdutos_Entrega", delivered), "CodProduto"));
             Assert.Equal("1", Rows("ConsultaDocumentos_Entrega", "store", "1015").Single(r => r.Element("Romaneio").Value == "1502").Element("Componentes").Value);
@@ -93,7 +92,7 @@ namespace Backend.Tests
 
             deliver[7] = "15";
             deliver[9] = "15032";
-            Do("Grava_Entrega", deliver);
+            Host.Run(Ws, "Grava_Entrega", deliver);
             Assert.DoesNotContain("1502", Column(Rows("ConsultaDocumentos_Entrega", "store", "1015"), "Romaneio"));
         }
 
@@ -115,7 +114,7 @@ namespace Backend.Tests
             Assert.Empty(orders("N"));
             Assert.Contains("Quantidade inválida", Host.Fault(Ws, "Lancar_Contagem_lpro", order.Concat(new[] { "qtde", "0" }).ToArray()));
 
-            Do("Zerar_Contagem_lpro", order);
+            Host.Run(Ws, "Zerar_Contagem_lpro", order);
             Assert.Equal("15001", orders("N").Single().Element("orpro_num_romaneio").Value);
             Assert.Equal(5m, Number(post("5")));
 

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Xml.Linq;
-using MySqlConnector;
 using Xunit;
 
 namespace Backend.Tests
@@ -13,15 +12,6 @@ namespace Backend.Tests
     public class TrocaTests
     {
         const string Ws = "wsTroca";
-
-        static string Db(string sql)
-        {
-            using (var con = new MySqlConnection("Server=127.0.0.1;Port=3310;Database=wms;User ID=wms;Password=wms;SslMode=None"))
-            {
-                con.Open();
-                return Convert.ToString(new MySqlCommand(sql, con).ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
-        }
 
         static XElement[] Rows(string method, params string[] fields) { return DatabaseTests.Rows(Host.Call(Ws, method, fields)); }
 
@@ -58,7 +48,7 @@ namespace Backend.Tests
             Troca("3", "0", "6106");
             Troca("2.5", "1", "6106");
             Troca("4", "0", "9990"); // unknown supplier: nothing recorded
-            Assert.Equal("101|610|1311|8131|2.500|-1|L1311", Db("SELECT GROUP_CONCAT(CD_ENT_ESTQ || '|' || CD_FORNEC_FAT || '|' || CD_PROD || '|' || CD_MOTIVO"
+            Assert.Equal("101|610|1311|8131|2.500|-1|L1311", Host.Db("SELECT GROUP_CONCAT(CD_ENT_ESTQ || '|' || CD_FORNEC_FAT || '|' || CD_PROD || '|' || CD_MOTIVO"
                 + " || '|' || QTDE_MVTO || '|' || STS_ATU || '|' || NR_LOTE) FROM AG3TTRDV WHERE CD_USR_NTF = 'TROCA13'"));
 
             XElement row = Rows("ListaItens", "SystemUser", "TROCA13", "Store", "1015", "CodEan", "7890000013116").Single();
