@@ -48,6 +48,17 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_EXP AS
     RETURN v_sta;
   END;
 
+  -- An error text when the checking p_ordem of status p_sta does not exist or is finished, else NULL.
+  FUNCTION CONFERENCIA_FECHADA(p_ordem IN NUMBER, p_sta IN VARCHAR2) RETURN VARCHAR2 AS
+  BEGIN
+    IF p_sta IS NULL THEN
+      RETURN 'Conferência ' || p_ordem || ' inexistente';
+    ELSIF p_sta = 'FC' THEN
+      RETURN 'Conferência ' || p_ordem || ' já finalizada';
+    END IF;
+    RETURN NULL;
+  END;
+
   -- A new checking activity with the picked lines (AG5CPALI, quantity picked > 0) of load p_carga at the store's
   -- deposit: of destination p_destino (customer without digit) and pallet p_palete, each when not 0; one item per
   -- product. The dock is the load's (its picking list AG1PICKL). (The order p_pedido has no column on the pallet lines.)
@@ -90,15 +101,9 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_EXP AS
     v_sta VARCHAR2(2) := STATUS_CONFERENCIA(p_filial, p_ordem);
     v_oper VARCHAR2(20);
   BEGIN
-    v_erro := NULL;
     p_status := v_sta;
-    IF v_sta IS NULL THEN
-      v_erro := 'Conferência ' || p_ordem || ' inexistente';
-      RETURN;
-    ELSIF v_sta = 'FC' THEN
-      v_erro := 'Conferência ' || p_ordem || ' já finalizada';
-      RETURN;
-    END IF;
+    v_erro := CONFERENCIA_FECHADA(p_ordem, v_sta);
+    IF v_erro IS NOT NULL THEN RETURN; END IF;
     SELECT MAX(CEX_COD_OPER) INTO v_oper FROM AG5CEXCP WHERE CEX_LOJA = p_filial AND CEX_COD_ATIV = p_ordem;
     IF v_sta = 'EC' AND v_oper IS NOT NULL AND v_oper <> p_usuario THEN
       v_erro := 'Conferência em andamento pelo usuário ' || v_oper;
@@ -122,14 +127,8 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_EXP AS
     v_item VARCHAR2(2);
     v_qtd NUMBER(15,3);
   BEGIN
-    v_erro := NULL;
-    IF v_sta IS NULL THEN
-      v_erro := 'Conferência ' || p_ordem || ' inexistente';
-      RETURN;
-    ELSIF v_sta = 'FC' THEN
-      v_erro := 'Conferência ' || p_ordem || ' já finalizada';
-      RETURN;
-    END IF;
+    v_erro := CONFERENCIA_FECHADA(p_ordem, v_sta);
+    IF v_erro IS NOT NULL THEN RETURN; END IF;
     SELECT COUNT(*), MAX(CIT_QTD_FAT), MAX(CIT_EMB_FAT), MAX(CIT_STA_CONFER) INTO v_n, v_fat, v_emb, v_item
       FROM AG5CEXDT WHERE CIT_LOJA = p_filial AND CIT_COD_ATIV = p_ordem AND CIT_COD_PROD = p_produto;
     IF v_n = 0 THEN
@@ -179,14 +178,8 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_EXP AS
     v_pend NUMBER(15);
     v_div NUMBER(15);
   BEGIN
-    v_erro := NULL;
-    IF v_sta IS NULL THEN
-      v_erro := 'Conferência ' || p_ordem || ' inexistente';
-      RETURN;
-    ELSIF v_sta = 'FC' THEN
-      v_erro := 'Conferência ' || p_ordem || ' já finalizada';
-      RETURN;
-    END IF;
+    v_erro := CONFERENCIA_FECHADA(p_ordem, v_sta);
+    IF v_erro IS NOT NULL THEN RETURN; END IF;
     SELECT NVL(SUM(CASE WHEN CIT_STA_CONFER IN ('AB', 'RC') THEN 1 ELSE 0 END), 0),
            NVL(SUM(CASE WHEN CIT_STA_CONFER = 'DV' THEN 1 ELSE 0 END), 0)
       INTO v_pend, v_div

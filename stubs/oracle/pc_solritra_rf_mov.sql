@@ -251,6 +251,18 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
     RETURN NULL;
   END;
 
+  -- the load (MOV_MAPA) of an open activity of the store; p_erro says when there is no such activity (else NULL)
+  PROCEDURE ATIVIDADE_ABERTA(p_filial IN NUMBER, p_atividade IN NUMBER, p_mapa OUT NUMBER, p_erro OUT VARCHAR2) AS
+    v_n NUMBER(15);
+  BEGIN
+    p_erro := NULL;
+    SELECT COUNT(*), MAX(MOV_MAPA) INTO v_n, p_mapa FROM AG5MOVCP
+     WHERE MOV_FILIAL = p_filial AND MOV_COD_ATIV = p_atividade AND MOV_STA_MOVIM <> 'FC';
+    IF v_n = 0 THEN
+      p_erro := 'Atividade não encontrada ' || p_atividade;
+    END IF;
+  END;
+
   -- pending lines of the product in open tasks of the store (0 = none)
   FUNCTION F_VERIFICA_PENDENTES(p_filial IN NUMBER, p_produto IN NUMBER) RETURN NUMBER AS
     v_n NUMBER(15);
@@ -336,13 +348,8 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
     v_pal_org NUMBER(15);
     v_saldo NUMBER(15,3);
   BEGIN
-    v_erro := NULL;
-    SELECT COUNT(*), MAX(MOV_MAPA) INTO v_n, v_mapa FROM AG5MOVCP
-     WHERE MOV_FILIAL = p_filial AND MOV_COD_ATIV = p_atividade AND MOV_STA_MOVIM <> 'FC';
-    IF v_n = 0 THEN
-      v_erro := 'Atividade não encontrada ' || p_atividade;
-      RETURN;
-    END IF;
+    ATIVIDADE_ABERTA(p_filial, p_atividade, v_mapa, v_erro);
+    IF v_erro IS NOT NULL THEN RETURN; END IF;
     SELECT COUNT(*) INTO v_n FROM AG5MOVDT
      WHERE MIT_FILIAL = p_filial AND MIT_COD_ATIV = p_atividade AND MIT_STA_MOVIM = 'AA'
        AND (NVL(p_produto, 0) = 0 OR MIT_COD_PROD = p_produto)
@@ -608,13 +615,8 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
     v_cli NUMBER(15);
     v_pedido NUMBER(15);
   BEGIN
-    v_Erro := NULL;
-    SELECT COUNT(*), MAX(MOV_MAPA) INTO v_n, v_mapa FROM AG5MOVCP
-     WHERE MOV_FILIAL = p_filial AND MOV_COD_ATIV = p_atividade AND MOV_STA_MOVIM <> 'FC';
-    IF v_n = 0 THEN
-      v_Erro := 'Atividade não encontrada ' || p_atividade;
-      RETURN;
-    END IF;
+    ATIVIDADE_ABERTA(p_filial, p_atividade, v_mapa, v_Erro);
+    IF v_Erro IS NOT NULL THEN RETURN; END IF;
     SELECT COUNT(*), MAX(MIT_CLIENTE) INTO v_n, v_cli FROM AG5MOVDT
      WHERE MIT_FILIAL = p_filial AND MIT_COD_ATIV = p_atividade AND MIT_STA_MOVIM = 'AA'
        AND (NVL(p_destino, 0) = 0 OR MIT_CLIENTE = p_destino);

@@ -26,6 +26,24 @@ END;
 
 CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_ORDE AS
 
+  -- An error text when the store's production order (romaneio, recipe without digit, section, date) does not exist or
+  -- is already posted, else NULL.
+  FUNCTION ORDEM_FECHADA(p_filial IN NUMBER, p_numrom IN NUMBER, p_cod_prod IN NUMBER, p_secao IN NUMBER,
+    p_data IN NUMBER) RETURN VARCHAR2 AS
+    v_n NUMBER(15);
+    v_atu NUMBER(15);
+  BEGIN
+    SELECT COUNT(*), NVL(SUM(CASE WHEN ORPRO_ATU = 'S' THEN 1 ELSE 0 END), 0) INTO v_n, v_atu FROM AA2ORPRO
+     WHERE ORPRO_NUM_ROMANEIO = p_numrom AND ORPRO_COD_RECEITA = p_cod_prod AND ORPRO_SECAO = p_secao
+       AND ORPRO_DATA_PROD = p_data AND SUBSTR(LPAD(RMSRSV_001, 9, '0'), 1, 8) = LPAD(p_filial, 8, '0');
+    IF v_n = 0 THEN
+      RETURN 'Ordem de produção não encontrada';
+    ELSIF v_atu > 0 THEN
+      RETURN 'Ordem de produção já atualizada';
+    END IF;
+    RETURN NULL;
+  END;
+
   -- Records the quantity picked of a product (with digit) of the store's requisition p_numreq: the line becomes 'AO'.
   PROCEDURE PROC_GRAVA_ORD_PRODUC(p_filial IN NUMBER, p_usuario IN VARCHAR2, p_numreq IN NUMBER, p_cod_prod IN NUMBER,
     p_qtde IN NUMBER(15,3), v_erro OUT VARCHAR2) AS
@@ -100,18 +118,9 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_ORDE AS
   -- Resets the count of the store's open production order (romaneio, recipe without digit, section, date).
   PROCEDURE PROC_ZERA_CONTAGEM(p_filial IN NUMBER, p_numrom IN NUMBER, p_cod_prod IN NUMBER, p_secao IN NUMBER,
     p_data IN NUMBER, v_erro OUT VARCHAR2) AS
-    v_n NUMBER(15);
-    v_atu NUMBER(15);
   BEGIN
-    v_erro := NULL;
-    SELECT COUNT(*), NVL(SUM(CASE WHEN ORPRO_ATU = 'S' THEN 1 ELSE 0 END), 0) INTO v_n, v_atu FROM AA2ORPRO
-     WHERE ORPRO_NUM_ROMANEIO = p_numrom AND ORPRO_COD_RECEITA = p_cod_prod AND ORPRO_SECAO = p_secao
-       AND ORPRO_DATA_PROD = p_data AND SUBSTR(LPAD(RMSRSV_001, 9, '0'), 1, 8) = LPAD(p_filial, 8, '0');
-    IF v_n = 0 THEN
-      v_erro := 'Ordem de produção não encontrada';
-    ELSIF v_atu > 0 THEN
-      v_erro := 'Ordem de produção já atualizada';
-    ELSE
+    v_erro := ORDEM_FECHADA(p_filial, p_numrom, p_cod_prod, p_secao, p_data);
+    IF v_erro IS NULL THEN
       UPDATE AA2ORPRO SET ORPRO_QTDE_RFCOLPROD = 0, ORPRO_RFCOLPROD = 'N'
        WHERE ORPRO_NUM_ROMANEIO = p_numrom AND ORPRO_COD_RECEITA = p_cod_prod AND ORPRO_SECAO = p_secao
          AND ORPRO_DATA_PROD = p_data AND SUBSTR(LPAD(RMSRSV_001, 9, '0'), 1, 8) = LPAD(p_filial, 8, '0');
@@ -121,21 +130,13 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_ORDE AS
   -- Adds a counted quantity to the store's open production order and answers the order's counted total.
   PROCEDURE PROC_LANCAR_PRODUCAO(p_filial IN NUMBER, p_numrom IN NUMBER, p_cod_prod IN NUMBER, p_secao IN NUMBER,
     p_data IN NUMBER, p_qtde IN NUMBER(15,3), v_total OUT NUMBER(15,3), v_erro OUT VARCHAR2) AS
-    v_n NUMBER(15);
-    v_atu NUMBER(15);
   BEGIN
-    v_erro := NULL;
     v_total := NULL;
-    SELECT COUNT(*), NVL(SUM(CASE WHEN ORPRO_ATU = 'S' THEN 1 ELSE 0 END), 0) INTO v_n, v_atu FROM AA2ORPRO
-     WHERE ORPRO_NUM_ROMANEIO = p_numrom AND ORPRO_COD_RECEITA = p_cod_prod AND ORPRO_SECAO = p_secao
-       AND ORPRO_DATA_PROD = p_data AND SUBSTR(LPAD(RMSRSV_001, 9, '0'), 1, 8) = LPAD(p_filial, 8, '0');
-    IF v_n = 0 THEN
-      v_erro := 'Ordem de produção não encontrada';
-    ELSIF v_atu > 0 THEN
-      v_erro := 'Ordem de produção já atualizada';
-    ELSIF p_qtde IS NULL OR p_qtde <= 0 THEN
+    v_erro := ORDEM_FECHADA(p_filial, p_numrom, p_cod_prod, p_secao, p_data);
+    IF v_erro IS NULL AND (p_qtde IS NULL OR p_qtde <= 0) THEN
       v_erro := 'Quantidade inválida';
-    ELSE
+    END IF;
+    IF v_erro IS NULL THEN
       UPDATE AA2ORPRO SET ORPRO_QTDE_RFCOLPROD = NVL(ORPRO_QTDE_RFCOLPROD, 0) + p_qtde, ORPRO_RFCOLPROD = 'S'
        WHERE ORPRO_NUM_ROMANEIO = p_numrom AND ORPRO_COD_RECEITA = p_cod_prod AND ORPRO_SECAO = p_secao
          AND ORPRO_DATA_PROD = p_data AND SUBSTR(LPAD(RMSRSV_001, 9, '0'), 1, 8) = LPAD(p_filial, 8, '0');

@@ -48,6 +48,21 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			return lLinhas;
 		}
 
+		// Primeira coluna da primeira linha da consulta; null se ela não trouxer linhas.
+		internal static object PrimeiroValor(string pSql, params OleDbParameter[] pParametros)
+		{
+			DataSet lDataSet = common.ExecuteDataSet(pSql, pParametros);
+			return lDataSet.Tables[0].Rows.Count > 0 ? lDataSet.Tables[0].Rows[0][0] : null;
+		}
+
+		// Encerra os equipamentos que o usuário tem em uso na filial (sem dígito); devolve as linhas atingidas.
+		private static int EncerraEquipamentos(decimal pFilial, string pSystemUser)
+		{
+			return ExecutaComando("UPDATE AG5EQUSO SET EQU_DT_FIM = SYSDATE WHERE EQU_FILIAL = ? AND EQU_USUARIO = ? AND EQU_DT_FIM IS NULL",
+				Parametro("equ_filial", OleDbType.Numeric, pFilial),
+				Parametro("equ_usuario", OleDbType.VarChar, pSystemUser));
+		}
+
 		#endregion
 
 		#region Banco de dados
@@ -140,9 +155,9 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			{
 				string lSql = "SELECT TIP_LOJ_CLI FROM AA2CLOJA, AA2CTIPO"
 					+ " WHERE LOJ_CODIGO = ? AND TIP_CODIGO = LOJ_CODIGO AND TIP_DIGITO = LOJ_DIGITO";
-				DataSet lDataSet = common.ExecuteDataSet(lSql, Parametro("loj_codigo", OleDbType.Numeric, common.GetCode(pStore)));
-				if (lDataSet.Tables[0].Rows.Count > 0)
-					lTipo = lDataSet.Tables[0].Rows[0][0].ToString().Trim();
+				object lValor = PrimeiroValor(lSql, Parametro("loj_codigo", OleDbType.Numeric, common.GetCode(pStore)));
+				if (lValor != null)
+					lTipo = lValor.ToString().Trim();
 			}
 			catch (Exception ex)
 			{
@@ -214,9 +229,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			try
 			{
 				decimal lFilial = common.GetCode(pStore);
-				ExecutaComando("UPDATE AG5EQUSO SET EQU_DT_FIM = SYSDATE WHERE EQU_FILIAL = ? AND EQU_USUARIO = ? AND EQU_DT_FIM IS NULL",
-					Parametro("equ_filial", OleDbType.Numeric, lFilial),
-					Parametro("equ_usuario", OleDbType.VarChar, pSystemUser));
+				EncerraEquipamentos(lFilial, pSystemUser);
 
 				decimal[] lEquipamentos = new decimal[] { pEquip1, pEquip2, pEquip3, pEquip4, pEquip5, pEquip6, pEquip7, pEquip8, pEquip9, pEquip10 };
 				foreach (decimal lEquipamento in lEquipamentos)
@@ -249,9 +262,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			try
 			{
 				decimal lFilial = common.GetCode(pStore);
-				lLinhas = ExecutaComando("UPDATE AG5EQUSO SET EQU_DT_FIM = SYSDATE WHERE EQU_FILIAL = ? AND EQU_USUARIO = ? AND EQU_DT_FIM IS NULL",
-					Parametro("equ_filial", OleDbType.Numeric, lFilial),
-					Parametro("equ_usuario", OleDbType.VarChar, pSystemUser));
+				lLinhas = EncerraEquipamentos(lFilial, pSystemUser);
 				lLinhas += ExecutaComando("UPDATE AG5MONRF SET MON_STATUS = 'F', MON_DT_LOGOFF = SYSDATE WHERE MON_FILIAL = ? AND MON_USUARIO = ? AND MON_STATUS = 'A'",
 					Parametro("mon_filial", OleDbType.Numeric, lFilial),
 					Parametro("mon_usuario", OleDbType.VarChar, pSystemUser));
@@ -274,11 +285,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			decimal lCodigo = 0;
 			try
 			{
-				DataSet lDataSet = common.ExecuteDataSet("SELECT EQP_CODIGO FROM AG5CEQPT WHERE EQP_FILIAL = ? AND EQP_NOME = ?",
+				object lValor = PrimeiroValor("SELECT EQP_CODIGO FROM AG5CEQPT WHERE EQP_FILIAL = ? AND EQP_NOME = ?",
 					Parametro("eqp_filial", OleDbType.Numeric, common.GetCode(pStore)),
 					Parametro("eqp_nome", OleDbType.VarChar, pEquipamento));
-				if (lDataSet.Tables[0].Rows.Count > 0)
-					lCodigo = Convert.ToDecimal(lDataSet.Tables[0].Rows[0][0]);
+				if (lValor != null)
+					lCodigo = Convert.ToDecimal(lValor);
 			}
 			catch (Exception ex)
 			{

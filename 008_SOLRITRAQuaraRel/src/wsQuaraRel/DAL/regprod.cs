@@ -13,6 +13,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		{
 		}
 
+		// Primeiro valor da consulta de um produto; lança erro se ela não trouxer linhas.
+		private static object ValorDoProduto(string pSql, OleDbParameter pParametro)
+		{
+			object lValor = Funcoes.PrimeiroValor(pSql, pParametro);
+			if (lValor == null)
+				throw new Exception("Produto não cadastrado.");
+			return lValor;
+		}
+
 		/// <summary>
 		/// Código do item (com dígito) do EAN informado (AA3CCEAN); lança erro se o EAN não existir.
 		/// </summary>
@@ -22,10 +31,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			decimal lCodigo;
 			try
 			{
-				DataSet lDataSet = common.ExecuteDataSet("SELECT EAN_COD_PRO_ALT FROM AA3CCEAN WHERE EAN_COD_EAN = ?", Funcoes.Parametro("EAN_COD_EAN", OleDbType.Numeric, pEAN));
-				if (lDataSet.Tables[0].Rows.Count == 0)
-					throw new Exception("Produto não cadastrado.");
-				lCodigo = Convert.ToDecimal(lDataSet.Tables[0].Rows[0][0]);
+				lCodigo = Convert.ToDecimal(ValorDoProduto("SELECT EAN_COD_PRO_ALT FROM AA3CCEAN WHERE EAN_COD_EAN = ?", Funcoes.Parametro("EAN_COD_EAN", OleDbType.Numeric, pEAN)));
 			}
 			catch (Exception ex)
 			{
@@ -45,10 +51,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			string lReferencia;
 			try
 			{
-				DataSet lDataSet = common.ExecuteDataSet("SELECT GIT_REFERENCIA FROM AA3CITEM WHERE GIT_COD_ITEM = ?", Funcoes.Parametro("GIT_COD_ITEM", OleDbType.Numeric, common.GetCode(pProduto)));
-				if (lDataSet.Tables[0].Rows.Count == 0)
-					throw new Exception("Produto não cadastrado.");
-				lReferencia = lDataSet.Tables[0].Rows[0][0].ToString().Trim();
+				lReferencia = ValorDoProduto("SELECT GIT_REFERENCIA FROM AA3CITEM WHERE GIT_COD_ITEM = ?", Funcoes.Parametro("GIT_COD_ITEM", OleDbType.Numeric, common.GetCode(pProduto))).ToString().Trim();
 			}
 			catch (Exception ex)
 			{
