@@ -23,6 +23,12 @@ namespace Backend.Tests
             return client.PostAsync(url + service + ".asmx/" + method, new FormUrlEncodedContent(form)).Result;
         }
 
+        // A page of the host, e.g. a service's WSDL.
+        public static string Get(string path)
+        {
+            return client.GetStringAsync(url + path).Result;
+        }
+
         // The answer of a method that succeeds, as XML.
         public static XElement Call(string service, string method, params string[] fields)
         {

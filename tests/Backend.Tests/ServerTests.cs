@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using Xunit;
 
 namespace Backend.Tests
@@ -10,6 +11,16 @@ namespace Backend.Tests
     {
         private static readonly string version =
             FileVersionInfo.GetVersionInfo(typeof(SOLRITRA.QuaraRel.wsQuaraRel.common).Assembly.Location).FileVersion;
+
+        [Fact]
+        public void EveryServiceOfTheWebApplicationAnswersItsWsdl()
+        {
+            string web = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../008_SOLRITRAQuaraRel/web");
+            string[] services = Directory.GetFiles(web, "*.asmx");
+            Assert.Equal(28, services.Length);
+            foreach (string service in services)
+                Assert.Contains("wsdl:definitions", Host.Get(Path.GetFileName(service) + "?wsdl"));
+        }
 
         [Fact]
         public void ServerTimeIsNow()
