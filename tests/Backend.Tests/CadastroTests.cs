@@ -36,6 +36,10 @@ namespace Backend.Tests
         {
             XElement row = Rows("wsProduto", "RetornaUltEntEstqCD", "pItem", "14010", "pStore", "3018").Single();
             Assert.Equal(new[] { "1251201", "200.000" }, ComprasTests.Fields(row, "ULT_ENT", "ESTQ_CD"));
+            // An item that never entered the store (seed.sql, issue 21): no last entry there, the deposit's stock.
+            XElement never = Rows("wsProduto", "RetornaUltEntEstqCD", "pItem", "21610", "pStore", "3018").Single();
+            Assert.Null(never.Element("ULT_ENT"));
+            Assert.Equal("30.000", never.Element("ESTQ_CD").Value);
             Assert.Equal("true", (string)Host.Call("wsProduto", "RetornaUltEntEstqCD", "pItem", "99999", "pStore", "3018")
                 .Attribute(XName.Get("nil", "http://www.w3.org/2001/XMLSchema-instance")));
         }
@@ -111,6 +115,12 @@ namespace Backend.Tests
             Assert.Equal("17890000014042 CX 12 FD 24 6.500 20.000 30.000 40.000", Item1404("GIT_EAN_EMB_FOR, GIT_TPO_EMB_FOR, " +
                 "GIT_EMB_FOR, GIT_TPO_EMB_TRANSF, GIT_EMB_TRANSF, GIT_PESO, GIT_ALTURA_EMB, GIT_LARGURA_EMB, GIT_COMPRIMENTO_EMB"));
             Assert.Equal("D", Host.Db("SELECT EAN_TIPO_EAN FROM AA3CCEAN WHERE EAN_COD_EAN = 17890000014042 AND EAN_COD_PRO_ALT = 14044"));
+
+            // A new supplier pack FD 24 of item 22926 (FD 6, seed.sql, issue 22): its new DUN-14 row carries the new pack.
+            Host.Run("wsEmbalagem", "grava_Fornec_emb", "SystemUser", "OPERADOR1", "codProd", "22926", "Dun14", "17890000022924",
+                "tipo_emb_for", "FD", "tipo_emb_tra", "FD", "tipo_emb_vnd", "UN", "qtd_emb_for", "24", "qtd_emb_tra", "24",
+                "qtd_emb_vnd", "1", "peso_for", "5", "altura_for", "20", "largura_for", "30", "comprimento_for", "40");
+            Assert.Equal("24", Host.Db("SELECT EAN_EMB_VENDA FROM AA3CCEAN WHERE EAN_COD_EAN = 17890000022924 AND EAN_COD_PRO_ALT = 22926"));
         }
 
         [Fact]

@@ -69,6 +69,8 @@ namespace Backend.Tests
         {
             Assert.Equal(new[] { "COMPRADOR BEBIDAS", "COMPRADOR MERCEARIA" }, DatabaseTests.Rows(Host.Call(Ws, "ListaCompradores",
                 "texto", "COMPRADOR", "user", "OPERADOR1")).Select(r => r.Element("NOME").Value).OrderBy(n => n));
+            Assert.Equal(new[] { "COMPRADOR LIMPEZA", "COMPRADOR MERCEARIA" }, DatabaseTests.Rows(Host.Call(Ws, "ListaCompradores",
+                "texto", "", "user", "COMPRA214")).Select(r => r.Element("NOME").Value).OrderBy(n => n));
             Assert.Contains("Código de comprador não cadastrado", Host.Fault(Ws, "ListaCompradores", "texto", "COMPRADOR", "user", "SEMCOMPRA"));
             Assert.Equal("COMPRADOR MERCEARIA", Host.Call(Ws, "GetPurchaser", "purchaser", "50", "user", "OPERADOR1").Value);
             Assert.Contains("Comprador não cadastrado para este usuário", Host.Fault(Ws, "GetPurchaser", "purchaser", "52", "user", "OPERADOR1"));
@@ -87,6 +89,8 @@ namespace Backend.Tests
             Assert.Equal("FORNECEDOR COMPRAS SA", Host.Call(Ws, "GetSupplier", "supplier", "1406").Value);
             Assert.Contains("Fornecedor suspenso", Host.Fault(Ws, "GetSupplier", "supplier", "1422"));
             Assert.Contains("Fornecedor fora de linha", Host.Fault(Ws, "GetSupplier", "supplier", "1430"));
+            Assert.Contains("Fornecedor fora de linha", Host.Fault(Ws, "GetSupplier", "supplier", "21512")); // since 31/12 of last year
+            Assert.Equal("FORNECEDOR SAI DE LINHA LTDA", Host.Call(Ws, "GetSupplier", "supplier", "21520").Value); // from 1/1 of next year
             Assert.Contains("Fornecedor não encontrado", Host.Fault(Ws, "GetSupplier", "supplier", "9990"));
         }
 

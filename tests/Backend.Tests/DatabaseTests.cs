@@ -37,13 +37,8 @@ namespace Backend.Tests
         [Fact]
         public void ProgramVersionsOfTheUpdateFolder()
         {
-            // On a new database the version table is missing: the server's error makes LoadVersions answer null.
-            Assert.Equal("true", (string)Host.Call("wsAtualizacao", "ListarVersoesProgramas").Attribute(XName.Get("nil", "http://www.w3.org/2001/XMLSchema-instance")));
-
-            // The first run creates the table, a later one adds its module column (006 WMUpdate.LoadTable).
-            string done = "Atualização executada com sucesso!";
-            if (Host.Call("wsAtualizacao", "AtualizarVersoesProgramas").Value != done)
-                Assert.Equal(done, Host.Call("wsAtualizacao", "AtualizarVersoesProgramas").Value);
+            // The version table is in the schema, module column included (006 WMUpdate.LoadTable): the first run works.
+            Assert.Equal("Atualização executada com sucesso!", Host.Call("wsAtualizacao", "AtualizarVersoesProgramas").Value);
 
             XElement row = Rows(Host.Call("wsAtualizacao", "ListarVersoesProgramas")).Single();
             Assert.Equal("LEIAME.txt", row.Element("VRF_OBJETO").Value);
@@ -67,6 +62,14 @@ namespace Backend.Tests
                 "Store", "1015", "Endereco", "1.001.002.02-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
             Assert.Equal("56782", storage.Element("codprod").Value);
             Assert.Equal("100001", storage.Element("palete").Value);
+
+            // A reserve address with nothing reserved, 120 units of a product in CX 12, and a product's addresses at
+            // the given deposit (seed.sql, issue 21).
+            XElement reserve = Rows(Host.Call("wsConsultas", "Select_Endereco",
+                "Store", "1015", "Endereco", "1.021.062.02-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
+            Assert.Equal(new[] { "21628", "12", "10.00" }, ComprasTests.Fields(reserve, "codprod", "embal", "qtdemb"));
+            Assert.Equal(new[] { "1.021.063.02-1" }, Rows(Host.Call("wsConsultas", "Select_Endereco",
+                "Store", "770000", "Endereco", "", "CodProd", "21636", "SystemUser", "OPERADOR1")).Select(r => r.Element("endpick").Value));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace Backend.Tests
         static readonly string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
         static readonly string etqs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../008_SOLRITRAQuaraRel/web/etqs"));
         const string zebra = "/var/spool/zebra/ZEBRA01";
+        static string pdf; // the file that Pdf found last
 
         static string[] Files(string folder, string pattern)
         {
@@ -35,9 +37,21 @@ namespace Backend.Tests
                     Process p = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
                     string text = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
-                    if (text.Contains(expected)) return text;
+                    if (text.Contains(expected)) { pdf = file; return text; }
                 }
             throw new TimeoutException("no PDF holds " + expected);
+        }
+
+        // The barcode on the first page of a PDF, rendered at 300 dpi and read by ZXing (trying harder: the whole page).
+        static string Barcode(string file)
+        {
+            string png = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(file));
+            Process.Start(new ProcessStartInfo("pdftoppm", "-singlefile -r 300 -png \"" + file + "\" \"" + png + "\"") { UseShellExecute = false }).WaitForExit();
+            string text;
+            using (Bitmap page = new Bitmap(png + ".png"))
+                text = new ZXing.BarcodeReader { Options = { TryHarder = true } }.Decode(page)?.Text;
+            File.Delete(png + ".png");
+            return text;
         }
 
         // The ZPL that `print` sent to ZEBRA01, once the queue has written it (up to a minute).
@@ -83,6 +97,7 @@ namespace Backend.Tests
             Assert.Contains("CD CENTRAL", text);
             Assert.Contains("Cod. 16012", text);
             Assert.Contains("R$ 18.90", text);
+            Assert.Equal("7890000016018", Barcode(pdf));
 
             string zpl = Zpl(() => Host.Run("wsAuditoria", "ImpressaoDinamico", "pStore", "1015", "pPrintName", "ZEBRA01",
                 "pCodigoEtiqueta", format, "pEAN", "7890000016018", "pZebra", "true"), "^FDCAFE TORRADO E MOIDO 500G^FS");
@@ -103,6 +118,7 @@ namespace Backend.Tests
             Assert.Contains("16012", text);
             Assert.Contains("18.90", text);
             Assert.Contains("7890000016018", text);
+            Assert.Equal("7890000016018", Barcode(pdf));
         }
 
         [Fact]
@@ -138,7 +154,11 @@ namespace Backend.Tests
             Host.Run("wsAuditoria", "ImpressaoArquivo", "loja", "1015", "Produtos", "16012", "Produtos", "0", "Produtos", "0");
             string file = Files(etqs, "etqGondola_1015_*.etq").Except(before).Single();
             string line = File.ReadAllText(file).TrimEnd();
+            // A further batch takes the next number, keeping the first file.
+            Host.Run("wsAuditoria", "ImpressaoArquivo", "loja", "1015", "Produtos", "16012", "Produtos", "0", "Produtos", "0");
+            string next = Files(etqs, "etqGondola_1015_*.etq").Except(before).Single(f => f != file);
             File.Delete(file);
+            File.Delete(next);
             Assert.StartsWith("I00016012" + "7890000016018" + "CAFE 500G".PadRight(25) + "00" + "00001890" + "01" + "0000500", line);
             Assert.Contains("CAFE TORRADO E MOIDO 500G", line);
             string iss = File.ReadAllText(Path.Combine(etqs, "ISSPED"));

@@ -30,6 +30,7 @@ namespace Backend.Tests
         {
             Assert.Equal("PADARIA", Rows("Secao", "store", "1015", "NumSecao", "15", "descricao", "").Single().Element("ncc_descricao").Value);
             Assert.Contains("Número inválido de Seção", Host.Fault(Ws, "Secao", "store", "1015", "NumSecao", "99", "descricao", ""));
+            Assert.Equal(new[] { "V76 BAZAR", "V76 UTILIDADES" }, Column(Rows("Secao", "store", "1015", "NumSecao", "0", "descricao", "V76"), "ncc_descricao").OrderBy(d => d));
 
             Assert.Equal("FARINHA DE TRIGO 5KG", Rows("Info_Prod", "codigo", "7890000015028", "store", "1015").Single().Element("GIT_DESCRICAO").Value);
             Assert.Equal("40.000", Rows("detProduto", "codprod", "15024", "store", "1015").Single().Element("GET_ESTOQUE").Value);

@@ -128,7 +128,7 @@ namespace Backend.Tests
 
             XElement[] enderecos = Rows("EnderecarCarga", "Store", "1015", "SystemUser", "OPERADOR1", "Placa", "RCP6002", "Doca", "4", "CodAtiv", "6002");
             XElement macarrao = enderecos.Single(r => r.Element("EAN").Value == "7890000062015");
-            Assert.Equal(new[] { "1006.001.01.1", "CX0012", "1" }, new[] { "endereco", "embalagem", "quantidade" }.Select(c => macarrao.Element(c).Value));
+            Assert.Equal(new[] { "1006.001.01.1", "CX0012", "1", "31/12/27" }, new[] { "endereco", "embalagem", "quantidade", "VALIDADE" }.Select(c => macarrao.Element(c).Value));
             Assert.Equal(2, enderecos.Length);
             Assert.Contains("não foi possível endereçar a carga", Fault("EnderecarCarga", "Store", "1015", "SystemUser", "OPERADOR1", "Placa", "RCP6002", "Doca", "4", "CodAtiv", "6002"));
         }
@@ -140,6 +140,9 @@ namespace Backend.Tests
             Assert.Equal(HttpStatusCode.OK, Soap("GravaProdutosDevolucao", Table("Produto", 62014m, "Componente", 62030m, "Atividade", 6001m,
                 "Filial", 1015m, "Quantidade", 2m), "ds").StatusCode);
             Assert.Contains(Rows("RetornaProdutosDevolucao", "atividade", "6001", "filial", "1015"), r => r.Element("rdv_qtd_dev").Value == "2.000");
+            Assert.Equal("100.000", Rows("ListarComponentes", "CodProd", "62014", "CodAtiv", "2121").Single().Element("rit_qtd_ped").Value);
+            XElement devolvido = Rows("RetornaProdutosDevolucao", "atividade", "2131", "filial", "1015").Single();
+            Assert.Equal(new[] { "10", "2.000" }, new[] { devolvido.Element("rit_emb_ped").Value, devolvido.Element("rdv_qtd_dev").Value });
             HttpResponseMessage bad = Soap("GravaProdutosDevolucao", Table("Produto", 62014m, "Componente", 12343m, "Atividade", 6001m,
                 "Filial", 1015m, "Quantidade", 2m), "ds");
             Assert.Contains("Componente nao pertence ao produto", bad.Content.ReadAsStringAsync().Result);

@@ -12,8 +12,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 {
     /// <summary>
     /// Business-layer class that forwards every call to a new DAL instance. Requisicao handles
-    /// sections and receiving; DAL.OrdemProducao handles requisitions, deliveries and production
-    /// counts.
+    /// the requisition number; DAL.OrdemProducao handles sections, requisitions, deliveries and
+    /// production counts.
     /// </summary>
     public class OrdemProducao
     {
@@ -22,14 +22,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
         }
 
         /// <summary>
-        /// Delegates to DAL.Requisicao, not DAL.OrdemProducao, even though this class covers
-        /// production orders.
+        /// Delegates to DAL.OrdemProducao, which filters by the section number and by descricao.
         /// </summary>
         public DataSet Secao(decimal store, decimal NumSecao, string descricao)
         {
-            SOLRITRA.QuaraRel.wsQuaraRel.DAL.Requisicao Requisicao1 = new SOLRITRA.QuaraRel.wsQuaraRel.DAL.Requisicao();
+            SOLRITRA.QuaraRel.wsQuaraRel.DAL.OrdemProducao OrdemProducao1 = new SOLRITRA.QuaraRel.wsQuaraRel.DAL.OrdemProducao();
 
-            return Requisicao1.Secao(store, NumSecao, descricao);
+            return OrdemProducao1.Secao(store, NumSecao, descricao);
 
         }
 

@@ -38,7 +38,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 				if(DAL.Supplier.FOR_CODIGO != 0)
 				{
 					if(DAL.Supplier.FOR_DTA_FLNHA > 0 && 
-					   DAL.Supplier.FOR_DTA_FLNHA <= int.Parse(System.DateTime.Today.ToString("ddMMyy")))
+					   System.DateTime.ParseExact(DAL.Supplier.FOR_DTA_FLNHA.ToString("000000"), "ddMMyy", null) <= System.DateTime.Today)
 					{
 						throw(new Exception("Fornecedor fora de linha. Solicite novo fornecedor."));
 					}

@@ -125,7 +125,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     // Stock units divided by the supplier pack size, rounded to two places. For
                     // example 25 units with packs of 12 give 2.08. A missing pack size counts as
                     // 1, so the quantity is shown in units.
-                    sWrk += " round(nvl(lest.les_qtd_estq_un,0) / nvl(tprod.git_emb_for,1),2) as qtdemb, ";
+                    sWrk += " round(nvl(lest.les_qtd_estq_un,0) / nvl(nvl(tprod.git_emb_for, prod_ende.git_emb_for),1),2) as qtdemb, ";
                     sWrk += " nvl(lest.les_qtd_estq_un,0) as qtdund, ";
                     sWrk += " nvl(lest.les_nro_pallet_3,0) as palete, ";
                     sWrk += " nvl(lest.les_dta_agenda,0) as dtaentrada,";
@@ -201,8 +201,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     sWrk += " substr(to_char(nvl(ende.ees_apt,0),'fm000'),3,1) as endpick, ende.ees_bloqueio, ende.ees_aleatorio ";
                     sWrk += " from ag3clest lest, ag3ceest ende, aa3citem item ";
                     sWrk += " where  ende.ees_prod_rese   = " + CodProd.ToString();
-                    // This branch filters on a fixed deposit instead of Store.
-                    sWrk += " and    ende.ees_deposito  = 1015 ";
+                    sWrk += " and    ende.ees_deposito  = " + Store.ToString();
                     sWrk += " and    les_deposito (+) = ende.ees_deposito ";
                     sWrk += " and    les_galpao (+) = ende.ees_galpao ";
                     sWrk += " and    les_rua (+) = ende.ees_rua ";

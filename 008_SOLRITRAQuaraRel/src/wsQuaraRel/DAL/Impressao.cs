@@ -407,7 +407,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                                     barCode.CodeType = C1.Win.C1BarCode.CodeTypeEnum.EAN13;
                                     barCode.Text = fi.GetValue(x, 1).ToString();
                                     barCode.GetImage(ImageFormat.Bmp);
-                                    Rectangle cloneRect = new Rectangle(barCode.Top, barCode.Height, barCode.Width, barCode.Height);
+                                    Rectangle cloneRect = new Rectangle(0, 0, barCode.Image.Width, barCode.Image.Height);
                                     barCode.Name = "CodigoBarras";
                                     ev.Graphics.DrawImage(barCode.Image, lFonte.Coluna, lFonte.Linha, cloneRect, GraphicsUnit.Pixel);
                                     _Continua = true;
@@ -697,7 +697,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                         barCode.CodeType = C1.Win.C1BarCode.CodeTypeEnum.EAN13;
                         barCode.Text = lFonte.Cod13.ToString();
                         barCode.GetImage(ImageFormat.Bmp);
-                        Rectangle cloneRect = new Rectangle(barCode.Top, barCode.Height, barCode.Width, barCode.Height);
+                        Rectangle cloneRect = new Rectangle(0, 0, barCode.Image.Width, barCode.Image.Height);
                         barCode.Name = "CodigoBarras";
                         ev.Graphics.DrawImage(barCode.Image, lFonte.Coluna, lFonte.Linha, cloneRect, GraphicsUnit.Pixel);
                         barCode.Dispose();

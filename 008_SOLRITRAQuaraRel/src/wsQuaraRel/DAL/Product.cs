@@ -1077,7 +1077,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     lDataSet1 = common.ExecuteDataSet(lSql1.ToString());
                     // The CD stock and last-entry row comes from the item's warehouse, but the
                     // last-entry date is replaced with the one for the given store.
-                    lDataSet.Tables[0].Rows[0]["ULT_ENT"] = lDataSet1.Tables[0].Rows[0]["ULT_ENT"];
+                    lDataSet.Tables[0].Rows[0]["ULT_ENT"] = lDataSet1.Tables[0].Rows.Count > 0 ? lDataSet1.Tables[0].Rows[0]["ULT_ENT"] : DBNull.Value;
                 }
 				else
 					lDataSet= null;

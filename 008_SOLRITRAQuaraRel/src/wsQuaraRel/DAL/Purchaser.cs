@@ -58,7 +58,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				{	
 					cLista = retorno.Substring(iLoop,3);
 
-					if (cLista == Convert.ToDecimal(drLocal["CODIGO"]).ToString("000"))
+					if (cLista == drLocal["CODIGO"].ToString().Trim())
 					{
 						bDel = true;
 					}

@@ -1650,6 +1650,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cSql += "aa3citem, ag5recdt WHERE rece_produto = " + CodProd + " ";
                 cSql += "AND git_cod_item = trunc(rece_componente/10) ";
                 cSql += "AND rit_cod_ativ = " + CodAtiv;
+                cSql += " AND rit_cod_prod = trunc(rece_produto/10)";
 
                 nickMsg = DateTime.Now.TimeOfDay.ToString();
                 nickMsg += " - LOG_RECE/ListarComponentes: ";
@@ -1749,6 +1750,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 text2 = text2 + " AND git_cod_item = trunc(rdv_cod_componente/10) ";
                 text2 = text2 + "and rit_cod_ativ = " + atividade;
                 text2 = text2 + " AND rdv_filial = " + common.GetCode(filial);
+                text2 = text2 + " AND rit_loja = rdv_filial AND rit_cod_prod in (select trunc(rece_produto/10) from aa1crece where rece_componente = rdv_cod_componente)";
 
                 text = DateTime.Now.TimeOfDay.ToString();
                 text += " - LOG_RECE/ListarComponentes: ";
