@@ -129,8 +129,8 @@ CREATE OR REPLACE PACKAGE BODY PC_COLETA_INVENT AS
 
   -- A count in an inventory lot: the product must be allocated in that lot (AG1GELOT). Fills in the lot's row of
   -- that product and location in AG2WCINV (or makes one), marks the location counted in AG1GELOT (or adds the
-  -- location, when the product was found elsewhere) and the item in AG5ITINV. pOper 'T': closes the user's count
-  -- of the inventory.
+  -- location, when the product was found elsewhere) and the item, at count pContagem, in AG5ITINV. pOper 'T': closes
+  -- the user's count of the inventory.
   PROCEDURE proc_grava_rf_coleta_Loja(pNroInvent NUMBER, pFilial NUMBER, pOper VARCHAR2, pProduto NUMBER,
       pEmb VARCHAR2, pQtde NUMBER, pUsuario VARCHAR2, pEAN VARCHAR2, pContagem NUMBER, pLocFisica VARCHAR2, pLote NUMBER) AS
     v_loja NUMBER := pFilial * 10 + DAC(pFilial);
@@ -175,7 +175,7 @@ CREATE OR REPLACE PACKAGE BODY PC_COLETA_INVENT AS
       VALUES (pNroInvent, pFilial, pProduto, pLote, pLocFisica, pUsuario, 1, pContagem, 0);
     END IF;
 
-    UPDATE AG5ITINV SET ITV_DIGITADO = 1
+    UPDATE AG5ITINV SET ITV_DIGITADO = 1, ITV_CONTAGEM = pContagem
      WHERE ITV_NUM_INVENT = pNroInvent AND ITV_LOJA = v_loja AND ITV_ITEM = pProduto;
   END;
 

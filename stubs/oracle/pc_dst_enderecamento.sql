@@ -14,9 +14,9 @@ CREATE OR REPLACE PACKAGE BODY PC_DST_ENDERECAMENTO AS
 
   -- Note p_nro_nota/p_serie of supplier p_distrib (code without digit), schedule p_agenda on or before p_dta_agenda, at
   -- deposit p_deposito (code without digit). Each of its items takes the quantity, pack and expiry received for it in
-  -- the supplier's finished receipt at the deposit (AG5RECCP 'FR'; none received: not addressed) and goes to the
-  -- address reserved for it (AG3CEEST.EES_PROD_RESE), else to the first free storage address (type 2, no stock, no
-  -- allocation); none free: error.
+  -- the supplier's finished receipt at the deposit of the note's own truck (AG5RECCP 'FR' with the plate of the note's
+  -- AG1CSAIN row; none received: not addressed) and goes to the address reserved for it (AG3CEEST.EES_PROD_RESE), else
+  -- to the first free storage address (type 2, no stock, no allocation); none free: error.
   PROCEDURE PROC_ENDERECAR_NOTA(p_deposito NUMBER, p_dta_agenda NUMBER, p_distrib NUMBER, p_agenda NUMBER,
     p_nro_nota NUMBER, p_serie VARCHAR2, p_tipo_Aloc VARCHAR2) AS
     v_dep NUMBER(15) := p_deposito * 10 + DAC(p_deposito);
@@ -30,6 +30,9 @@ CREATE OR REPLACE PACKAGE BODY PC_DST_ENDERECAMENTO AS
       SELECT SUM(RIT_QTD_REC1), MAX(RIT_EMB_REC1), MAX(RIT_DT_VALID) INTO v_qtd, v_emb, v_val
         FROM AG5RECCP, AG5RECDT
        WHERE RCP_LOJA = p_deposito AND RCP_COD_FORN = p_distrib AND RCP_STA_RECEPCAO = 'FR'
+         AND TRIM(RCP_PLA_VEIC) IN (SELECT TRIM(SAIN_VEICULO) FROM AG1CSAIN WHERE SAIN_FILIAL = p_deposito
+                                      AND SAIN_DATA = p_dta_agenda AND SAIN_EMITENTE = p_distrib AND SAIN_AGENDA = p_agenda
+                                      AND SAIN_NRO_NOTA = p_nro_nota AND SAIN_SERIE = p_serie)
          AND RIT_LOJA = RCP_LOJA AND RIT_COD_ATIV = RCP_COD_ATIV AND RIT_COD_PROD = c.CES_COD_ITEM;
       IF NVL(v_qtd, 0) > 0 THEN
         DELETE FROM AG3CESLO

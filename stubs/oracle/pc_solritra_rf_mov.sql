@@ -6,7 +6,8 @@
 -- AG5MOVDT (MIT_TIP_MOVIM: DR/DK put-away to storage/picking, RP/RR/RD replenishment and moves, RE collect an empty
 -- pallet, CF picking of a load onto a pallet; MIT_COD_PROD item without digit, MIT_CLIENTE customer without digit,
 -- MIT_QUANT_SOL packs and MIT_UNID_SOL units asked, MIT_STA_MOVIM AA to do / FC done; origin and destination as galpao,
--- rua, predio, nivel, apto, or a dock (galpao 0)). A pack is GIT_EMB_TRANSF (GIT_EMB_FOR when 0), GIT_EMB_FOR for RP.
+-- rua, predio, nivel, apto, or a dock (galpao 0)). A pack is GIT_EMB_TRANSF (GIT_EMB_FOR when 0), GIT_EMB_FOR for RP,
+-- and for CF the box of the load's invoice (DIX_QTD_EMB) that the line was made with.
 -- Stock: AG3CLEST (deposit = store with digit, apt = nivel * 10 + apto, product with digit, LES_NRO_PALLET_3 the pallet,
 -- 0 in a picking address (AG3CEEST type 1); LES_STATUS 1 stocked, 2 red zone, 3 being moved by a free move) and its
 -- lots AG5ENDLT (store and item without digit). Picked pallets: AG5CPALL / AG5CPALI (deposit with digit, product without
@@ -85,12 +86,19 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
     RETURN p_codigo * 10 + DAC(p_codigo);
   END;
 
-  -- units of one pack of the item for a task of that type
-  FUNCTION EMBALAGEM(p_item IN NUMBER, p_tipo IN VARCHAR2) RETURN NUMBER AS
+  -- units of one pack of the item for a task of that type; for CF the box of the invoice of the load (p_mapa) at the
+  -- deposit to the customer (without digit), the item's when it gives none
+  FUNCTION EMBALAGEM(p_item IN NUMBER, p_tipo IN VARCHAR2, p_deposito IN NUMBER, p_mapa IN NUMBER, p_cliente IN NUMBER)
+  RETURN NUMBER AS
     v_emb NUMBER(15);
   BEGIN
     SELECT MAX(CASE WHEN p_tipo = 'RP' OR NVL(GIT_EMB_TRANSF, 0) = 0 THEN GIT_EMB_FOR ELSE GIT_EMB_TRANSF END)
       INTO v_emb FROM AA3CITEM WHERE GIT_COD_ITEM = p_item;
+    IF p_tipo = 'CF' THEN
+      SELECT NVL(MAX(DIX_QTD_EMB), v_emb) INTO v_emb FROM AG4CDFAT
+       WHERE DIX_LOJA = p_deposito AND DIX_ROMANEIO = p_mapa AND DIX_COD_ITEM = p_item
+         AND DIX_CLIENTE = COM_DIGITO(p_cliente);
+    END IF;
     RETURN NVL(NULLIF(v_emb, 0), 1);
   END;
 
@@ -385,7 +393,7 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
       v_erro := 'Endereço de destino incorreto';
       RETURN;
     END IF;
-    v_emb := EMBALAGEM(v_prod, v_tipo);
+    v_emb := EMBALAGEM(v_prod, v_tipo, v_dep, v_mapa, v_cli);
     v_un := NVL(p_quantidade, 0) * v_emb + NVL(p_quantidadeun, 0);
     IF v_un < 0 OR v_un > FLOOR(v_pedir / 1000000) * v_emb + MOD(v_pedir, 1000000) THEN
       v_erro := 'Quantidade maior que a solicitada';
@@ -668,7 +676,8 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
       v_Erro := ERRO_ENDERECO(COM_DIGITO(p_filial), p_galpao, p_rua, p_predio, p_nivel * 10 + p_apt, NULL);
       IF v_Erro IS NOT NULL THEN RETURN; END IF;
     END IF;
-    SELECT NVL(SUM(NVL(MIT_QUANT_SOL, 0) * EMBALAGEM(MIT_COD_PROD, MIT_TIP_MOVIM) + NVL(MIT_UNID_SOL, 0)), 0)
+    SELECT NVL(SUM(NVL(MIT_QUANT_SOL, 0) * EMBALAGEM(MIT_COD_PROD, MIT_TIP_MOVIM, COM_DIGITO(p_filial), MOV_MAPA,
+                                                   MIT_CLIENTE) + NVL(MIT_UNID_SOL, 0)), 0)
       INTO p_quantidade
       FROM AG5MOVDT, AG5MOVCP
      WHERE MIT_FILIAL = p_filial AND MIT_COD_PROD = p_produto AND MIT_TIP_MOVIM = 'CF'
@@ -786,7 +795,7 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
   END;
 
   -- Units of the product that fit in the address (P_FILIAL = deposit with digit): as many of its supplier boxes
-  -- (GIT_ALTURA/LARGURA/COMPRIMENTO_EMB, cm) as the address volume (EES_CAPACI_VOL, m3) holds, times units per box;
+  -- (GIT_ALTURA/LARGURA/COMPRIMENTO_EMB, cm) as the address volume (EES_VOLUME, m3) holds, times units per box;
   -- NULL when the product has no box size.
   PROCEDURE PROC_CALCULA_OCUPACAO(P_FILIAL IN NUMBER, P_USUARIO IN VARCHAR2, P_GALPAO IN NUMBER, P_RUA IN NUMBER,
     P_PREDIO IN NUMBER, P_NIVEL IN NUMBER, P_APTO IN NUMBER, P_PRODUTO IN NUMBER, P_CALCULADO OUT NUMBER,
@@ -799,7 +808,7 @@ CREATE OR REPLACE PACKAGE BODY PC_SOLRITRA_RF_MOV AS
     P_CALCULADO := NULL;
     V_ERRO := ERRO_ENDERECO(P_FILIAL, P_GALPAO, P_RUA, P_PREDIO, P_NIVEL * 10 + P_APTO, NULL);
     IF V_ERRO IS NOT NULL THEN RETURN; END IF;
-    SELECT MAX(EES_CAPACI_VOL) INTO v_vol FROM AG3CEEST
+    SELECT MAX(EES_VOLUME) INTO v_vol FROM AG3CEEST
      WHERE EES_DEPOSITO = P_FILIAL AND EES_GALPAO = P_GALPAO AND EES_RUA = P_RUA AND EES_NRO = P_PREDIO
        AND EES_APT = P_NIVEL * 10 + P_APTO;
     SELECT COUNT(*), MAX(GIT_ALTURA_EMB * GIT_LARGURA_EMB * GIT_COMPRIMENTO_EMB / 1000000), MAX(GIT_EMB_FOR)

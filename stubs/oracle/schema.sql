@@ -3,7 +3,8 @@
 -- codes, counts and SOLRITRA dates (7-digit 1yyMMdd numbers) NUMBER(15); quantities, sizes, weights and rates
 -- NUMBER(15,3); money NUMBER(15,2); costs NUMBER(15,4); text compared with quoted strings VARCHAR2(n).
 -- No column is compared with SYSDATE or TO_DATE, so there is no DATE column. Nullable, no keys.
--- Left out: DUAL (built in) and AG5RFVER, which 006 WMUpdate creates/alters itself when missing.
+-- Left out: DUAL (built in). The stand-in's own: AG3CEEST.EES_VOLUME, the address's volume in m3 that
+-- PC_SOLRITRA_RF_MOV.PROC_CALCULA_OCUPACAO fills with the item's boxes (EES_CAPACI_VOL is the slot's maximum).
 -- SOLRITRA_DBF.DETCUPOM is a view in database solritra_dbf (made by start.sh) over DETCUPOM.
 
 CREATE TABLE AA1ADUSR (
@@ -428,6 +429,7 @@ CREATE TABLE AG3CEEST (
   EES_QTD_ESTQ_REP NUMBER(15,3),
   EES_RUA NUMBER(15),
   EES_TIPO_ENDERECO_1 NUMBER(15),
+  EES_VOLUME NUMBER(15,3),
   EES_ZONA NUMBER(15)
 );
 CREATE TABLE AG3CESLO (
@@ -888,4 +890,11 @@ CREATE TABLE AG5ETQRF (
   ETQ_PRECO NUMBER(15,2),
   ETQ_DATA DATE,
   ETQ_STATUS VARCHAR2(1)
+);
+CREATE TABLE AG5RFVER (
+  VRF_OBJETO VARCHAR2(50) NOT NULL,
+  VRF_TIPO VARCHAR2(50) NOT NULL,
+  VRF_VERSAO VARCHAR2(50) NOT NULL,
+  VRF_STATUS VARCHAR2(1) DEFAULT 'A',
+  VRF_MODULO VARCHAR2(3) DEFAULT 'WMS'
 );

@@ -52,6 +52,9 @@ namespace Backend.Tests
             XElement slot = Rows("Info_Endereco", "Store", "1015", "EnderecoAtual", "3.001.002.01-1").Single();
             Assert.Equal(150m, decimal.Parse(slot.Element("capacidade_padrao").Value, CultureInfo.InvariantCulture));
             Assert.Equal(12m, decimal.Parse(slot.Element("reposicao").Value, CultureInfo.InvariantCulture));
+            // the slot's maximum is kept apart from its volume: 2 m3 holds 83 boxes of 30 x 20 x 40 cm, of 6 units
+            Assert.Equal(3m, decimal.Parse(slot.Element("capacidade_maxima").Value, CultureInfo.InvariantCulture));
+            Assert.Equal("498", Host.Call(P, "Calcula_Ocupacao", "Store", "1015", "SystemUser", "OPERADOR1", "endereco", "3.001.002.01-1", "prod", "36919").Value);
         }
 
         [Fact]

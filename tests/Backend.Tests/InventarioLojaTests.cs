@@ -167,6 +167,14 @@ namespace Backend.Tests
             Assert.Empty(Rows(Lojb, "ProximoEndereco", "NumInv", "705", "NumLote", "2", "SystemUser", "LOJB2", "Store", "1015"));
 
             Assert.Contains("Erro ao atualizar o Inventário", Host.Fault(Lojb, "atualizaInventario", ContaLote("LOJB2", "56782", "1", "7890000056786", "G02-L1", "2")));
+
+            // A recount (Coleta 2) in inventory 722 (seed.sql, issue 22) is listed at its count number.
+            string[] recontagem = ContaLote("LOJB722", "12343", "5", "7890000012348", "G72-L1", "1");
+            recontagem[1] = "722"; recontagem[17] = "2";
+            Host.Run(Lojb, "atualizaInventario", recontagem);
+            XElement recontado = Rows(Lojb, "ListaProdutos", "NumInv", "722", "SystemUser", "LOJB722", "Store", "1015").Single();
+            Assert.Equal(5m, Num(recontado, "INV_QTDEUN"));
+            Assert.Equal("2", recontado.Element("ITV_CONTAGEM").Value);
         }
 
         [Fact]

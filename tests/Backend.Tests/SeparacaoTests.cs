@@ -62,6 +62,19 @@ namespace Backend.Tests
             Assert.Equal("9101", oil.Element("pali_carga").Value);
             Assert.Equal(15m, Num(Pallet(pallet, "1357").Single().Element("quant")));
             Assert.Contains("já finalizada", Host.Fault(S, "Fecha_Coleta", "Store", "1015", "CodMov", ativ));
+
+            // A load invoiced in boxes of 6 of an item boxed in 12 (seed.sql, issue 22): 12 units asked, 2 boxes of 6.
+            string box6 = Host.Call(S, "Novo_Pallet").Value;
+            string ativ6 = Host.Call(S, "Inicia_Coleta_Manual", "Store", "1015", "SystemUser", "OPERADOR1", "carga", "9229", "pedido", "55229",
+                "cliente_destino", "7005", "nro_pallet", box6, "galpao", "2", "rua_ini", "29", "rua_fim", "29", "crossdocking", "N").Value;
+            string[] pick6 = { "Store", "1015", "SystemUser", "OPERADOR1", "CodMov", ativ6, "Pallet_Prod", box6, "Origem", "2.029.001.01-1",
+                "DocaOrigem", "0", "Destino", "", "DocaDestino", "5", "QtdeEmb", "0", "QtdeUnid", "18", "produto", "22918", "Lote", "", "Validade", "0" };
+            Assert.Contains("Quantidade maior que a solicitada", Host.Fault(S, "GravaMov", pick6));
+            pick6[17] = "2"; pick6[19] = "0";
+            Host.Run(S, "GravaMov", pick6);
+            Host.Run(S, "Fecha_Coleta", "Store", "1015", "CodMov", ativ6);
+            Assert.Equal(12m, Num(Pallet(box6, "2291").Single().Element("quant")));
+            Assert.Equal("36.000", Host.Db("SELECT LES_QTD_ESTQ_UN FROM AG3CLEST WHERE LES_PRODUTO = 22918"));
         }
 
         [Fact]
