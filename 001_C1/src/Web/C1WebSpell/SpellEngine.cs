@@ -362,7 +362,8 @@ namespace C1.Web.C1WebSpell {
                         ; ((next = C1.Win.C1Spell.C1SpellBase.SpellUtils.IndexOfOutsideQuotes(html, next, '<', quotes)) != -1); 
                         ) {
                             next = (next + 1);
-                            if ((html.Substring(next, 7).ToUpper() == "/SCRIPT")) {
+                            if ((((html.Length - next) >= 7) 
+                                        && (html.Substring(next, 7).ToUpper() == "/SCRIPT"))) {
                                 break;
                             }
                         }
