@@ -107,7 +107,7 @@ namespace C1.Web.C1WebSpell
 			}
 			if (ignorecase == false) 
 			{
-				return source.ToLower().IndexOf(search,start);
+				return source.ToLower().IndexOf(search.ToLower(),start);
 			} 
 			else 
 			{
