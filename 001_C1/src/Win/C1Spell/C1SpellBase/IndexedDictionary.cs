@@ -252,7 +252,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 				{
 					if (GoBackwards == true) 
 					{
-						if (bWord[nWord] == 0)
+						if (bWord[nWord] == 0 && nWord + 1 < lRead)
 						{
 							if(IsUpperChar(bWord[nWord+1]) || char.IsNumber((char)bWord[nWord+1]))
 								break;
@@ -483,7 +483,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		private string BytesToString(byte[] buffer, long StartPos)
 		{
 			int i;
-			for (i = 0; (i < MAX_DICTLINE) && (buffer[StartPos+i] != 0); i++)
+			for (i = 0; (i < MAX_DICTLINE) && (StartPos+i < buffer.Length) && (buffer[StartPos+i] != 0); i++)
 				;
 			string result = System.Text.Encoding.Default.GetString(buffer, (int)StartPos, i);
 			return result;
