@@ -535,7 +535,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 			wordStart = (wordStart - 1))
 			{
 			}
-			if ((ContainsChar(delimiters, text[wordStart]) == true))
+			if ((wordStart < text.Length) && (ContainsChar(delimiters, text[wordStart]) == true))
 			{
 				wordStart = (wordStart + 1);
 			}
