@@ -223,10 +223,10 @@ namespace SOLRITRAMobi.Print
                 {
                     if (pfield.name.Equals("Paper"))
                     {//tamanho da pagina
-                        // Millimetres times 39.37 gives hundredths of an inch; for example 100 mm
-                        // becomes 3937.
+                        // Millimetres times 3.937 gives hundredths of an inch; for example 100 mm
+                        // becomes 394.
                         PrinterSettings.DefaultPageSettings.PaperSize =
-                            new PaperSize("Custom Paper Size", Convert.ToInt32(pfield.width * 39.37), Convert.ToInt32(pfield.height * 39.37));
+                            new PaperSize("Custom Paper Size", Convert.ToInt32(pfield.width * 3.937), Convert.ToInt32(pfield.height * 3.937));
                         PrinterSettings.DefaultPageSettings.Margins =
                             new Margins(0, 0, 0, 0);
                     }
@@ -292,6 +292,26 @@ namespace SOLRITRAMobi.Print
             }
 
             myBrush.Dispose();
+        }
+
+        /// <summary>
+        /// Applies the template's "Paper" size and zero margins to each page before it is drawn.
+        /// </summary>
+        protected override void OnQueryPageSettings(QueryPageSettingsEventArgs e)
+        {
+            base.OnQueryPageSettings(e);
+
+            foreach (DictionaryEntry entry in this.ConfigTable)
+            {
+                PrintField pfield = (PrintField)entry.Value;
+
+                if (pfield.name.Equals("Paper"))
+                {
+                    e.PageSettings.PaperSize =
+                        new PaperSize("Custom Paper Size", Convert.ToInt32(pfield.width * 3.937), Convert.ToInt32(pfield.height * 3.937));
+                    e.PageSettings.Margins = new Margins(0, 0, 0, 0);
+                }
+            }
         }
 
         #endregion Methods
