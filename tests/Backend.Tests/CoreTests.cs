@@ -18,6 +18,11 @@ namespace Backend.Tests
             Assert.Equal("311225", code.Validade);
             Assert.Equal("12AB", code.Lote);
             Assert.Equal(12.50m, code.quantidade);
+
+            // A lot of the full 20 characters, followed by the next AI with no separator.
+            code = EAN128.Load("]C11012345678901234567890" + "17251231");
+            Assert.Equal("12345678901234567890", code.Lote);
+            Assert.Equal("311225", code.Validade);
         }
 
         [Fact]
@@ -26,6 +31,7 @@ namespace Backend.Tests
             EAN128 code = EAN128.Load("(01)07891234567895(11)240115");
             Assert.Equal(7891234567895m, code.EAN);
             Assert.Equal("150124", code.Fabricacao);
+            Assert.Equal("AB12", EAN128.Load("(01)07891234567895(10)AB12").Lote);
 
             Assert.Null(EAN128.Load("0789123456"));
             Assert.ThrowsAny<Exception>(() => EAN128.Load("]C1ZZ1234"));

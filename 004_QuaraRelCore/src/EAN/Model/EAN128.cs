@@ -33,14 +33,16 @@ namespace QuaraRel.Core.EAN.Model
         {
             StringBuilder buffer = new StringBuilder();
             int y = 0;
+            pCode = pCode.Replace("<GS>", ";").Replace("^]", ";");
 
             while (y < pCode.Length)
             {
                 try
                 {
-                    // Keeps only characters that Convert.ToDecimal accepts alone, so digits pass
-                    // and separators, letters and GS markers are dropped.
-                    Convert.ToDecimal(pCode[y].ToString());
+                    // Keeps letters, ";" separators (GS markers are mapped to ";") and characters
+                    // that Convert.ToDecimal accepts alone; anything else is dropped.
+                    if (!char.IsLetter(pCode[y]) && pCode[y] != ';')
+                        Convert.ToDecimal(pCode[y].ToString());
                     buffer.Append(pCode[y].ToString());
                 }
                 catch { }
@@ -151,9 +153,9 @@ namespace QuaraRel.Core.EAN.Model
                     bool achou = false;
                     while (!achou)
                     {
-                        // Variable fields end at ";" or end of input. The length check runs before
-                        // appending, so one character beyond ai.lenght can be taken.
-                        if (code.Length == 0 || code.Substring(0, 1).Equals(";") || value.Length > ai.lenght)
+                        // Variable fields end at ";", end of input, or once ai.lenght characters
+                        // have been taken.
+                        if (code.Length == 0 || code.Substring(0, 1).Equals(";") || value.Length >= ai.lenght)
                         {
                             achou = true;
                             if (code.Length > 0 && code.Substring(0, 1).Equals(";"))
