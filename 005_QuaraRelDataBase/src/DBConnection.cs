@@ -44,7 +44,7 @@ namespace QuaraRel.DataBase
                 dataAdapter = new OleDbDataAdapter(pQuery, conn);
                 dataAdapter.Fill(dsData);
 
-                Log.Write("DBConnection", "ExecuteQuery", "ExecuteQuery", "FIM: " + dsData.Tables[0].Rows.Count + ";");
+                Log.Write("DBConnection", "ExecuteQuery", "ExecuteQuery", "FIM: " + (dsData.Tables.Count > 0 ? dsData.Tables[0].Rows.Count : 0) + ";");
             }
             catch (Exception ex)
             {
