@@ -102,7 +102,7 @@ namespace QuaraRel.DataBase
             else if (comparation.Equals(COMPARATION.DIFF))
                 this.where.Append(" != ");
 
-            this.where.Append(value);
+            this.where.Append(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             this.where.Append(" ");
         }
 
