@@ -185,12 +185,13 @@ namespace QuaraRel.Server.Update
 			catch
 			{
 				string sql = "";
-				// The created table has no VRF_MODULO, so the column only appears after a later
-				// run takes the ALTER path.
+				// The created table includes VRF_MODULO with the same definition the ALTER path
+				// adds.
 				sql += "VRF_OBJETO VARCHAR(50) NOT NULL," +
 					"VRF_TIPO VARCHAR(50) NOT NULL," +
 					"VRF_VERSAO VARCHAR(50) NOT NULL," +
-					"VRF_STATUS VARCHAR(1) DEFAULT 'A'";
+					"VRF_STATUS VARCHAR(1) DEFAULT 'A'," +
+					"VRF_MODULO VARCHAR(3) DEFAULT 'WMS'";
 				sql = "CREATE TABLE AG5RFVER (" + sql + ")";
 				try
 				{

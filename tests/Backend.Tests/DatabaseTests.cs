@@ -44,6 +44,11 @@ namespace Backend.Tests
             Assert.Equal("LEIAME.txt", row.Element("VRF_OBJETO").Value);
             Assert.Equal("A", row.Element("VRF_STATUS").Value);
             Assert.Equal("WMS", row.Element("VRF_MODULO").Value);
+
+            // On a database without the table, the first run creates it, module column included.
+            Host.Db("DROP TABLE AG5RFVER");
+            Assert.Equal("Atualização executada com sucesso!", Host.Call("wsAtualizacao", "AtualizarVersoesProgramas").Value);
+            Assert.Equal("WMS", Rows(Host.Call("wsAtualizacao", "ListarVersoesProgramas")).Single().Element("VRF_MODULO").Value);
         }
 
         [Fact]
