@@ -31,20 +31,29 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 
 		public void AddUser(User user)
 		{
-			userTable.Add(user.Login, user);
+			lock (userTable.SyncRoot)
+			{
+				userTable.Add(user.Login, user);
+			}
 		}
 
 		public void RemoveUser(string uname)
 		{
-			userTable.Remove(uname);
+			lock (userTable.SyncRoot)
+			{
+				userTable.Remove(uname);
+			}
 		}
 
 		public void UpdateUser(User user)
 		{
-			if (userTable.Contains(user.Login))
-				userTable[user.Login] = user;
-			else
-				AddUser(user);
+			lock (userTable.SyncRoot)
+			{
+				if (userTable.Contains(user.Login))
+					userTable[user.Login] = user;
+				else
+					AddUser(user);
+			}
 		}
 	}
 }
