@@ -53,7 +53,13 @@ namespace Backend.Tests
             Assert.Contains("Versão incompatível no servidor", Host.Fault("wsQuaraRel", "GetLogin", login));
 
             login[9] = version;
-            Assert.Contains("Licença Expirada", Host.Fault("wsQuaraRel", "GetLogin", login));
+            string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../008_SOLRITRAQuaraRel/web"));
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Contains("Licença Expirada", Host.Fault("wsQuaraRel", "GetLogin", login));
+                // A refused login opens no session, so it records none to be logged off later.
+                Assert.Empty(Directory.GetFiles(web, "login_*.txt"));
+            }
         }
 
         [Fact]
