@@ -48,6 +48,9 @@ namespace Backend.Tests
             Assert.Equal("1", row.Element("zona").Value);
             Assert.Equal("false", row.Element("livre").Value);
             Assert.Equal("false", row.Element("aleatorio").Value);
+            // An audit that ProxEndereco refuses gives its message, not an index error.
+            Assert.Contains("Auditoria 9999 inexistente ou finalizada",
+                Host.Fault(Ws, "validaEndAleatorio", Audit("9999").Concat(new[] { "CodItem", "73016" }).ToArray()));
         }
 
         [Fact]

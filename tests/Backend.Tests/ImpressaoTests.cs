@@ -157,8 +157,14 @@ namespace Backend.Tests
             // A further batch takes the next number, keeping the first file.
             Host.Run("wsAuditoria", "ImpressaoArquivo", "loja", "1015", "Produtos", "16012", "Produtos", "0", "Produtos", "0");
             string next = Files(etqs, "etqGondola_1015_*.etq").Except(before).Single(f => f != file);
+            // A code that is not in the item table is skipped, and the batch still ends.
+            Host.Run("wsAuditoria", "ImpressaoArquivo", "loja", "1015", "Produtos", "16012", "Produtos", "99990", "Produtos", "0", "Produtos", "0");
+            string skipping = Files(etqs, "etqGondola_1015_*.etq").Except(before).Single(f => f != file && f != next);
+            string skippingLine = File.ReadAllText(skipping).TrimEnd();
             File.Delete(file);
             File.Delete(next);
+            File.Delete(skipping);
+            Assert.Equal(line, skippingLine);
             Assert.StartsWith("I00016012" + "7890000016018" + "CAFE 500G".PadRight(25) + "00" + "00001890" + "01" + "0000500", line);
             Assert.Contains("CAFE TORRADO E MOIDO 500G", line);
             string iss = File.ReadAllText(Path.Combine(etqs, "ISSPED"));

@@ -211,8 +211,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
             try
             {
-                // Both calls share one try block, and failures are only logged. The code after the
-                // catch still reads lObject[11..13] and Tables[0].Rows[0].
+                // Both calls share one try block, and failures are logged and rethrown. The code
+                // after the catch reads lObject[11..13] and Tables[0].Rows[0] only on success.
                 lObject = ProxEndereco(pNumeroAuditoria, pStore, pLote, pSystemUser);
 
                 wsProduto.wsProduto lProduto = new SOLRITRA.QuaraRel.wsProduto.wsProduto();
@@ -221,6 +221,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             catch (Exception ex)
             {
                 common.WriteSystemLog("Auditoria", "ValidaEndAleatorio", "ERRO ***", ex.Message + ";");
+                throw ex;
             }
 
             // The flags are converted before being added as columns. "S" becomes true and anything
@@ -1004,6 +1005,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // 2, 1 and 0 are printed in that order. The method needs at least three entries.
                 do
                 {
+                    int lCountAnterior = lCount;
                     foreach (DataRow row in result.Tables[0].Rows)
                     {
                         // Rows are scanned until the one whose COD_ITEM equals lItens[lCount - 3].
@@ -1218,7 +1220,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                                 common.WriteSystemLog("Auditoria", "ImpressaoArquivo", "WARNING ***", linha.ToString());
                                 #endregion
 
-                                // The count is decremented only after a line is written. This
+                                // The count is decremented after a line is written or when no row matches. This
                                 // moves the target to the next lower index of pProdutos, and the
                                 // break restarts the row scan from the first row.
                                 fimArq = true;
@@ -1227,6 +1229,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                             }
                         }
                     }
+                    if (lCount == lCountAnterior) lCount--;
                 }
                 while (lCount != 2);
             }
