@@ -20,7 +20,9 @@ namespace Backend.Tests
         {
             Assert.Equal("2", Rows("Valida_Cadastro", "Store", "1015", "endereco", "3.001.003.01-1", "prod", "36919").Single().Element("ees_zona").Value);
             // an address that does not exist lists the product's slots
-            Assert.Equal("36919", Rows("Valida_Cadastro", "Store", "1015", "endereco", "3.009.009.01-1", "prod", "36919").Single().Element("ees_prod_rese").Value);
+            XElement slot = Rows("Valida_Cadastro", "Store", "1015", "endereco", "3.009.009.01-1", "prod", "36919").Single();
+            Assert.Equal("36919", slot.Element("ees_prod_rese").Value);
+            Assert.Equal("REFRIGERANTE COLA 2L", (string)slot.Element("Git_Descricao"));
             Assert.Contains("Produto não pertence a esta zona", Host.Fault(P, "Valida_Cadastro", "Store", "1015", "endereco", "3.001.001.02-1", "prod", "36919"));
             Assert.Contains("Existem processos pendentes", Host.Fault(P, "Valida_Cadastro", "Store", "1015", "endereco", "3.001.001.02-1", "prod", "48127"));
             Assert.Contains("Endereço Inválido", Host.Fault(P, "Valida_Cadastro", "Store", "1015", "endereco", "3.001", "prod", "36919"));

@@ -69,14 +69,14 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 if (ds.Tables[0].Rows.Count == 0)
                 {
                     // Fallback when the address does not exist: list the slots already reserved
-                    // for this product. Here the item is joined on ees_prod_rese without dividing
+                    // for this product. Here the item is also joined on ees_prod_rese divided
                     // by 10.
                     sql = " select ende.ees_tipo_endereco_1, ende.ees_prod_rese, tbItem.Git_Descricao, ees_zona ";
                     sql += " from ag3ceest ende, aa3citem tbItem ";
                     sql += " where ende.ees_deposito = " + Store;
                     sql += " and ende.ees_cod_entidade = " + Store;
                     sql += " and ende.ees_prod_rese = " + prod.ToString();
-                    sql += " and tbItem.Git_Cod_Item (+)= ende.ees_prod_rese ";
+                    sql += " and tbItem.Git_Cod_Item (+)= trunc(ende.ees_prod_rese/10) ";
 
                     LOG = System.DateTime.Now.TimeOfDay.ToString();
                     LOG += " - LOG_CADP/Valida_Cadastro Select2: ";
