@@ -121,11 +121,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public void ValidaPallet(decimal Store, decimal carga, decimal Pallet, string SystemUser)
         {
             string Mensagem = "";
+            OleDbConnection conn = null;
+            OleDbCommand proc = null;
             
             try
             {
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                OleDbCommand proc = new OleDbCommand();
+                conn = new OleDbConnection(common.ConnectionString());
+                proc = new OleDbCommand();
                 conn.Open();
                 proc.Connection = conn;
                 proc.CommandType = CommandType.StoredProcedure;
@@ -155,8 +157,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 proc.Parameters.Add(codErro);
                 proc.CommandText = "pc_solritra_rf_emb.proc_valida_palete";
                 proc.ExecuteNonQuery();
-                // The connection is closed only on success; when ExecuteNonQuery throws, the catch
-                // below rethrows without closing it.
+                // The connection is closed here on success; when ExecuteNonQuery throws, the finally
+                // below closes it.
                 proc.Dispose();
                 conn.Close();
 
@@ -179,17 +181,24 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.Log(Mensagem);
                 throw Err;
             }
+            finally
+            {
+                if (proc != null) proc.Dispose();
+                if (conn != null) conn.Close();
+            }
         }
 
         //Confirma o pallet
         public void ConfirmaPallet(decimal Store, decimal carga, decimal Pallet, string SystemUser)
         {
             string Mensagem = "";
+            OleDbConnection conn = null;
+            OleDbCommand proc = null;
 
             try
             {
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                OleDbCommand proc = new OleDbCommand();
+                conn = new OleDbConnection(common.ConnectionString());
+                proc = new OleDbCommand();
                 conn.Open();
                 proc.Connection = conn;
                 proc.CommandType = CommandType.StoredProcedure;
@@ -234,6 +243,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 Mensagem = Mensagem + Err.Message.ToString();
                 common.Log(Mensagem);
                 throw Err;
+            }
+            finally
+            {
+                if (proc != null) proc.Dispose();
+                if (conn != null) conn.Close();
             }
         }
 
@@ -287,6 +301,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public object[] ValidaProd(decimal Store, string SystemUser, decimal EAN, decimal Carga)
         {
             string Mensagem = "";
+            OleDbConnection conn = null;
+            OleDbCommand proc = null;
 
             try
             {
@@ -328,8 +344,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     // characters.
                     resultado[2] = dsRetorno.Tables[0].Rows[0]["git_tpo_emb_transf"].ToString() + dsRetorno.Tables[0].Rows[0]["git_emb_transf"].ToString();
 
-                    OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                    OleDbCommand proc = new OleDbCommand();
+                    conn = new OleDbConnection(common.ConnectionString());
+                    proc = new OleDbCommand();
                     conn.Open();
                     proc.Connection = conn;
                     proc.CommandType = CommandType.StoredProcedure;
@@ -432,16 +448,23 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 throw Err;
 
             }
+            finally
+            {
+                if (proc != null) proc.Dispose();
+                if (conn != null) conn.Close();
+            }
         }
         //Confirma o produto na carga
         public void ConfirmaProduto(decimal Store, decimal carga, decimal produto, string SystemUser, decimal qtde_cx, decimal qtde_unid, string tipo, string embalagem)
         {
             string Mensagem = "";
+            OleDbConnection conn = null;
+            OleDbCommand proc = null;
 
             try
             {
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                OleDbCommand proc = new OleDbCommand();
+                conn = new OleDbConnection(common.ConnectionString());
+                proc = new OleDbCommand();
                 conn.Open();
                 proc.Connection = conn;
                 proc.CommandType = CommandType.StoredProcedure;
@@ -502,6 +525,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 Mensagem = Mensagem + Err.Message.ToString();
                 common.Log(Mensagem);
                 throw Err;
+            }
+            finally
+            {
+                if (proc != null) proc.Dispose();
+                if (conn != null) conn.Close();
             }
         }
         #endregion
