@@ -133,11 +133,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             // Runs proc_item_divergente for a load and returns { product, shipped qty, separated
             // qty }. A non-blank v_erro is turned into an exception instead.
             string Log = "";
+            OleDbConnection conn = null;
+            OleDbCommand myCommand = null;
             try
             {
                 // Cria a conexão e abre
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                OleDbCommand myCommand = new OleDbCommand();
+                conn = new OleDbConnection(common.ConnectionString());
+                myCommand = new OleDbCommand();
                 conn.Open();
                 
                 // Cria os parametros
@@ -225,6 +227,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 Log += " - LOG_EMBF/RecuperaItem erro: "; Log += ex.Message.ToString(); common.Log(Log);
                 throw ex;
             }
+            finally
+            {
+                if (myCommand != null) myCommand.Dispose();
+                if (conn != null) conn.Close();
+            }
         }
 
         //********************************************
@@ -284,10 +291,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             // Runs proc_cancela_produto for one product of a load. Only a non-blank v_erro signals
             // failure.
             string Log = "";
+            OleDbConnection conn = null;
+            OleDbCommand myCommand = null;
             try
             {
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                OleDbCommand myCommand = new OleDbCommand();
+                conn = new OleDbConnection(common.ConnectionString());
+                myCommand = new OleDbCommand();
                 conn.Open();
 
                 myCommand.Connection = conn;
@@ -338,6 +347,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 Log += " - LOG_EMBF/Cancelar erro: "; Log += ex.Message.ToString(); common.Log(Log);
                 throw ex;
             }
+            finally
+            {
+                if (myCommand != null) myCommand.Dispose();
+                if (conn != null) conn.Close();
+            }
         }
 
         //********************************************
@@ -350,10 +364,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             // Closes a load through proc_finaliza_embarque. The method takes Doca before Carga,
             // but the parameters below are added in the procedure's order, with load before dock.
             string Log = "";
+            OleDbConnection conn = null;
+            OleDbCommand myCommand = null;
             try
             {
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
-                OleDbCommand myCommand = new OleDbCommand();
+                conn = new OleDbConnection(common.ConnectionString());
+                myCommand = new OleDbCommand();
                 conn.Open();
 
                 myCommand.Connection = conn;
@@ -413,6 +429,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 Log = DateTime.Now.TimeOfDay.ToString();
                 Log += " - LOG_EMBF/Finalizar erro: "; Log += ex.Message.ToString(); common.Log(Log);
                 throw ex;
+            }
+            finally
+            {
+                if (myCommand != null) myCommand.Dispose();
+                if (conn != null) conn.Close();
             }
         }
 
