@@ -86,6 +86,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbCommand nCmd = new OleDbCommand();
 
                 nConn.Open();
+                try
+                {
 
                 nCmd.Connection = nConn;
                 nCmd.CommandType = CommandType.StoredProcedure;
@@ -121,6 +123,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 {
                     common.WriteSystemLog("Conferencia", "Inicia_Conferencia", "WARNING ***", par_erro.Value.ToString() + ";"); 
                     throw new Exception(par_erro.Value.ToString());
+                }
+                }
+                finally
+                {
+                    nCmd.Dispose();
+                    nConn.Close();
                 }
             }
             catch (Exception oExcep)
@@ -195,6 +203,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbCommand nCmd = new OleDbCommand();
 
                 nConn.Open();
+                try
+                {
 
                 nCmd.Connection = nConn;
                 nCmd.CommandType = CommandType.StoredProcedure;
@@ -221,6 +231,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 {
                     common.WriteSystemLog("Conferencia", "Finaliza_Conferencia", "WARNING ***", par_erro.Value.ToString().Trim() + ";");
                     throw new Exception(par_erro.Value.ToString());
+                }
+                }
+                finally
+                {
+                    nCmd.Dispose();
+                    nConn.Close();
                 }
             }
             catch (Exception oExcep)
@@ -251,6 +267,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbCommand nCmd = new OleDbCommand();
 
                 nConn.Open();
+                try
+                {
 
                 nCmd.Connection = nConn;
                 nCmd.CommandType = CommandType.StoredProcedure;
@@ -294,6 +312,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     common.WriteSystemLog("Conferencia", "Confirma_Conferencia", "WARNING ***", par_erro.Value.ToString().Trim() + ";");
                     throw new Exception(par_erro.Value.ToString());
                 }
+                }
+                finally
+                {
+                    nCmd.Dispose();
+                    nConn.Close();
+                }
 
             }
             catch (Exception oExcep)
@@ -319,6 +343,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbCommand nCmd = new OleDbCommand();
 
                 nConn.Open();
+                try
+                {
 
                 nCmd.Connection = nConn;
                 nCmd.CommandType = CommandType.StoredProcedure;
@@ -347,6 +373,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 {
                     common.WriteSystemLog("Conferencia", "Libera_Conferencia", "WARNING ***", par_erro.Value.ToString().Trim() + ";");
                     throw new Exception(par_erro.Value.ToString());
+                }
+                }
+                finally
+                {
+                    nCmd.Dispose();
+                    nConn.Close();
                 }
             }
             catch (Exception oExcep)
@@ -523,6 +555,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbCommand nCmd = new OleDbCommand();
 
                 nConn.Open();
+                try
+                {
 
                 nCmd.Connection = nConn;
                 nCmd.CommandType = CommandType.StoredProcedure;
@@ -566,6 +600,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     log += par_erro.Value.ToString();
                     common.Log(log);
                     throw new Exception(par_erro.Value.ToString());
+                }
+                }
+                finally
+                {
+                    nCmd.Dispose();
+                    nConn.Close();
                 }
             }
             catch (Exception oExcep)
