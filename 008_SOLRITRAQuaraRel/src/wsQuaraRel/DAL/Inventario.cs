@@ -152,6 +152,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			    strQuery.Append("FROM AA3CITEM, AG5ITINV ");
                 strQuery.Append("WHERE ITV_NUM_INVENT = " + pNumeroInventario.ToString() + " ");
                 strQuery.Append("AND ITV_LOJA = " + pStore.ToString() + " ");
+                strQuery.Append("AND GIT_COD_ITEM = ITV_ITEM ");
                 strQuery.Append("AND GIT_CODIGO_EAN13 = " + pCodigoItem.ToString());
 
                 dataSet = common.ExecuteDataSet(strQuery.ToString());		
@@ -319,6 +320,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             catch (Exception ex)
             {
                  common.WriteSystemLog("Inventario", "FechaInventario", "ERRO ***", ex.Message);
+                 throw;
             }
 
             common.WriteSystemLog("Inventario", "FechaInventario", "FechaInventario", "FIM");
