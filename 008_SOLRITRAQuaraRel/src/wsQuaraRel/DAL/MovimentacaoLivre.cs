@@ -31,12 +31,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public object[] Valida_Movimentacao(string SystemUser, decimal Store, decimal Prod, string endereco, int Pallet, string Tipo)
         {
             string msg = "";
+            OleDbConnection conheader = null;
             try
             {
                 // The connection is opened only after all parameters are filled, so a failure
                 // while building the log or splitting the address never leaves an open connection.
                 OleDbCommand conheaderCmd = new OleDbCommand();
-                OleDbConnection conheader = new OleDbConnection(common.ConnectionString());
+                conheader = new OleDbConnection(common.ConnectionString());
                 conheaderCmd.Connection = conheader;
                 // OLE DB binds stored-procedure parameters by position, not by name. The order of
                 // these Add calls, including the output parameters added afterwards, must match
@@ -173,8 +174,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 msg = msg + retorno[4].ToString() + ", ";
                 msg = msg + retorno[5].ToString();
                 common.Log(msg);
-                // The command and connection are released only on the success path. Any exception
-                // above skips these two lines.
+                // The command and connection are released here on the success path. If an
+                // exception occurs, the connection is closed in the finally block.
                 conheaderCmd.Dispose();
                 conheader.Close();
 
@@ -217,6 +218,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // and Continua_mov, which wrap only the message.
                 throw ex;
             } 
+            finally
+            {
+                if (conheader != null)
+                    conheader.Close();
+            }
         }
 
         /// <summary>
