@@ -380,12 +380,17 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmd.Parameters.Add(param_erro);
 
                 cmd.CommandText = "PC_SOLRITRA_RF_ORDE.PROC_GRAVA_ORD_PRODUC";
-                conSql.Open();
-                cmd.ExecuteNonQuery();
-                // The connection is closed only when the call succeeds. If Open or ExecuteNonQuery
-                // throws, nothing here closes it.
-                cmd.Dispose();
-                conSql.Close();
+                try
+                {
+                    conSql.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    // The connection is closed whether or not Open or ExecuteNonQuery succeeds.
+                    cmd.Dispose();
+                    conSql.Close();
+                }
 
 
 
@@ -453,10 +458,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmd.Parameters.Add(param_erro);
 
                 cmd.CommandText = "PC_SOLRITRA_RF_ORDE.PROC_FECHAR_COLETA";
-                conSql.Open();
-                cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                conSql.Close();
+                try
+                {
+                    conSql.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cmd.Dispose();
+                    conSql.Close();
+                }
 
 
 
@@ -802,10 +813,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmd.Parameters.Add(param_erro);
 
                 cmd.CommandText = "PC_SOLRITRA_RF_ORDE.PROC_GRAVA_ENTREGA";
-                conSql.Open();
-                cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                conSql.Close();
+                try
+                {
+                    conSql.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cmd.Dispose();
+                    conSql.Close();
+                }
 
 
 
@@ -1000,10 +1017,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmd.Parameters.Add(param_erro);
 
                 cmd.CommandText = "PC_SOLRITRA_RF_ORDE.PROC_ZERA_CONTAGEM";
-                conSql.Open();
-                cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                conSql.Close();
+                try
+                {
+                    conSql.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cmd.Dispose();
+                    conSql.Close();
+                }
 
 
 
@@ -1084,10 +1107,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmd.Parameters.Add(param_erro);
 
                 cmd.CommandText = "PC_SOLRITRA_RF_ORDE.PROC_LANCAR_PRODUCAO";
-                conSql.Open();
-                cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                conSql.Close();
+                try
+                {
+                    conSql.Open();
+                    cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cmd.Dispose();
+                    conSql.Close();
+                }
 
 
 
