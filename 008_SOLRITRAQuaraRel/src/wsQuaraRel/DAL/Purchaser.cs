@@ -54,7 +54,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				bDel = false;
 				cLista = "";
 
-				for (iLoop=0;iLoop<retorno.Length-3;iLoop=iLoop + 3)
+				for (iLoop=0;iLoop<=retorno.Length-3;iLoop=iLoop + 3)
 				{	
 					cLista = retorno.Substring(iLoop,3);
 
