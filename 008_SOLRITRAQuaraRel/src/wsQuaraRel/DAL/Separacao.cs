@@ -185,10 +185,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 sqlComand.Append("NVL(MIT_DT_VALID, 0) AS MIT_DT_VALID ");
                 sqlComand.Append("FROM AG5MOVDT, AA3CITEM, AG5MOVCP, AG4CDFAT ");
                 sqlComand.Append("WHERE GIT_COD_ITEM = MIT_COD_PROD ");
-                // The (+) markers are Oracle outer joins that make the item/movement side optional
-                // against AG4CDFAT.
-                sqlComand.Append("AND MOV_MAPA(+) = DIX_ROMANEIO ");
-                sqlComand.Append("AND MIT_COD_PROD(+) = DIX_COD_ITEM ");
+                // The (+) markers are Oracle outer joins that make AG4CDFAT optional against the
+                // item/movement side.
+                sqlComand.Append("AND MOV_MAPA = DIX_ROMANEIO(+) ");
+                sqlComand.Append("AND MIT_COD_PROD = DIX_COD_ITEM(+) ");
                 sqlComand.Append("AND MOV_FILIAL = " + common.GetCode(pStore) + " ");
                 sqlComand.Append("AND MOV_COD_ATIV = " + pAtividade.ToString() + " ");
                 sqlComand.Append("AND MIT_FILIAL = MOV_FILIAL ");
