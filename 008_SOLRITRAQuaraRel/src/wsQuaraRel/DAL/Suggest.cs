@@ -35,7 +35,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 							   "lote, MOV_COD_FOR||DAC(MOV_COD_FOR) AS fornec, SUBSTR(NVL(TIP_NOME_FANTASIA,'NAO CADASTRADO'),1,15) AS " +
 							   "razao_social, " +
 							   "MOV_COMPRADOR AS comp, " +
-							   "round(SUM((MOV_QUANTIDADE / nvl(MOV_BASE_FOR,0)) * ((MOV_CUSFOR * (1 - MOV_BONIF / 100)) + decode(MOV_PERC_IPI,0,MOV_VALOR_IPI,(MOV_CUSFOR * (nvl(MOV_PERC_IPI,0) / 100))))),2) AS " +
+							   "round(SUM((MOV_QUANTIDADE / nvl(MOV_BASE_FOR,1)) * ((MOV_CUSFOR * (1 - MOV_BONIF / 100)) + decode(MOV_PERC_IPI,0,MOV_VALOR_IPI,(MOV_CUSFOR * (nvl(MOV_PERC_IPI,0) / 100))))),2) AS " +
 							   "valor " +
 							   "FROM AG4SPEDL, AA2CTIPO, AA3CITEM " +
 							   " WHERE MOV_FILIAL_P =" + common.GetCode(Store) + 
