@@ -70,13 +70,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 if (!row.IsNull(0)) for_codigo = Convert.ToDecimal(ds.Tables[0].Rows[0][0]);
 
-                if (!row.IsNull(1)) value = Convert.ToDecimal(ds.Tables[0].Rows[0][1]);
+                value = row.IsNull(1) ? 0 : Convert.ToDecimal(ds.Tables[0].Rows[0][1]);
                 for_dig_for = (int)value;
 
-                if (!row.IsNull(2)) value = Convert.ToDecimal(ds.Tables[0].Rows[0][2]);
+                value = row.IsNull(2) ? 0 : Convert.ToDecimal(ds.Tables[0].Rows[0][2]);
                 for_dta_flnha = (int)value;
 
-                if (!row.IsNull(3)) value = Convert.ToDecimal(ds.Tables[0].Rows[0][3]);
+                value = row.IsNull(3) ? 0 : Convert.ToDecimal(ds.Tables[0].Rows[0][3]);
                 for_dia_visita = (int)value;
             }
             else
@@ -261,9 +261,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             return dtList;
         }
 
+        [ThreadStatic]
         private static decimal for_codigo = 0;
+        [ThreadStatic]
         private static int for_dig_for = 0;
+        [ThreadStatic]
         private static int for_dta_flnha = 0;
+        [ThreadStatic]
         private static int for_dia_visita = 0;
     }
 }
