@@ -16,11 +16,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public void Grava_palavra(string palavra)
         {
             string MsgLog = "";
+            OleDbConnection conn = null;
+            OleDbCommand cmd = null;
             try
             {
                 
-                OleDbConnection conn = new OleDbConnection(ConfigurationSettings.AppSettings["connTeste"]);
-                OleDbCommand cmd = new OleDbCommand();
+                conn = new OleDbConnection(ConfigurationSettings.AppSettings["connTeste"]);
+                cmd = new OleDbCommand();
                 conn.Open();
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -43,6 +45,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 MsgLog+= er.Message.ToString();
                 common.Log(MsgLog); 
                 throw er;
+            }
+            finally
+            {
+                if (cmd != null) cmd.Dispose();
+                if (conn != null) conn.Close();
             }
         }
 	}
