@@ -128,6 +128,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmdSelect.Parameters.Add(cmdRetorno);
 
                 cmdSelect.CommandText = "PC_SOLRITRA_RF_INV.proc_proximo_endereco";
+                try
+                {
                 objConn.Open();
                 cmdSelect.ExecuteNonQuery();
 
@@ -163,10 +165,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     common.Log(strLog);
                 }
 
+                return retorno;
+                }
+                finally
+                {
                 cmdSelect.Dispose();
                 objConn.Close();
-
-                return retorno;
+                }
             }
             catch (Exception ex)
             {
@@ -243,6 +248,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmdSelect.Parameters.Add(cmdRetorno);
 
                 cmdSelect.CommandText = "PC_SOLRITRA_RF_INV.proc_confirma_captura";
+                try
+                {
                 objConn.Open();
                 cmdSelect.ExecuteNonQuery();
 
@@ -255,8 +262,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     throw new Exception(cmdRetorno.Value.ToString());
                 }
 
+                }
+                finally
+                {
                 cmdSelect.Dispose();
                 objConn.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -307,6 +318,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmdSelect.Parameters.Add(cmdRetorno);
 
                 cmdSelect.CommandText = "PC_SOLRITRA_RF_INV.proc_finaliza_captura";
+                try
+                {
                 objConn.Open();
                 cmdSelect.ExecuteNonQuery();
 
@@ -319,8 +332,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     throw new Exception(cmdRetorno.Value.ToString());
                 }
 
+                }
+                finally
+                {
                 cmdSelect.Dispose();
                 objConn.Close();
+                }
             }
             catch (Exception ex)
             {
