@@ -107,7 +107,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			
 				//* Execute the query 
 				cn.Open();
-				cmd.ExecuteNonQuery();
+				try
+				{
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					cmd.Dispose();
+					cn.Close();
+				}
 			
 				// Output parameters are read only after ExecuteNonQuery. An empty or blank P_ERRO
 				// means success, and a null value also reads as "" here.
@@ -312,7 +320,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			
 				//* Execute the query 
 				cn.Open();
-				cmd.ExecuteNonQuery();
+				try
+				{
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					cmd.Dispose();
+					cn.Close();
+				}
 
 				// A non-blank P_ERRO is raised as the exception message, so the procedure's own
 				// text reaches the caller.
@@ -392,7 +408,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			
 				//* Execute the query 
 				cn.Open();
-				cmd.ExecuteNonQuery();
+				try
+				{
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					cmd.Dispose();
+					cn.Close();
+				}
 			
 				if(!prm2.Value.ToString().Trim().Equals(""))
 				{
@@ -491,7 +515,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			
 				//* Execute the query 
 				cn.Open();
-				cmd.ExecuteNonQuery();
+				try
+				{
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					cmd.Dispose();
+					cn.Close();
+				}
 			
 				// A P_ERRO of "-1" is not an error. It signals that the product has no more
 				// locations to count. Any other non-blank text is thrown.
@@ -601,7 +633,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			
 				//* Execute the query 
 				cn.Open();
-				cmd.ExecuteNonQuery();
+				try
+				{
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					cmd.Dispose();
+					cn.Close();
+				}
 			
 				if(!prm1.Value.ToString().Trim().Equals(""))
 				{
@@ -687,7 +727,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			
 				//* Execute the query 
 				cn.Open();
-				cmd.ExecuteNonQuery();
+				try
+				{
+					cmd.ExecuteNonQuery();
+				}
+				finally
+				{
+					cmd.Dispose();
+					cn.Close();
+				}
 			
 				if(!prm1.Value.ToString().Trim().Equals(""))
 				{
