@@ -127,10 +127,11 @@ namespace Backend.Tests
         [Fact]
         public void PickingAddressAndProductOfAnAddress()
         {
-            // 1.008.001.01-1 is the picking reserved for 88013: its reserved addresses; for another product 1; not a picking -1
-            XElement picking = Host.Call(C, "validaPicking", "endereco", "1.008.001.01-1", "Store", "1015", "produto", "88013");
-            Assert.Equal("1.008.001.011", DatabaseTests.Rows(picking).Single().Element("ENDERECO").Value);
-            Assert.Equal("1", DatabaseTests.Rows(Host.Call(C, "validaPicking", "endereco", "1.008.001.01-1", "Store", "1015", "produto", "88021")).Single().Value);
+            // 1.008.001.01-1 is the picking reserved for 88013: 1; for another product the addresses reserved for it, -1 if none; not a picking -1
+            Assert.Equal("1", DatabaseTests.Rows(Host.Call(C, "validaPicking", "endereco", "1.008.001.01-1", "Store", "1015", "produto", "88013")).Single().Value);
+            XElement picking = Host.Call(C, "validaPicking", "endereco", "1.008.001.01-1", "Store", "1015", "produto", "12343");
+            Assert.Equal("1.001.002.011", DatabaseTests.Rows(picking).Single().Element("ENDERECO").Value);
+            Assert.Equal("-1", DatabaseTests.Rows(Host.Call(C, "validaPicking", "endereco", "1.008.001.01-1", "Store", "1015", "produto", "88021")).Single().Value);
             Assert.Equal("-1", DatabaseTests.Rows(Host.Call(C, "validaPicking", "endereco", "1.008.002.01-1", "Store", "1015", "produto", "88013")).Single().Value);
 
             Assert.Equal("2", Host.Call(C, "valida_Endereco", "Store", "1015", "Endereco", "1.008.002.01-1").Value);

@@ -68,11 +68,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     // random branch.
                     if (aleatorio.Equals("N"))
                     {
-                        // This reads as: prod_rese is negative, or it equals the requested
-                        // product. In both cases the method looks for the addresses reserved for
-                        // the product. A non-negative reservation for a different product falls to
-                        // the else branch.
-                        if (!(prod_rese >= 0 && prod_rese != produto))
+                        // This reads as: prod_rese differs from the requested product, negative
+                        // included. In that case the method looks for the addresses reserved for
+                        // the product. A reservation for this product falls to the else branch.
+                        if (prod_rese != produto)
                         {
                             //ENDEREÇOS 2 RESERVADO, 1º NÃO RESERVADO - INVENTARIO RESERVADO : 2 ENDEREÇOS TO INVENT = 1000 NÃO RESERVADO, ENDERECO = 1001 DESTE O RESERVADO ESTÁ NA PICKING
 
@@ -85,9 +84,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                             DataSet vDataSet2 = common.ExecuteDataSet(sql);
 
                             // ExecuteDataSet appears to return at least one table even for zero
-                            // rows. If so, this count test does not catch an empty result, and an
-                            // empty table is returned instead of the -1 placeholder.
-                            if (vDataSet2.Tables.Count == 0)
+                            // rows, so an empty first table also gets the -1 placeholder.
+                            if (vDataSet2.Tables.Count == 0 || vDataSet2.Tables[0].Rows.Count == 0)
                             {
                                 outSet.Tables.Add();
                                 outSet.Tables[0].Columns.Add("ENDERECO", Type.GetType("System.Decimal"));
@@ -129,7 +127,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                             DataSet vDataSet2 = common.ExecuteDataSet(sql);
                             
-                            if (vDataSet2.Tables.Count == 0)
+                            if (vDataSet2.Tables.Count == 0 || vDataSet2.Tables[0].Rows.Count == 0)
                             {
                                 outSet.Tables.Add();
                                 outSet.Tables[0].Columns.Add("ENDERECO", Type.GetType("System.Decimal"));
