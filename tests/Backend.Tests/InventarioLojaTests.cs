@@ -186,6 +186,7 @@ namespace Backend.Tests
             Assert.Empty(Rows(Lojb, "ProximoEndereco", "NumInv", "705", "NumLote", "3", "SystemUser", "LOJB3", "Store", "1015"));
 
             Host.Run(Lojb, "FechaInventario", "NumInv", "705", "Store", "1015", "SystemUser", "LOJB3");
+            Assert.Contains("Inventario nao cadastrado", Host.Fault(Lojb, "FechaInventario", "NumInv", "799", "Store", "1015", "SystemUser", "LOJB3"));
             // A closed item scanned again: its count is cleared (proc_zera_lancamento_anterior) and the product details come back.
             XElement again = Rows(Lojb, "ListaDetalhesProduto", detalhe).Single();
             Assert.NotNull(again.Element("GET_ESTOQUE"));

@@ -243,7 +243,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         /// <summary>
         /// Closes the store's count by calling the same procedure as atualizaInventario, with
         /// operation "T" and zeros in every item field. Here the store goes through common.GetCode
-        /// first. Errors are only logged, so the caller cannot tell whether the close happened.
+        /// first. Errors are logged and then passed on to the caller.
         /// </summary>
         public void FechaInventario(decimal pNumeroInventario, decimal pStore, string pSystemUser)
         {
@@ -311,6 +311,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 mensagem = mensagem + " - INV_LOJA/FechaInventario: ";
                 mensagem = mensagem + err.Message.ToString();
                 common.Log(mensagem);
+                throw;
             }
         }
         #endregion
@@ -520,12 +521,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 sql += " AND   INV_NLOTE          = " + NumLote + "";
 
                 sql += " and inv_locfisica = lot_localizacao";
-                sql += " AND rownum <= 1";
 
                 if (CodItem > 0)
                     sql += " AND   lot_produto        = " + common.GetCode(System.Convert.ToDecimal(ds.Tables[0].Rows[0]["COD_ITEM"].ToString()));
 
                 sql += " GROUP BY INV_DATACARGA, NVL(INV_EAN,git_codigo_ean13), GIT_COD_ITEM || GIT_DIGITO,   git_referencia,  GIT_DESCRICAO, GIT_TPO_EMB_FOR, GIT_EMB_FOR, INV_QTDEUN, INV_QTDEMB, LOT_CONFERIDO, lot_contagem, lot_aceite ,lot_localizacao, INV_SEQUENCIA order by inv_sequencia desc ";
+                sql = "SELECT * FROM (" + sql + ") WHERE rownum <= 1";
 
                 mensagem = System.DateTime.Now.TimeOfDay.ToString();
                 mensagem = mensagem + " - Product/GetProductInvent: ";
