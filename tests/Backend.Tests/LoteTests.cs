@@ -44,6 +44,7 @@ namespace Backend.Tests
             Host.Run("wsLote", "fechaLote", "lote", lote);
             Assert.Equal(new[] { "", "" }, Host.Values(Host.Call("wsLote", "lote_Fechado", "lote", lote)));
             Assert.Contains("Lote ja fechado", Host.Fault("wsLote", "fechaLote", "lote", lote));
+            Assert.Contains("Lote ja fechado", Host.Fault("wsLote", "grava_Lote", "lote", lote, "cod_for", "5002", "fatura", "123", "SystemUser", "OPERADOR1"));
             Assert.Contains("Lote ja fechado", Host.Fault("wsLote", "grava_item", "usuario", "OPERADOR1", "lote", lote, "fornecedor", "5002",
                 "cod_produto", "61018", "ean", "7890000061018", "custo", "4.5", "desconto", "0", "tip_produto", "0", "quantidade", "1",
                 "validade", "2026-12-31", "descricao", "OLEO", "qtde_embalagem", "20"));

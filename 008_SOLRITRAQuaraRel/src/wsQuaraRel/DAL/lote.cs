@@ -112,7 +112,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			return Schegaatividade;
 		}
 		/// <summary>
-		/// A failure here is only logged. The caller is not told whether the header was written.
+		/// A failure here is logged and rethrown, so the caller knows the header was not written.
 		/// </summary>
 		public void grava_Lote(decimal lote, decimal cod_for, decimal fatura, string SystemUser)
 		{
@@ -167,6 +167,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 log += " - RCP_LOTE/grava_Lote erro: ";
                 log += ex.Message.ToString();
                 common.Log(log);
+                throw;
             }
 		}
 		public object[] valida_Produto(decimal Cod_prod, decimal lote, decimal forn,decimal Store)
@@ -423,7 +424,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 log += " - RCP_LOTE/fechaLote erro: ";
                 log += ex.Message.ToString();
                 common.Log(log);
-                // Errors here are logged and rethrown, unlike in geraLote, grava_Lote and
+                // Errors here are logged and rethrown, unlike in geraLote and
                 // lote_Fechado, so the caller must handle them.
                 throw ex;
             }
