@@ -47,7 +47,8 @@ namespace Backend.Tests
         {
             Troca("3", "0", "6106");
             Troca("2.5", "1", "6106");
-            Troca("4", "0", "9990"); // unknown supplier: nothing recorded
+            Assert.Contains("Fornecedor 999 não cadastrado", Host.Fault(Ws, "registraTroca", "pSystemUser", "TROCA13", "pStore", "1015", "pCodigoProduto", "13110",
+                "pQuantidade", "4", "pMotivo", "8131", "pObservacao", "CAIXA RASGADA", "pOperacao", "0", "pFornecedor", "9990", "pLote", "L1311", "pDataValidade", ""));
             Assert.Equal("101|610|1311|8131|2.500|-1|L1311", Host.Db("SELECT GROUP_CONCAT(CD_ENT_ESTQ || '|' || CD_FORNEC_FAT || '|' || CD_PROD || '|' || CD_MOTIVO"
                 + " || '|' || QTDE_MVTO || '|' || STS_ATU || '|' || NR_LOTE) FROM AG3TTRDV WHERE CD_USR_NTF = 'TROCA13'"));
 

@@ -298,8 +298,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 }
 
                 /// <summary>
-                /// Records an exchange through PROC_GRAVA_TROCA; failures are only logged, so the
-                /// caller cannot tell whether it was saved.
+                /// Records an exchange through PROC_GRAVA_TROCA; failures are logged and rethrown
+                /// to the caller.
                 /// </summary>
                 public void registraTroca(string pSystemUser, decimal pStore, decimal pCodigoProduto, decimal pQuantidade, decimal pMotivo, String pObservacao, int pOperacao, decimal pFornecedor, String pLote, String pDataValidade)
                 {
@@ -357,6 +357,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     catch (Exception Ex)
                     {
                         common.WriteSystemLog("Troca", "RegistraTroca", "ERRO ***", Ex.Message + ";");
+                        throw;
                     }
                     common.WriteSystemLog("Troca", "RegistraTroca", "RegistraTroca", "FIM");
                 }
