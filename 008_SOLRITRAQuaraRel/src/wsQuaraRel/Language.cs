@@ -22,7 +22,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
         {
             string currCul = System.Globalization.CultureInfo.CurrentCulture.Name;
             string[] values = currCul.Split("-".ToCharArray());
-            _country = values[1];
+            _country = values.Length > 1 ? values[1] : "";
             Funcoes funcoes = new Funcoes();
             _country = funcoes.Pais(0);
         }
