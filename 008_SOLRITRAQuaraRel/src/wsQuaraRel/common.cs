@@ -198,11 +198,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
             System.Data.OleDb.OleDbDataAdapter cmd = new System.Data.OleDb.OleDbDataAdapter(pSql, lcn);
             System.Data.DataSet objDs = new System.Data.DataSet();
 
-            cmd.Fill(objDs);
-            
-            cmdCommand.Dispose();
+            try
+            {
+                cmd.Fill(objDs);
+            }
+            finally
+            {
+                cmdCommand.Dispose();
 
-            lcn.Close();
+                lcn.Close();
+            }
 
             WriteSystemLog("Common", "ExecuteDataSet", "WARNING ***", "FIM: " + objDs.Tables[0].Rows.Count.ToString() + ";");
             return objDs;
@@ -222,11 +227,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
             System.Data.OleDb.OleDbDataAdapter cmd = new System.Data.OleDb.OleDbDataAdapter(cmdCommand);
             System.Data.DataSet objDs = new System.Data.DataSet();
 
-            cmd.Fill(objDs);
+            try
+            {
+                cmd.Fill(objDs);
+            }
+            finally
+            {
+                cmdCommand.Dispose();
 
-            cmdCommand.Dispose();
-
-            lcn.Close();
+                lcn.Close();
+            }
 
             WriteSystemLog("Common", "ExecuteDataSet", "WARNING ***", "FIM: " + objDs.Tables[0].Rows.Count.ToString() + ";");
             return objDs;
