@@ -391,7 +391,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             string sql = "";
             try
             {
-                sql = "select git_cod_item,git_digito,git_codigo_ean13 from aa3citem,ag5itinv where  itv_num_invent= " + NumInv.ToString() + " and  itv_loja= " + Store.ToString() + " and  git_codigo_ean13= " + cod_item.ToString() + "";
+                sql = "select git_cod_item,git_digito,git_codigo_ean13 from aa3citem,ag5itinv where  itv_num_invent= " + NumInv.ToString() + " and  itv_loja= " + Store.ToString() + " and git_cod_item = itv_item and  git_codigo_ean13= " + cod_item.ToString() + "";
                 mensagem = System.DateTime.Now.TimeOfDay.ToString();
                 mensagem = mensagem + " - inventario/ValidaProduto: ";
                 mensagem = mensagem + sql.ToString();
