@@ -48,7 +48,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 
             string key = "";
 
-            for (int i=0; i < strPurchaser.Length - 3; i+=3)
+            for (int i=0; i <= strPurchaser.Length - 3; i+=3)
             {
                 key = strPurchaser.Substring(i,3);
 
