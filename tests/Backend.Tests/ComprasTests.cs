@@ -39,6 +39,8 @@ namespace Backend.Tests
             Assert.Contains("Existe outra ordem de compra gerada", Host.Fault(Ws, "validaExistePedidoAberto",
                 "SystemUser", "OPERADOR1", "Store", "1015", "Purchaser", "51", "Supplier", "1414"));
             Host.Run(Ws, "validaExistePedidoAberto", "SystemUser", "OPERADOR1", "Store", "1015", "Purchaser", "52", "Supplier", "1406");
+            // an order line with no supplier pack is valued per unit
+            Assert.Equal("45.00", DatabaseTests.Rows(Host.Call(Ws, "ListaEncomendas", "SystemUser", "SUGNULA", "Store", "1015")).Single().Element("valor").Value);
         }
 
         [Fact]
@@ -72,6 +74,10 @@ namespace Backend.Tests
             Assert.Equal(new[] { "COMPRADOR LIMPEZA", "COMPRADOR MERCEARIA" }, DatabaseTests.Rows(Host.Call(Ws, "ListaCompradores",
                 "texto", "", "user", "COMPRA214")).Select(r => r.Element("NOME").Value).OrderBy(n => n));
             Assert.Contains("Código de comprador não cadastrado", Host.Fault(Ws, "ListaCompradores", "texto", "COMPRADOR", "user", "SEMCOMPRA"));
+            // the last of 20 codes counts too
+            Assert.Equal(new[] { "COMPRADOR LIMPEZA" }, DatabaseTests.Rows(Host.Call(Ws, "ListaCompradores",
+                "texto", "COMPRADOR", "user", "COMPRA20")).Select(r => r.Element("NOME").Value));
+            Assert.Equal("COMPRADOR LIMPEZA", Host.Call(Ws, "GetPurchaser", "purchaser", "52", "user", "COMPRA20").Value);
             Assert.Equal("COMPRADOR MERCEARIA", Host.Call(Ws, "GetPurchaser", "purchaser", "50", "user", "OPERADOR1").Value);
             Assert.Contains("Comprador não cadastrado para este usuário", Host.Fault(Ws, "GetPurchaser", "purchaser", "52", "user", "OPERADOR1"));
             Assert.Equal("COMPRADOR BEBIDAS", Host.Call(Ws, "ValidaComprador", "purchaser", "51").Value);
@@ -92,6 +98,9 @@ namespace Backend.Tests
             Assert.Contains("Fornecedor fora de linha", Host.Fault(Ws, "GetSupplier", "supplier", "21512")); // since 31/12 of last year
             Assert.Equal("FORNECEDOR SAI DE LINHA LTDA", Host.Call(Ws, "GetSupplier", "supplier", "21520").Value); // from 1/1 of next year
             Assert.Contains("Fornecedor não encontrado", Host.Fault(Ws, "GetSupplier", "supplier", "9990"));
+            // an empty out-of-line date or visit day is not taken from the column before it
+            Assert.Equal("FORNECEDOR SEM DATA LTDA", Host.Call(Ws, "GetSupplier", "supplier", "1449").Value);
+            Assert.Contains("Fornecedor suspenso", Host.Fault(Ws, "GetSupplier", "supplier", "1457"));
         }
 
         [Fact]

@@ -50,6 +50,7 @@ namespace Backend.Tests
             Assert.Contains("não foi aberto para a loja 1015", Host.Fault(Inv, "validaInventario", "NumInv", "703", "SystemUser", "INVLISTA", "Store", "1015"));
             Assert.Equal("true", Host.Call(Inv, "VerificaInvCongelado", "pNumeroInventario", "701", "pStore", "1015").Value);
             Assert.Equal("false", Host.Call(Inv, "VerificaInvCongelado", "pNumeroInventario", "704", "pStore", "1015").Value);
+            Assert.Contains("Inventario ja atualizado", Host.Fault(Inv, "FechaInventario", "NumInv", "702", "Store", "1015", "SystemUser", "INVLISTA"));
         }
 
         [Fact]

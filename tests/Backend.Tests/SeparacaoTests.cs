@@ -90,6 +90,10 @@ namespace Backend.Tests
             Assert.Contains("Produto não pertencente à carga", Host.Fault(S, "ValidaProd_SepCross", scan));
             scan[7] = "7890000099999";
             Assert.Contains("Item não cadastrado", Host.Fault(S, "ValidaProd_SepCross", scan));
+
+            // an item the load's invoice does not hold is picked in the item's own transfer pack
+            XElement notInvoiced = DatabaseTests.Rows(Host.Call(S, "SelectMovimentos", "SystemUser", "SEPARADOR3", "Store", "1015", "Atividade_Escolhida", "9403")).Single();
+            Assert.Equal(new[] { "22918", "12", "CX" }, new[] { "CODPRO", "GIT_EMB_TRANSF", "GIT_TPO_EMB_TRANSF" }.Select(c => notInvoiced.Element(c).Value));
         }
 
         [Fact]
