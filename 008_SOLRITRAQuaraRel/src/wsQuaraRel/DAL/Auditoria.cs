@@ -145,6 +145,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 lcommand.CommandText = "PC_SOLRITRA_RF_AUD.PROC_PROXIMO_ENDERECO";
                 lcon.Open();
+                try
+                {
                 int lResult = lcommand.ExecuteNonQuery();
 
                 common.WriteSystemLog("Auditoria", "ProxEndereco", "WARNING ***", "PC_SOLRITRA_RF_AUD.PROC_PROXIMO_ENDERECO: " + lResult + ";");
@@ -176,8 +178,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     throw new Exception(error.Value.ToString());
                 }
 
+                }
+                finally
+                {
                 lcommand.Dispose();
                 lcon.Close();
+                }
 
                 // Every output is written to the log. This assumes none is a null reference;
                 // DBNull values print as empty text.
@@ -324,6 +330,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 lcommand.CommandText = "PC_SOLRITRA_RF_AUD.PROC_CONFIRMA_CAPTURA";
                 lcon.Open();
+                try
+                {
                 int lResult = lcommand.ExecuteNonQuery();
 
                 common.WriteSystemLog("Auditoria", "Grava_Auditoria", "WARNING ***", "PC_SOLRITRA_RF_AUD.PROC_CONFIRMA_CAPTURA: " + lResult + ";");
@@ -335,8 +343,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     common.WriteSystemLog("Auditoria", "Grava_Auditoria", "WARNING ***", error.Value.ToString() + ";");
                     throw new Exception(error.Value.ToString());
                 }
+                }
+                finally
+                {
                 lcommand.Dispose();
                 lcon.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -377,6 +389,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 lcommand.CommandText = "PC_SOLRITRA_RF_AUD.PROC_FINALIZA_CAPTURA";
                 lcon.Open();
+                try
+                {
                 int lResult = lcommand.ExecuteNonQuery();
 
                 common.WriteSystemLog("Auditoria", "Finaliza_Auditoria", "WARNING ***", "PC_SOLRITRA_RF_AUD.PROC_FINALIZA_CAPTURA: " + lResult + ";");
@@ -388,8 +402,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     common.WriteSystemLog("Auditoria", "Finaliza_Auditoria", "Finaliza_Auditoria", error.Value.ToString() + ";");
                     throw new Exception(error.Value.ToString());
                 }
+                }
+                finally
+                {
                 lcommand.Dispose();
                 lcon.Close();
+                }
             }
             catch (Exception ex)
             {
