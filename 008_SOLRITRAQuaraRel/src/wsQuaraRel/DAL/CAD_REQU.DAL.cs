@@ -169,9 +169,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		        
 		        vCommand.CommandText = "pc_solritra_rf_requ.PROC_RECUPERA_NUMREQU";
 		        vConnection.Open();
+		        try
+		        {
 		        vCommand.ExecuteNonQuery();
+		        }
+		        finally
+		        {
 		        vCommand.Dispose();
 		        vConnection.Close();
+		        }
 		
 		        // The procedure reports failure through v_erro. Any non-blank text is raised here
 		        // as an exception whose message is that text.
@@ -256,9 +262,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		        
 		        vCommand.CommandText = "pc_solritra_rf_requ.PROC_GRAVA_REQUISICAO";
 		        vConnection.Open();
+		        try
+		        {
 		        vCommand.ExecuteNonQuery();
+		        }
+		        finally
+		        {
 		        vCommand.Dispose();
 		        vConnection.Close();
+		        }
 		
 		        // As in Rec_Requisicao, a non-blank v_erro is the only failure signal from the
 		        // procedure.
