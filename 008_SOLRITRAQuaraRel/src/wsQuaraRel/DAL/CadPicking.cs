@@ -283,9 +283,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         {
             string LOG;
             LOG = "";
+            OleDbConnection wConnection = null;
             try
             {
-                OleDbConnection wConnection = new OleDbConnection(common.ConnectionString());
+                wConnection = new OleDbConnection(common.ConnectionString());
                 OleDbCommand cmdProc = new OleDbCommand();
                 wConnection.Open();
                 cmdProc.Connection = wConnection;
@@ -420,6 +421,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                 throw e;
             }
+            finally
+            {
+                if (wConnection != null) wConnection.Close();
+            }
         }
 
         /// <summary>
@@ -430,9 +435,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         {
             string LOG;
             LOG = "";
+            OleDbConnection wConnection = null;
             try
             {
-                OleDbConnection wConnection = new OleDbConnection(common.ConnectionString());
+                wConnection = new OleDbConnection(common.ConnectionString());
                 OleDbCommand cmdProc = new OleDbCommand();
                 wConnection.Open();
                 cmdProc.Connection = wConnection;
@@ -517,6 +523,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.Log(LOG);
 
                 throw e;
+            }
+            finally
+            {
+                if (wConnection != null) wConnection.Close();
             }
         }
         #endregion
