@@ -351,11 +351,12 @@ throw e;
 public void Cadastra_Cliente(decimal Store,string SystemUser,decimal CpfCnpj, string Nome,decimal CEP, decimal DDD,decimal Telefone)
 {
 string someString="";
+OleDbConnection connInsert = null;
 
 try
 {
 OleDbCommand cmdInsert = new OleDbCommand();
-OleDbConnection connInsert = new OleDbConnection(common.ConnectionString());
+connInsert = new OleDbConnection(common.ConnectionString());
 cmdInsert.Connection = connInsert;	
 
 cmdInsert.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -398,7 +399,7 @@ cmdInsert.CommandType = CommandType.StoredProcedure;
 OleDbParameter paErro = new OleDbParameter("v_erro",OleDbType.VarChar, 260, ParameterDirection.Output,false,((System.Byte)(0)),((System.Byte)(0)),"v_erro",DataRowVersion.Current,0);
 cmdInsert.Parameters.Add(paErro);										
 
-// The connection opened here is not closed in this method.
+// The connection opened here is closed in the finally block.
 cmdInsert.CommandText = "pc_solritra_rf_devcli.PROC_GRAVA_CLIENTE";
 connInsert.Open();
 cmdInsert.ExecuteNonQuery();
@@ -422,16 +423,21 @@ someString += e.Message.ToString();
 common.Log(someString);
 throw e;
 }
+finally
+{
+if (connInsert != null) connInsert.Close();
+}
 }
 
 public decimal GravaItem(decimal Store,string SystemUser,string Operacao, decimal CodDev, string CpfCnpj,decimal caixa,decimal cupom,decimal dtVenda,decimal prod,decimal qtde,decimal preco,decimal preco_conc,decimal natFiscal,decimal motivo,string obs)
 {
 string someString="";
+OleDbConnection connInsert = null;
 
 try
 {
 OleDbCommand cmdInsert = new OleDbCommand();
-OleDbConnection connInsert = new OleDbConnection(common.ConnectionString());
+connInsert = new OleDbConnection(common.ConnectionString());
 cmdInsert.Connection = connInsert;	
 
 cmdInsert.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -543,6 +549,10 @@ someString += e.Message.ToString();
 common.Log(someString);
 throw e;
 }
+finally
+{
+if (connInsert != null) connInsert.Close();
+}
 }
 
 
@@ -599,11 +609,12 @@ throw e;
 public void ValidaParametros()
 {
 string someString="";
+OleDbConnection connInsert = null;
 
 try
 {
 OleDbCommand cmdInsert = new OleDbCommand();
-OleDbConnection connInsert = new OleDbConnection(common.ConnectionString());
+connInsert = new OleDbConnection(common.ConnectionString());
 cmdInsert.Connection = connInsert;	
 
 cmdInsert.CommandType = CommandType.StoredProcedure;
@@ -631,17 +642,22 @@ someString += e.Message.ToString();
 common.Log(someString);
 throw e;
 }
+finally
+{
+if (connInsert != null) connInsert.Close();
+}
 
 }
 
 public void FinalizaDevolucao(decimal Store,string SystemUser, decimal CodDev)
 {
 string someString="";
+OleDbConnection connInsert = null;
 
 try
 {
 OleDbCommand cmdInsert = new OleDbCommand();
-OleDbConnection connInsert = new OleDbConnection(common.ConnectionString());
+connInsert = new OleDbConnection(common.ConnectionString());
 cmdInsert.Connection = connInsert;	
 
 cmdInsert.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -685,17 +701,22 @@ someString += e.Message.ToString();
 common.Log(someString);
 throw e;
 }
+finally
+{
+if (connInsert != null) connInsert.Close();
+}
 }
 
 
 public void CancelaDevolucao(decimal Store,string SystemUser, decimal CodDev)
 {
 string someString="";
+OleDbConnection connInsert = null;
 
 try
 {
 OleDbCommand cmdInsert = new OleDbCommand();
-OleDbConnection connInsert = new OleDbConnection(common.ConnectionString());
+connInsert = new OleDbConnection(common.ConnectionString());
 cmdInsert.Connection = connInsert;	
 
 cmdInsert.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -738,17 +759,22 @@ someString += e.Message.ToString();
 common.Log(someString);
 throw e;
 }
+finally
+{
+if (connInsert != null) connInsert.Close();
+}
 }
 
 
 public void ExcluirItem(decimal Store,string SystemUser, decimal CodDev , decimal CodProd)
 {
 string someString="";
+OleDbConnection connInsert = null;
 
 try
 {
 OleDbCommand cmdInsert = new OleDbCommand();
-OleDbConnection connInsert = new OleDbConnection(common.ConnectionString());
+connInsert = new OleDbConnection(common.ConnectionString());
 cmdInsert.Connection = connInsert;	
 
 cmdInsert.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -794,6 +820,10 @@ someString += " - DEV_MCLI/FinalizaDevolucao erro: ";
 someString += e.Message.ToString();						
 common.Log(someString);
 throw e;
+}
+finally
+{
+if (connInsert != null) connInsert.Close();
 }
 }
 
