@@ -35,13 +35,14 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                                     pCodigoItem + "; " + pEmbalagem + "; " + pOperador + "; " + pQuantidade + "; " +
                                     pEAN + "; " + pLoteFabricacao + "; " + pDataValidade + ";");
 
+            OleDbConnection connection = null;
             try
             {
                 Funcoes internacional = new Funcoes();
 
                 if (internacional.Pais(pStore * 10) == "BRA")
                 {                    
-                    OleDbConnection connection = new OleDbConnection(common.ConnectionString());
+                    connection = new OleDbConnection(common.ConnectionString());
                     OleDbCommand    command = new OleDbCommand();
         
                     connection.Open();
@@ -85,7 +86,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 }
                 else
                 {
-                    OleDbConnection connection = new OleDbConnection(common.ConnectionString());
+                    connection = new OleDbConnection(common.ConnectionString());
                     OleDbCommand    command = new OleDbCommand();
         
                     connection.Open();
@@ -128,6 +129,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                 common.WriteSystemLog("Inventario", "AtualizaInventario", "ERRO ***", ex.Message + ";");
                 throw new Exception("Erro ao atualizar o Inventário");
+            }
+            finally
+            {
+                if (connection != null) connection.Close();
             }
 
             common.WriteSystemLog("Inventario", "AtualizaInventario", "AtualizaInventario", "FIM");
@@ -240,9 +245,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
             common.WriteSystemLog("Inventario", "FechaInventario", "FechaInventario", "INICIO: " + pNumeroInventario + "; " + pStore + "; " + pSystemUser + ";");
                         
+            OleDbConnection connection = null;
             try
             {
-                OleDbConnection  connection = new OleDbConnection(common.ConnectionString());
+                connection = new OleDbConnection(common.ConnectionString());
                 OleDbCommand     command = new OleDbCommand();
                 Funcoes          internacional = new Funcoes();
 
@@ -321,6 +327,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                  common.WriteSystemLog("Inventario", "FechaInventario", "ERRO ***", ex.Message);
                  throw;
+            }
+            finally
+            {
+                if (connection != null) connection.Close();
             }
 
             common.WriteSystemLog("Inventario", "FechaInventario", "FechaInventario", "FIM");
