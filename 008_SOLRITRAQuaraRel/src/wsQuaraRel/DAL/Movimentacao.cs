@@ -149,9 +149,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                          
                          
        
+            OleDbConnection DbConn = null;
             try
             {
-                OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
+                DbConn = new OleDbConnection(common.ConnectionString());
                 OleDbCommand DbCmd = new OleDbCommand();
                 DbConn.Open();
                 DbCmd.Connection = DbConn;
@@ -257,6 +258,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 throw new Exception(erro.Message);                
             }
+            finally
+            {
+                if (DbConn != null) DbConn.Close();
+            }
         }
 
         #region SelectMovimentos
@@ -277,6 +282,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             decimal produto = 0;
             string vSql = "";
             string mensagem = "";
+            OleDbConnection DbConn = null;
             try
             {
                 // When the scanned value is not a pallet it is treated as an EAN and looked up to
@@ -309,7 +315,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     }
                 }          
             OleDbCommand DbCmd = new OleDbCommand();
-            OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
+            DbConn = new OleDbConnection(common.ConnectionString());
 
             DbCmd.Connection = DbConn;
 
@@ -473,6 +479,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 throw new Exception(erro.Message);                            
             }                     
+            finally
+            {
+                if (DbConn != null) DbConn.Close();
+            }
         }
         #endregion // SelectMovimentos
 
@@ -493,6 +503,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             string vSql    = ""; 
             string mensagem = "";
 
+            OleDbConnection DbConn = null;
             try
             {
 
@@ -539,7 +550,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     
             }
 
-            OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
+            DbConn = new OleDbConnection(common.ConnectionString());
             OleDbCommand DbCmd = new OleDbCommand();           
             DbConn.Open();
             DbCmd.Connection = DbConn;
@@ -615,6 +626,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 throw new Exception(erro.Message);               
             }
+            finally
+            {
+                if (DbConn != null) DbConn.Close();
+            }
         }
         #endregion
 	
@@ -633,6 +648,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
             OleDbCommand DbCmd = new OleDbCommand();
             DbConn.Open();
+            try
+            {
 
             DbCmd.Connection = DbConn;
 
@@ -659,8 +676,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             DbCmd.CommandText = "pc_solritra_rf_mov.PROC_DESALOCA_TAREFA";
 
             DbCmd.ExecuteNonQuery();
+            }
+            finally
+            {
             DbCmd.Dispose();
             DbConn.Close();
+            }
         }
         catch(Exception erro)
             {
@@ -689,6 +710,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
                 OleDbCommand DbCmd = new OleDbCommand();
                 DbConn.Open();
+                try
+                {
 
                 DbCmd.Connection = DbConn;
 
@@ -718,8 +741,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 DbCmd.ExecuteNonQuery();
 
+                }
+                finally
+                {
                 DbCmd.Dispose();
                 DbConn.Close();
+                }
             }
             catch (Exception erro)
             {
@@ -831,9 +858,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             
             string mensagem = "";
 
+            OleDbConnection DbConn = null;
             try
             {
-                OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
+                DbConn = new OleDbConnection(common.ConnectionString());
                 OleDbCommand DbCmd = new OleDbCommand();
                 DbConn.Open();
 
@@ -933,6 +961,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 throw new Exception(erro.Message);
             }
+            finally
+            {
+                if (DbConn != null) DbConn.Close();
+            }
         }
         #endregion
 
@@ -951,6 +983,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
                 OleDbCommand DbCmd = new OleDbCommand();
                 DbConn.Open();
+                try
+                {
                 
                 DbCmd.Connection = DbConn;
                 
@@ -984,8 +1018,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 DbCmd.ExecuteNonQuery();
 
+                }
+                finally
+                {
                 DbCmd.Dispose();
                 DbConn.Close();
+                }
 
             }
             catch (Exception erro)
@@ -1098,9 +1136,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // The connection is opened only after all parameters are set. Nothing else needs
                 // it open earlier.
                 DbConn.Open();
+                try
+                {
                 DbCmd.ExecuteNonQuery();
+                }
+                finally
+                {
                 DbCmd.Dispose();
                 DbConn.Close();
+                }
 
             }
             catch (Exception erro)
@@ -1212,6 +1256,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbConnection DbConn = new OleDbConnection(common.ConnectionString());
                 OleDbCommand DbCmd = new OleDbCommand();
                 DbConn.Open();
+                try
+                {
 
                 DbCmd.Connection = DbConn;
 
@@ -1248,8 +1294,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 DbCmd.CommandText = "pc_solritra_rf_sep.proc_junta_pelete";
                
                 DbCmd.ExecuteNonQuery();
+                }
+                finally
+                {
                 DbCmd.Dispose();
                 DbConn.Close();
+                }
 
             }
             catch (Exception erro)
