@@ -232,12 +232,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public decimal GravaMov(decimal Store, string SystemUser, decimal Prod, decimal Pallet, string EndOrigem, string EndDestino, string Lote, decimal Validade, decimal QtdeMov)
         {
             string msg = "";
+            OleDbConnection conheader = null;
             try
             {
-                OleDbConnection conheader = new OleDbConnection(common.ConnectionString());
+                conheader = new OleDbConnection(common.ConnectionString());
                 OleDbCommand conheaderCmd = new OleDbCommand();
-                // The connection opens before parameters are built, so an exception while
-                // preparing them leaves it open.
+                // The connection opens before parameters are built. If an exception occurs, the
+                // connection is closed in the finally block.
                 conheader.Open();
                 conheaderCmd.Connection = conheader;
                 conheaderCmd.CommandType = CommandType.StoredProcedure;
@@ -320,6 +321,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // type and stack.
                 throw new Exception(ex.Message);
             } 
+            finally
+            {
+                if (conheader != null)
+                    conheader.Close();
+            }
         }
 
         /// <summary>
@@ -419,9 +425,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public void Continua_mov(decimal Store, string SystemUser, decimal Prod, decimal Pallet, string EndOrigem, string Tipo)
         {
             string msg = "";
+            OleDbConnection conheader = null;
             try
             {
-                OleDbConnection conheader = new OleDbConnection(common.ConnectionString());
+                conheader = new OleDbConnection(common.ConnectionString());
                 OleDbCommand conheaderCmd = new OleDbCommand();
                 conheader.Open();
                 conheaderCmd.Connection = conheader;
@@ -481,6 +488,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.Log(msg);
                 throw new Exception(ex.Message);
             } 
+            finally
+            {
+                if (conheader != null)
+                    conheader.Close();
+            }
         }
 
     }
