@@ -384,6 +384,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 							OleDbCommand SqlQuery = new OleDbCommand();
                     
 							lOleDbconn.Open();
+							try
+							{
 					
 							SqlQuery.Connection = lOleDbconn;
 							SqlQuery.CommandType = CommandType.StoredProcedure;
@@ -406,8 +408,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
 							SqlQuery.ExecuteNonQuery();									
 					
+							}
+							finally
+							{
 							SqlQuery.Dispose();
 							lOleDbconn.Close();
+							}
 							lDataSet.Tables[0].Rows[0]["ALTERACAO"] = "TRUE";							
 							return lDataSet;
 						}
@@ -808,10 +814,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				MyCommand.CommandText = "PROC_GERA_ETIQUETA_RF";
 
 				oMyConn.Open();
+				try
+				{
 				MyCommand.ExecuteNonQuery();
 								
+				}
+				finally
+				{
 				MyCommand.Dispose();        
 				oMyConn.Close();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -1011,12 +1023,18 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				MyCommand.CommandText = "PROC_CALCSTPR_CAMP";
 
 				oMyConn.Open();
+				try
+				{
 				int lRetorno = MyCommand.ExecuteNonQuery();
 				common.WriteSystemLog("Product", "Custo_Campanha", "WARNING ***",
                         "PROC_CALCSTPR_CAMP: " + lRetorno + ";");
+				}
+				finally
+				{
 				MyCommand.Dispose();
 
 				oMyConn.Close();
+				}
                                 				
 				common.WriteSystemLog("Product", "Custo_Campanha", "Custo_Campanha", 
 					Free3.Value.ToString() + ";");
