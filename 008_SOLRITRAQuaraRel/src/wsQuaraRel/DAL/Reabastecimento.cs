@@ -113,9 +113,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         DBCommand.Parameters.Add(pMensagem);
         DBCommand.CommandText = "pc_solritra_reab_gondola.proc_separa_produtos_repositor";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
         
         ls_msgRetorno = System.DateTime.Now.TimeOfDay.ToString();
         ls_msgRetorno = ls_msgRetorno + " - " + "Reabastecimento/Separa_Produtos Retorno: ";
@@ -183,9 +189,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         DBCommand.Parameters.Add(pSituacao);
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_REPOSITOR_ATU_COLETA";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
 
         ls_msgRetorno = System.DateTime.Now.TimeOfDay.ToString();
         ls_msgRetorno = ls_msgRetorno + " - " + "Reabastecimento/Grava_Separacao Retorno: ";
@@ -246,9 +258,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         DBCommand.Parameters.Add(pSituacao);
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_REPOSITOR_FINAL_COLETA";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
       }
       catch (Exception er)
       {
@@ -291,9 +309,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         DBCommand.Parameters.Add(pSituacao);
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_REPOSITOR_FINAL_RETORNO";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
       }
       catch (Exception er)
       {
@@ -404,9 +428,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_GRAVA_RETORNO_PRODUTO";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
 
         // pMensagem 0 means the write failed and 2 means the product is unknown. Other values are
         // treated as success.
@@ -474,9 +504,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_GRAVA_REAB_PRODUTO";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
 
         // Same codes as the return write: 0 is a failure and 2 is an unknown product. Both reuse
         // the return-write error text.
@@ -537,9 +573,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_ORDEM_REABAST";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
         
         // Only code 0 is rejected; every other pMensagem value counts as success.
         if (System.Convert.ToDecimal(pMensagem.Value).Equals(0))
@@ -665,9 +707,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         common.Log(ls_msgRetorno);
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_AA3CLOFI_GRAVAR";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
         
       }
       catch (Exception er)
@@ -719,9 +767,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
         DBCommand.CommandText = "pc_solritra_reab_gondola.PROC_AA3CLOFI_EXCLUIR";
         DBConnection.Open();
+        try
+        {
         DBCommand.ExecuteNonQuery();
+        }
+        finally
+        {
         DBCommand.Dispose();
         DBConnection.Close();
+        }
       }
       catch (Exception er)
       {
