@@ -75,12 +75,18 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
 
                 connection.Open();
+                try
+                {
                 int recordsAffected = command.ExecuteNonQuery();
 
                 common.WriteSystemLog("Recebimento", "ValidaVeiculo", "WARNING ***", "PC_SOLRITRA_RF.PROC_INICIA_RECEBIMENTO: " + recordsAffected + ";");
 
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 retorno[0] = param1.Value;
                 retorno[1] = param3.Value;
@@ -198,10 +204,16 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.PROC_GRAVA_RECEBIMENTO"; //Procedure
 
                 connection.Open();
+                try
+                {
                 int recordsAffected = command.ExecuteNonQuery();
                 common.WriteSystemLog("Recebimento", "Grava_Recebimento", "WARNING ***", "PC_SOLRITRA_RF.PROC_GRAVA_RECEBIMENTO: " + recordsAffected + ";");
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 erro = param1.Value.ToString();
                 // The output is trimmed, so a message of only spaces counts as success.
@@ -350,9 +362,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.PROC_FINALIZA_RECEBIMENTO";
 
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 string erro = param1.Value.ToString();
                 // Checked untrimmed, unlike the other procedures here, so a blank-only message is
@@ -533,9 +551,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 command3.CommandText = "PC_SOLRITRA_RF.PROC_ENDERECA_NOTAS"; //Procedure
                 connection3.Open();
+                try
+                {
                 command3.ExecuteNonQuery();
+                }
+                finally
+                {
                 command3.Dispose();
                 connection3.Close();
+                }
                 // An empty out_data is the only failure signal checked from this procedure.
                 if (param1.Value.ToString().Equals(""))
                 {
@@ -651,6 +675,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command3.CommandText = "PC_DST_ENDERECAMENTO.proc_enderecar_nota";
 
                 connection3.Open();
+                try
+                {
                 // One connection stays open for all notes. If a later call fails, the calls
                 // already made are not undone here.
                 foreach (DataRow row7 in retorno.Tables[0].Rows)
@@ -665,8 +691,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     command3.Parameters["p_tipo_Aloc"].Value = "";
                     command3.ExecuteNonQuery();
                 }
+                }
+                finally
+                {
                 command3.Dispose();
                 connection3.Close();
+                }
                 return retorno;
             }
             catch (Exception ex)
@@ -718,9 +748,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 oleDbCommand.Parameters.Add(param1);
                 oleDbCommand.CommandText = "PC_SOLRITRA_RF.PROC_CANCELA_FINALIZACAO";
                 connection.Open();
+                try
+                {
                 oleDbCommand.ExecuteNonQuery();
+                }
+                finally
+                {
                 oleDbCommand.Dispose();
                 connection.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -962,9 +998,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.proc_grava_avaria";
 
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 erro = param1.Value.ToString();
                 erro = erro.Trim();
@@ -1033,9 +1075,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             command.CommandText = "PC_SOLRITRA_RF.proc_valida_produto";
 
             connection.Open();
+            try
+            {
             command.ExecuteNonQuery();
+            }
+            finally
+            {
             command.Dispose();
             connection.Close();
+            }
 
             if (!param1.Value.ToString().Trim().Equals(""))
             {
@@ -1094,9 +1142,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.valida_prod_nao_cad";
 
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 if (!param4.Value.ToString().Trim().Equals(""))
                 {
@@ -1176,9 +1230,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.proc_identifica_pedido";
 
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 nickMsg = DateTime.Now.TimeOfDay.ToString();
                 nickMsg += " - LOG_RECE/Identifica_Pedido Retorno: ";
@@ -1420,9 +1480,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.PROC_CRITICA_ITEM";
 
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 nickMsg = DateTime.Now.TimeOfDay.ToString();
                 nickMsg += " - LOG_RECE/CriticaItem Retorno: ";
@@ -1580,9 +1646,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 command.CommandText = "PC_SOLRITRA_RF.PROC_LIBERA_ITEM";
 
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -1717,9 +1789,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
 
                     connection.Open();
+                    try
+                    {
                     command.ExecuteNonQuery();
+                    }
+                    finally
+                    {
                     command.Dispose();
                     connection.Close();
+                    }
                 }
             }
             catch (Exception ex)
@@ -1951,9 +2029,15 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 command.CommandText = "PC_SOLRITRA_RF.PROC_GRAVA_ERRO";
                 connection.Open();
+                try
+                {
                 command.ExecuteNonQuery();
+                }
+                finally
+                {
                 command.Dispose();
                 connection.Close();
+                }
 
                 common.WriteSystemLog("Recebimento", "GravaErro", "WARNING ***", "PC_SOLRITRA_RF.PROC_GRAVA_ERRO;");
 
