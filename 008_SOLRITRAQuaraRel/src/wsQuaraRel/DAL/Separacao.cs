@@ -40,10 +40,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         {
             common.WriteSystemLog("Separacao", "GravaMov", "GravaMov", "INICIO: " + pStore + "; " + pSystemUser + "; " + pCodigoMovimentacao + "; " + pPalete + "; " + pOrigem + "; " + pDocaOrigem + "; " + pEndDestino + "; " + pDocaDestino + "; " + pQtdeEmbalagem + "; " + pQtdeUnidade + "; " + pProduto + "; " + pLote + "; " + pValidade + ";");
 
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -131,6 +132,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // Rethrowing a new Exception keeps only the message and drops the original type
                 // and stack trace. Callers can only tell failures apart by their text.
                 throw new Exception(ex.Message);
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
 
             common.WriteSystemLog("Separacao", "GravaMov", "GravaMov", "FIM");
@@ -231,6 +236,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
             DataSet ds = new DataSet();
 
+            OleDbConnection conn = null;
             try
             {
 
@@ -249,7 +255,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     if (pAtividadeEscolhida == 0)
                     {
                         OleDbCommand cmd = new OleDbCommand();
-                        OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                        conn = new OleDbConnection(common.ConnectionString());
 
                         cmd.Connection = conn;
                         cmd.Parameters.Add("p_filial", OleDbType.Numeric);
@@ -315,6 +321,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // empty DataSet with no sign that a failure happened.
                 common.WriteSystemLog("Separacao", "GravaMov", "ERRO ***", ex.Message);
             }
+            finally
+            {
+                if (conn != null) conn.Close();
+            }
 
             common.WriteSystemLog("Separacao", "SelectMovimentos", "SelectMovimentos", "FIM");
 
@@ -366,10 +376,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
             decimal nroPallet;
 
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
                 cmd.Connection = conn;
 
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -392,6 +403,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                 common.WriteSystemLog("Separacao", "Novo_Pallet", "ERRO ***", "INICIO");
                 throw new Exception(ex.Message);
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
 
             common.WriteSystemLog("Separacao", "Novo_Pallet", "Novo_Pallet", "FIM: " + nroPallet + ";");
@@ -429,10 +444,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
             decimal atividade;
 
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
 
@@ -506,6 +522,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.WriteSystemLog("Separacao", "Inicia_Coleta_Manual", "ERRO ***", ex.Message + ";");
                 throw new Exception(ex.Message);
             }
+            finally
+            {
+                if (conn != null) conn.Close();
+            }
 
             common.WriteSystemLog("Separacao", "Inicia_Coleta_Manual", "Inicia_Coleta_Manual", "FIM: " + atividade.ToString() + ";");
 
@@ -520,10 +540,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         {
             common.WriteSystemLog("Separacao", "Fecha_Coleta", "Fecha_Coleta", "INICIO: " + pStore + "; " + pCodigoMovimentacao + ";");
 
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
                 cmd.Connection = conn;
 
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
@@ -556,6 +577,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                 common.WriteSystemLog("Separacao", "Fecha_Coleta", "ERRO ***", ex.Message + ";");
                 throw new Exception(ex.Message);
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
 
             common.WriteSystemLog("Separacao", "Fecha_Coleta", "Fecha_Coleta", "FIM");
@@ -680,10 +705,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             StringBuilder sqlComand = new StringBuilder();
             DataSet ds = new DataSet();
 
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -751,6 +777,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.WriteSystemLog("Separacao", "Seleciona_TipoEnd", "ERRO ***", ex.Message + ";");
                 throw new Exception(ex.Message);
             }
+            finally
+            {
+                if (conn != null) conn.Close();
+            }
             // Only reached when at least one row exists and the first row has type 7. The entity
             // code is taken from that first row only.
             common.WriteSystemLog("Separacao", "Seleciona_TipoEnd", "Seleciona_TipoEnd", "FIM: " + Convert.ToInt32(ds.Tables[0].Rows[0]["ees_cod_entidade"].ToString()) + ";");
@@ -774,6 +804,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             StringBuilder sqlComand = new StringBuilder();
             DataSet ds = new DataSet();
 
+            OleDbConnection conn = null;
             try
             {
                 DataSet dsProduto = new DataSet();
@@ -791,7 +822,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 decimal pAtividade = pAtividadeEscolhida;
 
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -881,6 +912,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.WriteSystemLog("Separacao", "ValidaProd_SepCross", "ERRO ***", ex.Message + ";");
                 throw new Exception(ex.Message);
             }
+            finally
+            {
+                if (conn != null) conn.Close();
+            }
 
             common.WriteSystemLog("Separacao", "ValidaProd_SepCross", "ValidaProd_SepCross", "FIM");
 
@@ -896,10 +931,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         {
             common.WriteSystemLog("Separacao", "Abre_Novo_Pallet", "Abre_Novo_Pallet", "INICIO: " + pStore + "; " + pSystemUser + "; " + pPalete + "; " + pAtividade + "; " + pDestino + ";");
 
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmd = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
 
                 cmd.Connection = conn;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -940,6 +976,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             {
                 common.WriteSystemLog("Separacao", "Abre_Novo_Pallet", "ERRO ***", ex.Message + ";");
                 throw new Exception(ex.Message);
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
 
             common.WriteSystemLog("Separacao", "Abre_Novo_Pallet", "Abre_Novo_Pallet", "FIM");
