@@ -75,11 +75,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			int lote,
 			string error)
 		{
+			OleDbConnection oConexao = null;
 			try
 			{		
 				string sLog = "";
 				// Cria a conexão para executar a PROC
-				OleDbConnection oConexao = new OleDbConnection(common.ConnectionString());
+				oConexao = new OleDbConnection(common.ConnectionString());
 				OleDbCommand oCommand = new OleDbCommand();
 				oConexao.Open();
 				oCommand.Connection = oConexao;
@@ -164,6 +165,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			catch(Exception exc)
 			{
 				throw new Exception("Não foi possível gerar sugestão. " +exc.Message);
+			}
+			finally
+			{
+				if (oConexao != null) oConexao.Close();
 			}
 	
 		}
