@@ -192,6 +192,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 				OleDbCommand cmd  = new OleDbCommand();
 				conn.Open();
+				try
+				{
 				cmd.Connection = conn;
 				cmd.CommandType = CommandType.StoredProcedure; 
       
@@ -275,8 +277,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				cmd.CommandText = "PC_CAD_PRODUTO.PROC_TRANS_05_DIM_FORN";
     
 				cmd.ExecuteNonQuery();
+				}
+				finally
+				{
 				cmd.Dispose();
 				conn.Close();  
+				}
 			}
 			catch (Exception ex) 
 			{
@@ -313,6 +319,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 				OleDbCommand cmd  = new OleDbCommand();
 				conn.Open();
+				try
+				{
 				cmd.Connection = conn;
 				cmd.CommandType = CommandType.StoredProcedure; 
       
@@ -392,8 +400,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				cmd.CommandText = "PC_CAD_PRODUTO.PROC_TRANS_05_DIM_TRANSF";
     
 				cmd.ExecuteNonQuery();
+				}
+				finally
+				{
 				cmd.Dispose();
 				conn.Close();  
+				}
 			}
 			catch (Exception ex) 
 			{
@@ -429,6 +441,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 				OleDbCommand cmd  = new OleDbCommand();
 				conn.Open();
+				try
+				{
 
 				// TIPO E QUANTIDADE DE EMBALAGEM
 				cmd.Connection = conn;
@@ -489,8 +503,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				cmd.CommandText = "PC_CAD_PRODUTO.PROC_TRANS_05_DIM_VENDA";
     
 				cmd.ExecuteNonQuery();
+				}
+				finally
+				{
 				cmd.Dispose();
 				conn.Close();  
+				}
 			}
 			catch (Exception ex) 
 			{
@@ -504,7 +522,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		
 		/// <summary>
 		/// Records pallet stacking settings for an item. A null normalization is rejected before
-		/// any parameter is set. The connection is already open at that point.
+		/// any parameter is set. The connection is already open at that point and is closed in the finally.
 		/// </summary>
 		public void grava_Pallet(string pSystemUser,
 									 decimal pCodicoProduto, 
@@ -523,6 +541,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection conn = new OleDbConnection(common.ConnectionString());
 				OleDbCommand comm = new OleDbCommand();
 				conn.Open();
+				try
+				{
 				comm.Connection = conn;
 				comm.CommandType = CommandType.StoredProcedure; 
       
@@ -559,8 +579,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				comm.CommandText = "PC_CAD_PRODUTO.PROC_TRANS_05_PALLET";
     
 				comm.ExecuteNonQuery();
+				}
+				finally
+				{
 				comm.Dispose();  
 				conn.Close();   
+				}
 			}
 			catch (Exception ex) 
 			{
