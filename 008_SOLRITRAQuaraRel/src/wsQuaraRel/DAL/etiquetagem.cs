@@ -80,11 +80,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		public DataSet Valida_Etiqueta(decimal Store, decimal carga, decimal etiqueta, string SystemUser)
 		{
 			string sLog = "";
+			OleDbConnection oConexao = null;
 
 			try
 			{
 				// Cria a conexão para executar a PROC
-				OleDbConnection oConexao = new OleDbConnection(common.ConnectionString());
+				oConexao = new OleDbConnection(common.ConnectionString());
 				OleDbCommand oCommand = new OleDbCommand();
 				oConexao.Open();
 				oCommand.Connection = oConexao;
@@ -164,6 +165,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				common.Log(sLog);
 				throw exc;
 			}
+			finally
+			{
+				if (oConexao != null) oConexao.Close();
+			}
 		}
 
 		/// <summary>
@@ -176,11 +181,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		public void ConfirmaEtiq(decimal Store,decimal carga,decimal etiqueta,string SystemUser)
 		{
 			string sLog = "";
+			OleDbConnection oConexao = null;
 
 			try
 			{
 				// Cria a conexão para executar a PROC
-				OleDbConnection oConexao = new OleDbConnection(common.ConnectionString());
+				oConexao = new OleDbConnection(common.ConnectionString());
 				OleDbCommand oCommand = new OleDbCommand();
 				oConexao.Open();
 				oCommand.Connection = oConexao;
@@ -234,6 +240,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				sLog = sLog + exc.Message.ToString();
 				common.Log(sLog);
 				throw exc;
+			}
+			finally
+			{
+				if (oConexao != null) oConexao.Close();
 			}
 		}
 
