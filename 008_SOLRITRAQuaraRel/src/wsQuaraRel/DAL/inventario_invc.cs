@@ -239,10 +239,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
         public object[] ProxEndereco(decimal NumInv, decimal Store, string SystemUser)
         {
             string str = "";
+            OleDbConnection conn = null;
             try
             {
                 OleDbCommand cmm = new OleDbCommand();
-                OleDbConnection conn = new OleDbConnection(common.ConnectionString());
+                conn = new OleDbConnection(common.ConnectionString());
 
                 cmm.Connection = conn;
                 cmm.Parameters.Add("P_LOJA", OleDbType.Numeric);
@@ -372,8 +373,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 str = str + vRet[10].ToString();
                 common.Log(str);
 
-                // The command and connection are released only on the success path. An exception
-                // thrown above skips these two calls.
+                // The command and connection are released here on the success path. If an exception
+                // is thrown above, the connection is closed in the finally block.
                 cmm.Dispose();
                 conn.Close();
 
@@ -386,6 +387,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 str = str + ex.Message.ToString();
                 common.Log(str);
                 throw ex;
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
         }
 
@@ -472,6 +477,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmm.CommandText = "PC_SOLRITRA_RF_INV.proc_confirma_captura_parcial";
 
                 conn.Open();
+                try
+                {
                 cmm.ExecuteNonQuery();
 
                 // Any non-blank P_ERRO aborts the save. Here there is no "-1" exception as there
@@ -485,8 +492,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     throw new System.Exception(p.Value.ToString());
                 }
 
+                }
+                finally
+                {
                 cmm.Dispose();
                 conn.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -540,6 +551,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 cmm.CommandText = "PC_SOLRITRA_RF_INV.proc_finaliza_captura"; 
 
                 conn.Open();
+                try
+                {
                 cmm.ExecuteNonQuery();
 
                 if (!(p.Value.ToString().Trim().Equals("")))
@@ -551,8 +564,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     throw new System.Exception(p.Value.ToString());
                 }
 
+                }
+                finally
+                {
                 cmm.Dispose();
                 conn.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -868,6 +885,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                             OleDbConnection conn = new OleDbConnection(common.ConnectionString());
                             OleDbCommand cmm = new OleDbCommand();
                             conn.Open();
+                            try
+                            {
 
                             cmm.Connection = conn;
                             cmm.CommandType = System.Data.CommandType.StoredProcedure;
@@ -893,8 +912,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                             cmm.CommandText = "PC_COLETA_INVENT.proc_zera_lancamento_anterior";
 
                             cmm.ExecuteNonQuery();
+                            }
+                            finally
+                            {
                             cmm.Dispose();
                             conn.Close();
+                            }
                             return vDataSet;
                         }                        
                     }
