@@ -52,6 +52,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbConnection conexao = new OleDbConnection(common.ConnectionString());
                 OleDbCommand comando = new OleDbCommand();
                 conexao.Open();
+                try
+                {
 
                 comando.Connection = conexao;
                 comando.CommandType = CommandType.StoredProcedure;
@@ -85,9 +87,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 comando.CommandText = "PC_COLETA_INVENT.proc_grava_rf_coleta_Loja";
                 comando.ExecuteNonQuery();
+                }
+                finally
+                {
                 comando.Dispose();
 
                 conexao.Close();
+                }
             }
             catch (Exception err)
             {
@@ -258,6 +264,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
                 Funcoes funcoes = new Funcoes();
                 conexao.Open();
+                try
+                {
 
                 comando.Connection = conexao;
                 comando.CommandType = CommandType.StoredProcedure;
@@ -299,9 +307,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 common.Log(mensagem);
                 comando.CommandText = "PC_COLETA_INVENT.proc_grava_rf_coleta_Loja";
                 comando.ExecuteNonQuery();
+                }
+                finally
+                {
                 comando.Dispose();
 
                 conexao.Close();
+                }
 
 
             }
@@ -594,6 +606,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                             OleDbCommand comando = new OleDbCommand();
 
                             conexao.Open();
+                            try
+                            {
 
                             comando.Connection = conexao;
                             comando.CommandType = CommandType.StoredProcedure;
@@ -618,9 +632,13 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                             comando.CommandType = CommandType.StoredProcedure;
                             comando.CommandText = "PC_COLETA_INVENT.proc_zera_lancamento_anterior";
                             comando.ExecuteNonQuery();
+                            }
+                            finally
+                            {
                             comando.Dispose();
 
                             conexao.Close();
+                            }
 
                             // The caller receives the product detail row, not the inventory row.
                             // The count status, count number and location are copied onto it so
