@@ -25,11 +25,17 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				command.Parameters.Add(oNovoLote);
                 command.CommandText = "PC_RCP_RF_LOTE.GERA_LOTE";
 				connection.Open();
+				try
+				{
 				command.ExecuteNonQuery();
 				//ATRIBUI O RETORNO DA FUNCAO A VARIAVEL
 				new_lote = oNovoLote.Value.ToString();
+				}
+				finally
+				{
 				command.Dispose();
 				connection.Close();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -122,6 +128,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection	OC_OLEDBConnection = new OleDbConnection(common.ConnectionString());
 				OleDbCommand oCommand = new OleDbCommand();
 				OC_OLEDBConnection.Open();
+				try
+				{
 				oCommand.Connection = OC_OLEDBConnection;
 				oCommand.CommandType = CommandType.StoredProcedure;
 				//CRIA OS PARAMETROS NECESSARIOS
@@ -158,8 +166,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				//EXECUTA A PROCEDURE
                 oCommand.CommandText = "PC_RCP_RF_LOTE.GRAVA_CAPA_LOTE";
 				oCommand.ExecuteNonQuery();
+				}
+				finally
+				{
 				oCommand.Dispose();
 				OC_OLEDBConnection.Close();
+				}
 			}
 			catch (Exception ex)
             {
@@ -173,6 +185,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 		public object[] valida_Produto(decimal Cod_prod, decimal lote, decimal forn,decimal Store)
 		{
 			string log="";
+			OleDbConnection oConnection = null;
 			try
 			{
 				DataSet ds;
@@ -192,7 +205,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
 				//CRIA OS COMANDOS QUE IRAO SE CONECTAR AO BANCO 
 				OleDbCommand oCommand = new OleDbCommand();
-				OleDbConnection oConnection = new OleDbConnection(common.ConnectionString());
+				oConnection = new OleDbConnection(common.ConnectionString());
 				oCommand.Connection = oConnection;
 				oCommand.Parameters.Add("produto", OleDbType.Numeric);
 				oCommand.Parameters.Add("lote", OleDbType.Numeric);
@@ -299,6 +312,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // cannot be validated is never silently accepted.
                 throw ex;
 			}
+			finally
+			{
+				if (oConnection != null) oConnection.Close();
+			}
 		}
 		public void grava_item(string usuario, decimal lote, decimal fornecedor, decimal cod_produto, 
             decimal ean, decimal custo, decimal desconto, decimal tip_produto, decimal quantidade, 
@@ -312,6 +329,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection	OC_OLEDBConnection = new OleDbConnection(common.ConnectionString());
 				OleDbCommand oCommand = new OleDbCommand();
 				OC_OLEDBConnection.Open();
+				try
+				{
 				oCommand.Connection = OC_OLEDBConnection;
 				oCommand.CommandType = CommandType.StoredProcedure;
 				//CRIA OS PARAMETROS NECESSARIOS
@@ -376,8 +395,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				//EXECUTA A PROCEDURE
                 oCommand.CommandText = "PC_RCP_RF_LOTE.GRAVA_ITEM_LOTE";
 				oCommand.ExecuteNonQuery();
+				}
+				finally
+				{
 				oCommand.Dispose();
 				OC_OLEDBConnection.Close();
+				}
 
 			}
 			catch (Exception ex)
@@ -402,6 +425,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 				OleDbConnection	OC_OLEDBConnection = new OleDbConnection(common.ConnectionString());
 				OleDbCommand oCommand = new OleDbCommand();
 				OC_OLEDBConnection.Open();
+				try
+				{
 				oCommand.Connection = OC_OLEDBConnection;
 				oCommand.CommandType = CommandType.StoredProcedure;
 				oCommand.Parameters.Add("pLote", OleDbType.Numeric);
@@ -414,8 +439,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // status FF or FC.
                 oCommand.CommandText = "PC_RCP_RF_LOTE.FECHA_LOTE";
 				oCommand.ExecuteNonQuery();
+				}
+				finally
+				{
 				oCommand.Dispose();
 				OC_OLEDBConnection.Close();
+				}
 
 			}
 			catch (Exception ex)
@@ -473,6 +502,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 OleDbConnection OC_OLEDBConnection = new OleDbConnection(common.ConnectionString());
                 OleDbCommand oCommand = new OleDbCommand();
                 OC_OLEDBConnection.Open();
+                try
+                {
                 oCommand.Connection = OC_OLEDBConnection;
                 oCommand.CommandType = CommandType.StoredProcedure;
                 oCommand.Parameters.Add("pData", OleDbType.Numeric);
@@ -504,8 +535,12 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 oCommand.Parameters["pDescr"].Value = Descr;
                 oCommand.CommandText = "PC_RCP_RF_LOTE.REGISTRA_AVARIA";
                 oCommand.ExecuteNonQuery();
+                }
+                finally
+                {
                 oCommand.Dispose();
                 OC_OLEDBConnection.Close();
+                }
             }
             catch (Exception ex)
             {
