@@ -305,7 +305,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 {
                     common.WriteSystemLog("Troca", "RegistraTroca", "RegistraTroca", "INICIO: " + pSystemUser + "; " + pStore + "; " + pCodigoProduto + "; " + pQuantidade + "; " + pMotivo + "; " + pObservacao + "; " + pOperacao + "; " + pFornecedor + "; " + pLote + "; " + pDataValidade + ";");
 
-                    OleDbConnection l_OleDbConnection_Sql;
+                    OleDbConnection l_OleDbConnection_Sql = null;
                     OleDbCommand l_OleDbCommand_Insert;
                     int l_int_Resultado;
 
@@ -349,8 +349,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                         l_OleDbCommand_Insert.CommandText = "PROC_GRAVA_TROCA";
                         l_int_Resultado = l_OleDbCommand_Insert.ExecuteNonQuery();
                         common.WriteSystemLog("Troca", "RegistraTroca", "RegistraTroca", "PROC_GRAVA_TROCA: " + l_int_Resultado + ";");
-                        // Dispose and Close run only on success; when an exception is thrown the
-                        // connection is left open.
+                        // Dispose and Close run here on success; when an exception is thrown the
+                        // connection is closed in the finally block.
                         l_OleDbCommand_Insert.Dispose();
                         l_OleDbConnection_Sql.Close();
                     }
@@ -358,6 +358,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     {
                         common.WriteSystemLog("Troca", "RegistraTroca", "ERRO ***", Ex.Message + ";");
                         throw;
+                    }
+                    finally
+                    {
+                        if (l_OleDbConnection_Sql != null) l_OleDbConnection_Sql.Close();
                     }
                     common.WriteSystemLog("Troca", "RegistraTroca", "RegistraTroca", "FIM");
                 }
