@@ -1,5 +1,5 @@
 // Part of the System.Data.OleDb stand-in (see OleDb.cs): the Oracle SQL that MariaDB 10.11 in sql_mode=ORACLE
-// lacks, rewritten before a Text command runs. Only the forms the code uses (../shared/db-inventory.txt):
+// lacks, rewritten before a Text command runs. Only the forms the code uses:
 //   a (+) b             -> FROM <inner tables> CROSS JOIN ... LEFT JOIN <outer table> ON <its (+) conditions>
 //   TO_CHAR(x, 'fm000') -> LPAD(ROUND(x), 3, '0')    (any 'fm0..0'; 'FM00V00' -> LPAD(ROUND(x * 100), 4, '0'))
 //   TO_CHAR(x, 'fm999990D00') -> x with 2 decimals, D = the current culture's decimal separator

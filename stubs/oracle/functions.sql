@@ -1,4 +1,4 @@
--- Stand-alone SQL functions that the code calls inside its SQL (db-inventory [SQL_INVOKED_ROUTINES]), for MariaDB
+-- Stand-alone SQL functions that the code calls inside its SQL, for MariaDB
 -- in Oracle mode. Dates: a "SOLRITRA7" date is the number CyyMMdd, C = century digit (0 = 19xx, 1 = 20xx), as
 -- common.GetSOLRITRADate builds it ("1" + yyMMdd); a 6-digit one is yyMMdd; 0 or NULL means no date.
 -- Package functions (PC_*.F_...) and the PKG.VERSAO constants are not here.

@@ -1,6 +1,6 @@
 -- PC_CAD_PRODUTO: product master data. F_ME_PRINCIPAL for receiving (DAL/Recebimento.cs ValidaEAN); the PROC_TRANS_*
 -- procedures of the packaging jobs (DAL/embalagem.cs, wsEmbalagem) update the item's packaging columns of AA3CITEM
--- (and AA1DITEM), each taking the parameter list its own call site adds (db-inventory [PROCEDURES]; DAL/embalagem.cs
+-- (and AA1DITEM), each taking the parameter list its own call site adds (DAL/embalagem.cs
 -- clears those of the earlier call on the same command). The item code is taken with or without digit.
 -- The stacking limit goes to AA1DITEM too, where DAL/embalagem.valida_ean reads it.
 DELIMITER //

@@ -1,4 +1,4 @@
--- PC_COLETA_INVENT: store inventory counts collected by the handhelds (issue 7).
+-- PC_COLETA_INVENT: store inventory counts collected by the handhelds.
 -- Tables: AG2ICNTR inventory header (CNI_ATUALIZACAO 'A' = already updated), AG5ITINV the items of an inventory per
 -- store (ITV_LOJA with digit) with their current count number ITV_CONTAGEM and the flag ITV_DIGITADO (counted),
 -- AG2WCINV the counted quantities (INV_LOJA with digit, INV_USUARIO padded to 20, INV_DATACARGA 0 until the

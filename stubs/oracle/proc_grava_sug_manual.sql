@@ -4,7 +4,7 @@
 -- DAL/Suggest read them), MOV_ALTFOR_LOTE -1 (open), MOV_DATA today (CyyMMdd). The line of an item already in that
 -- order is updated, else added; the order is p_lote when given, else the lot of that open order, else a new lot.
 -- Store, supplier and item come with digit. p_versao receives the currency code "A01" and p_seq_sug 0 (the names
--- BLL/Suggest gives them differ, GAPS.md section 2): neither changes the line. p_custo 0 takes the item's supplier
+-- BLL/Suggest gives them differ): neither changes the line. p_custo 0 takes the item's supplier
 -- cost. An error text in v_erro (the DAL throws it); none on success.
 DELIMITER //
 CREATE OR REPLACE PROCEDURE proc_grava_sug_manual(p_usuario IN VARCHAR2, p_comprador IN NUMBER, p_filial IN NUMBER,

@@ -1,5 +1,5 @@
 -- Tables of the Oracle stand-in (MariaDB, sql_mode=ORACLE, lower_case_table_names=1): one per table that the
--- code's SQL uses (../../../shared/db-inventory.txt [TABLES]), with the columns it uses. Types come from names and use:
+-- code's SQL uses, with the columns it uses. Types come from names and use:
 -- codes, counts and SOLRITRA dates (7-digit 1yyMMdd numbers) NUMBER(15); quantities, sizes, weights and rates
 -- NUMBER(15,3); money NUMBER(15,2); costs NUMBER(15,4); text compared with quoted strings VARCHAR2(n).
 -- No column is compared with SYSDATE or TO_DATE, so there is no DATE column. Nullable, no keys.
@@ -792,7 +792,7 @@ CREATE VIEW USER_OBJECTS AS
   SELECT UPPER(TABLE_NAME) OBJECT_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE()
   UNION SELECT UPPER(ROUTINE_NAME) FROM INFORMATION_SCHEMA.ROUTINES WHERE ROUTINE_SCHEMA = DATABASE();
 
--- issue 9: the audit's description (DAL/Auditoria.validaAuditoria reads it from SELECT *) and its addresses
+-- the audit's description (DAL/Auditoria.validaAuditoria reads it from SELECT *) and its addresses
 -- (PC_SOLRITRA_RF_AUD): one row per sequence, address as AG3CEEST (apt = nivel * 10 + apto), status 0 pending /
 -- 1 captured, then what was counted there and the address where it was read (_DST).
 ALTER TABLE AG3AUDIC ADD AUDC_DESCRICAO VARCHAR2(50);
@@ -820,22 +820,22 @@ CREATE TABLE AG3AUDID (
   AUDD_APT_DST NUMBER(15)
 );
 
--- issue 6: columns the receiving procedures write that no SQL of the code reads (PC_RCP_RF_LOTE, PC_SOLRITRA_RF)
+-- columns the receiving procedures write that no SQL of the code reads (PC_RCP_RF_LOTE, PC_SOLRITRA_RF)
 ALTER TABLE AG2RECCP ADD (RCP_USUARIO VARCHAR2(10), RCP_VEICULO VARCHAR2(8), RCP_PORTARIA VARCHAR2(1), RCP_FATURA NUMBER(15));
 ALTER TABLE AG2VEIAV ADD (VAV_COD_ATIV NUMBER(15), VAV_FORNECEDOR NUMBER(15), VAV_MOTIVO NUMBER(15),
   VAV_DESCRICAO VARCHAR2(60), VAV_DATA NUMBER(15), VAV_USUARIO VARCHAR2(10));
 
--- issue 7: the inventory header's status and its 50 store columns (DAL/Inventario.cs and inventario_lojb.cs validaInventario
+-- the inventory header's status and its 50 store columns (DAL/Inventario.cs and inventario_lojb.cs validaInventario
 -- read CNI_ATUALIZACAO, 'A' = already updated, and CNI_LOJA_1..CNI_LOJA_50, 99999999 in the first = every store)
 ALTER TABLE AG2ICNTR ADD (CNI_ATUALIZACAO VARCHAR2(1), CNI_LOJA_1 NUMBER(15), CNI_LOJA_2 NUMBER(15), CNI_LOJA_3 NUMBER(15), CNI_LOJA_4 NUMBER(15), CNI_LOJA_5 NUMBER(15), CNI_LOJA_6 NUMBER(15), CNI_LOJA_7 NUMBER(15), CNI_LOJA_8 NUMBER(15), CNI_LOJA_9 NUMBER(15), CNI_LOJA_10 NUMBER(15), CNI_LOJA_11 NUMBER(15), CNI_LOJA_12 NUMBER(15), CNI_LOJA_13 NUMBER(15), CNI_LOJA_14 NUMBER(15), CNI_LOJA_15 NUMBER(15), CNI_LOJA_16 NUMBER(15), CNI_LOJA_17 NUMBER(15), CNI_LOJA_18 NUMBER(15), CNI_LOJA_19 NUMBER(15), CNI_LOJA_20 NUMBER(15), CNI_LOJA_21 NUMBER(15), CNI_LOJA_22 NUMBER(15), CNI_LOJA_23 NUMBER(15), CNI_LOJA_24 NUMBER(15), CNI_LOJA_25 NUMBER(15), CNI_LOJA_26 NUMBER(15), CNI_LOJA_27 NUMBER(15), CNI_LOJA_28 NUMBER(15), CNI_LOJA_29 NUMBER(15), CNI_LOJA_30 NUMBER(15), CNI_LOJA_31 NUMBER(15), CNI_LOJA_32 NUMBER(15), CNI_LOJA_33 NUMBER(15), CNI_LOJA_34 NUMBER(15), CNI_LOJA_35 NUMBER(15), CNI_LOJA_36 NUMBER(15), CNI_LOJA_37 NUMBER(15), CNI_LOJA_38 NUMBER(15), CNI_LOJA_39 NUMBER(15), CNI_LOJA_40 NUMBER(15), CNI_LOJA_41 NUMBER(15), CNI_LOJA_42 NUMBER(15), CNI_LOJA_43 NUMBER(15), CNI_LOJA_44 NUMBER(15), CNI_LOJA_45 NUMBER(15), CNI_LOJA_46 NUMBER(15), CNI_LOJA_47 NUMBER(15), CNI_LOJA_48 NUMBER(15), CNI_LOJA_49 NUMBER(15), CNI_LOJA_50 NUMBER(15));
--- issue 6: PC_CAD_PRODUTO.PROC_TRANS_05_PALLET writes whether the item is assembled on the pallet
+-- PC_CAD_PRODUTO.PROC_TRANS_05_PALLET writes whether the item is assembled on the pallet
 ALTER TABLE AA1DITEM ADD (DET_ITEM_MONTAVEL VARCHAR2(1));
 
--- issue 11: the loading dock of a load (picking list), where its picked pallets go (PC_SOLRITRA_RF_MOV
+-- the loading dock of a load (picking list), where its picked pallets go (PC_SOLRITRA_RF_MOV
 -- PROC_GERA_COLETA_MANUAL writes it into the picking lines' MIT_DOCA_DEST, read by wsSeparacao.Seleciona_DocaDestino)
 ALTER TABLE AG1PICKL ADD PLN_DOCA NUMBER(15);
 
--- issue 10: the dock, driver (code with digit) and vehicle a pallet's load was dispatched with (PC_SOLRITRA_RF_EMB.
+-- the dock, driver (code with digit) and vehicle a pallet's load was dispatched with (PC_SOLRITRA_RF_EMB.
 -- PROC_FINALIZA_EMBARQUE writes them), and the adjustment log that
 -- PC_SOLRITRA_RF_EXP.PROC_GRAVA_LOG writes (DAL/Movimentacao.GravaLog_Ajuste), one row per call
 ALTER TABLE AG5CPALL ADD (PALE_DOCA NUMBER(15), PALE_MOTORISTA NUMBER(15), PALE_VEICULO VARCHAR2(8));
@@ -851,23 +851,23 @@ CREATE TABLE AG5LOGAJ (
   LOG_OBSERVACAO VARCHAR2(200),
   LOG_DATA DATE
 );
--- issue 15: the quantity of a production order counted on the RF (PC_SOLRITRA_RF_ORDE.PROC_LANCAR_PRODUCAO adds to it and
+-- the quantity of a production order counted on the RF (PC_SOLRITRA_RF_ORDE.PROC_LANCAR_PRODUCAO adds to it and
 -- answers the total, PROC_ZERA_CONTAGEM resets it; ORPRO_RFCOLPROD says whether it was counted)
 ALTER TABLE AA2ORPRO ADD ORPRO_QTDE_RFCOLPROD NUMBER(15,3);
 
--- issue 13: what PC_SOLRITRA_RF_DEVCLI and PROC_GRAVA_TROCA are given and the inventory has no column for: the contact
+-- what PC_SOLRITRA_RF_DEVCLI and PROC_GRAVA_TROCA are given and the inventory has no column for: the contact
 -- of a retail customer registered at the store, the PDV of a return's receipt, the lot of an exchange
 ALTER TABLE AA1CCVAR ADD CLV_CEP NUMBER(15), ADD CLV_DDD NUMBER(15), ADD CLV_TELEFONE NUMBER(15), ADD CLV_DATA_CAD NUMBER(15);
 ALTER TABLE DEV_CLI_CP ADD CAIXA NUMBER(15);
 ALTER TABLE AG3TTRDV ADD NR_LOTE VARCHAR2(20);
 
--- issue 14: the purchase transactions a user may do (DAL/Suggest.ParametrosCompras reads TRAN_TRANSACAO_1..14 of
+-- the purchase transactions a user may do (DAL/Suggest.ParametrosCompras reads TRAN_TRANSACAO_1..14 of
 -- program PGCMSITM from SELECT *: 'S' = allowed)
 ALTER TABLE AA1ATRAN ADD (TRAN_TRANSACAO_1 VARCHAR2(1), TRAN_TRANSACAO_2 VARCHAR2(1), TRAN_TRANSACAO_3 VARCHAR2(1),
   TRAN_TRANSACAO_4 VARCHAR2(1), TRAN_TRANSACAO_5 VARCHAR2(1), TRAN_TRANSACAO_6 VARCHAR2(1), TRAN_TRANSACAO_7 VARCHAR2(1),
   TRAN_TRANSACAO_8 VARCHAR2(1), TRAN_TRANSACAO_9 VARCHAR2(1), TRAN_TRANSACAO_10 VARCHAR2(1), TRAN_TRANSACAO_11 VARCHAR2(1),
   TRAN_TRANSACAO_12 VARCHAR2(1), TRAN_TRANSACAO_13 VARCHAR2(1), TRAN_TRANSACAO_14 VARCHAR2(1));
--- issue 14: the words sent for translation, written by GRAVA_PALAVRA_TRAD (TRA_TRADUCAO empty until translated);
+-- the words sent for translation, written by GRAVA_PALAVRA_TRAD (TRA_TRADUCAO empty until translated);
 -- no SQL of the code reads them (not in the inventory)
 CREATE TABLE AG5TRADU (
   TRA_PALAVRA VARCHAR2(100),
@@ -875,12 +875,12 @@ CREATE TABLE AG5TRADU (
   TRA_DATA DATE
 );
 
--- issue 12: what PC_SOLRITRA_REAB_GONDOLA keeps that the inventory has no column for: the units a restocker picked of
+-- what PC_SOLRITRA_REAB_GONDOLA keeps that the inventory has no column for: the units a restocker picked of
 -- an item of the list, the type of the last replenishment order, the units brought back from the sales floor and by whom
 ALTER TABLE AG1REABP ADD REAP_QTD_COLETADA NUMBER(15,3);
 ALTER TABLE AG1REABR ADD (REAR_TIPO NUMBER(15), REAR_QTD_RETORNO NUMBER(15,3), REAR_OPER_RETORNO VARCHAR2(10));
 
--- issue 16: labels requested from the RF terminals (PROC_GERA_ETIQUETA_RF, wsProduto.Impressao), for the store's label
+-- labels requested from the RF terminals (PROC_GERA_ETIQUETA_RF, wsProduto.Impressao), for the store's label
 -- program to print: store and item with digit, EAN, description, price in force, date, ETQ_STATUS 'P' pending
 CREATE TABLE AG5ETQRF (
   ETQ_FILIAL NUMBER(5),

@@ -75,7 +75,7 @@ INSERT INTO AG3CLEST (LES_DEPOSITO, LES_COD_ENTIDADE, LES_GALPAO, LES_RUA, LES_N
  (1015, 1015, 1, 1, 2, 11, 12343, 60, 0, 1, 1250301, 1271231, 1, 5002, 1001, '1'),
  (1015, 1015, 1, 1, 2, 21, 56782, 120, 100001, 1, 1250301, 1270630, 1, 5002, 1001, '1');
 
--- issue 5: session, equipment, active tasking, user and store data (DAL.Funcoes, wsQuaraRel)
+-- session, equipment, active tasking, user and store data (DAL.Funcoes, wsQuaraRel)
 --   store 301-8 (3018): a store ('L') with active tasking off (CONATV0301 'N') and no PAIS0301 (country from PAISPADR)
 INSERT INTO AA2CTIPO (TIP_CODIGO, TIP_DIGITO, TIP_RAZAO_SOCIAL, TIP_NOME_FANTASIA, TIP_ENDERECO, TIP_BAIRRO, TIP_CIDADE,
   TIP_ESTADO, TIP_CEP, TIP_CGC_CPF, TIP_LOJ_CLI, TIP_NATUREZA, TIP_EMPRESA) VALUES
@@ -106,7 +106,7 @@ INSERT INTO AG5TARRF (TAR_FILIAL, TAR_CODIGO, TAR_MODULO, TAR_DESCRICAO, TAR_PRI
 -- a retail customer (Clientes_Varejo)
 INSERT INTO AA1CCVAR (CLV_CGC_CPF, CLV_RAZAO_SOCIAL) VALUES (12345678909, 'CLIENTE VAREJO MODELO');
 
--- issue 9: address audit and stock localisation (wsAuditoria)
+-- address audit and stock localisation (wsAuditoria)
 --   section 73 HORTIFRUTI; items 7301-6 (73016, lot control, lot L7301A), 7302-4 (73024), 7303-2 (73032)
 --   addresses 1.073.001.01-1 (picking of 73016, 30 units, lot L7301A) and 1.073.001.02-1 (storage, random, free)
 --   open audits at 1015 (status 1): 7301 and 7302 over both addresses (sequences 1, 2, lot 1), 7303 over the first
@@ -156,7 +156,7 @@ INSERT INTO AG1AUDPR (AUDPR_COD_ITEM, AUDPR_DATA, AUDPR_DESC_ITEM, AUDPR_ESTOQUE
  (7303, DATETO_SOLRITRA7(SYSDATE), 'LARANJA PERA KG', 12, 101, 'X', 3.99);
 INSERT INTO AA2CPARA (PAR_CODIGO, PAR_ACESSO, PAR_CONTEUDO) VALUES (3, 'AUDGARQ101', 'S');
 
--- issue 7: store inventory counts (wsInventario, wsInventario_lojb; PC_COLETA_INVENT)
+-- store inventory counts (wsInventario, wsInventario_lojb; PC_COLETA_INVENT)
 --   weighed item 4321-4 (43214), label 2 43214 00 01500 = 1.5 kg under the default layout of EANProdPesado
 --   store 201-1 (2011) in Portugal (PAIS0201 POR: the *_europa procedures)
 --   inventories: 701 open at 1015 and frozen (AG1IESTQ), lists of user INVLISTA; 702 already updated; 703 open at
@@ -192,7 +192,7 @@ INSERT INTO AG2WCINV (INV_NUMERO, INV_LOJA, INV_CODPROD, INV_DIGPROD, INV_NLOTE,
 -- shelf position of item 1234 at store 1015 (ObterEndereco)
 INSERT INTO AA2CLOFI (LOF_LOJA, LOF_COD_ITEM_ALT_1, LOF_GONDOLA, LOF_LADO, LOF_SEQUENCIA) VALUES (1015, 1234, 12, 1, 3);
 
--- issue 6: store receiving batch (wsLote) and DC receiving (wsRecebimento; PC_RCP_RF_LOTE, PC_SOLRITRA_RF)
+-- store receiving batch (wsLote) and DC receiving (wsRecebimento; PC_RCP_RF_LOTE, PC_SOLRITRA_RF)
 --   item 6101-8 (61018) EAN 7890000061018, supplier 500-2: received in store batches
 --   item 6201-4 (62014) EAN 7890000062015, DUN-14 17890000062012 (box of 12), 30 days needed at receipt;
 --     made of component 6203-0 (62030) x 2
@@ -240,7 +240,7 @@ INSERT INTO AG3CEEST (EES_DEPOSITO, EES_COD_ENTIDADE, EES_GALPAO, EES_RUA, EES_N
  (1015, 1015, 1, 6, 1, 11, 2, 62014, 1, 'N', 'N', 0, 240, 1, 0),
  (1015, 1015, 1, 6, 2, 11, 2, 0, 1, 'S', 'N', 0, 240, 1, 0);
 
--- issue 11: picking and moves (wsSeparacao, wsMovimentacao, wsMovimentacaoLivre; PC_SOLRITRA_RF_MOV, PC_SOLRITRA_RF_SEP)
+-- picking and moves (wsSeparacao, wsMovimentacao, wsMovimentacaoLivre; PC_SOLRITRA_RF_MOV, PC_SOLRITRA_RF_SEP)
 --   items 2468-6 (24686, lot control, lots L2468A/L2468B, 12 per box) and 1357-9 (13579, 10 per bale); customer 700-5 (7005)
 --   addresses at 1015 in galpao 2 (apt = nivel * 10 + apto): 2.001.001.01-1 picking of 24686 (48 un, lot L2468A),
 --   2.001.001.02-1 picking of 13579 (40 un), 2.001.002.01-1 pallet 200001 of 24686 (120 un, L2468A), 2.001.002.02-1 free,
@@ -347,7 +347,7 @@ INSERT INTO AG5MOVCP (MOV_FILIAL, MOV_COD_ATIV, MOV_COD_OPER, MOV_MAPA, MOV_STA_
 INSERT INTO AG5MOVDT (MIT_FILIAL, MIT_COD_ATIV, MIT_TIP_MOVIM, MIT_STA_MOVIM, MIT_COD_PROD, MIT_PALLET_EAN, MIT_QUANT_SOL,
   MIT_CLIENTE) VALUES (101, 9403, 'CF', 'AA', 2291, 200010, 12, 7005);
 
--- issue 10: checking and dispatch (wsConferencia, wsEtiquetagem, wsConfEmbarque, wsConfEmbarque_Final)
+-- checking and dispatch (wsConferencia, wsEtiquetagem, wsConfEmbarque, wsConfEmbarque_Final)
 --   items 3581-5 (35815, lot control, lot L3581A) and 4692-2 (46922), packs CX 12 / CX 20; customer 740-4 (7404);
 --   drivers 900-8 (active) and 901-6 (situation 3); vehicle ABC1D23; route 10/1/100
 --   loads at 1015 to customer 7404 (AG5CPALL/AG5CPALI, status 2 label to check, 5 load check, 6 checked):
@@ -399,7 +399,7 @@ INSERT INTO AG5CEXDT (CIT_LOJA, CIT_COD_ATIV, CIT_COD_PROD, CIT_QTD_FAT, CIT_EMB
  (101, 7002, 3581, 24, 12, 0, 0, 0, 'AB', NULL, 0), (101, 7002, 4692, 40, 20, 0, 0, 0, 'AB', NULL, 0),
  (101, 7003, 3581, 24, 12, 24, 0, 1, 'OK', 'L3581A', 1261231), (101, 7003, 4692, 40, 20, 30, 30, 1, 'DV', NULL, 0);
 
--- issue 8: DC inventory counts (wsInventario_inva, _invb, _invc; PC_SOLRITRA_RF_INV)
+-- DC inventory counts (wsInventario_inva, _invb, _invc; PC_SOLRITRA_RF_INV)
 --   items 8801-3 (88013, lot control, lots L8801A seq 88001 and L8801B seq 88002) and 8802-1 (88021)
 --   street 8 of galpao 1 at deposit 1015: 1.008.001.01-1 picking of 88013 (L8801A, 30), 1.008.002.01-1 (88013 L8801B, 120),
 --   1.008.003.01-1 (88021, 60), 1.008.004.01-1 (88021, 24), 1.008.005.01-1 empty; odd buildings are side 1, even side 2
@@ -464,7 +464,7 @@ INSERT INTO AG2WCINV (INV_NUMERO, INV_SEQUENCIA, INV_LOJA, INV_LOCFISICA, INV_NL
  (805, 2, 1015, '1008003011', 1, 1, 8802, 1, NULL, 1270331, 0, 1, 0, 0, 0),
  (805, 3, 1015, '1008002011', 2, 1, 8801, 3, 'L8801B', 1280630, 0, 1, 0, 0, 0);
 
--- issue 15: production-order requisitions, delivery and production posting (wsOrdemProducao; PC_SOLRITRA_RF_ORDE, _REQU)
+-- production-order requisitions, delivery and production posting (wsOrdemProducao; PC_SOLRITRA_RF_ORDE, _REQU)
 --   section 15 PADARIA; recipes 1501-6 PAO FRANCES KG and 1504-0 BOLO DE FUBA UN (section 15); components 1502-4 FARINHA
 --   DE TRIGO 5KG (section 1) and 1503-2 FERMENTO BIOLOGICO 500G (section 15), stocked at 1015
 --   production orders of 2025-03-10 (1250310) at store 1015 (RMSRSV_001 10150: the DAL compares its first 8 of 9 digits
@@ -516,7 +516,7 @@ INSERT INTO AG1COLEX (COLE_DEPOSITO, COLE_CLIENTE, COLE_DOCUMENTO, COLE_PRODUTO,
  (1015, 1015, 1502, 15024, 1250310, 3, 3, 'FC'),
  (1015, 1015, 1502, 15032, 1250310, 1, 1, 'FC');
 
--- issue 13: customer returns (wsDevolucao, PC_SOLRITRA_RF_DEVCLI) and supplier exchanges (wsTroca, PROC_GRAVA_TROCA)
+-- customer returns (wsDevolucao, PC_SOLRITRA_RF_DEVCLI) and supplier exchanges (wsTroca, PROC_GRAVA_TROCA)
 --   items of line L13 (AA2CLINH at 1015): 1301-3 (13013, 9.90), 1302-1 (13021, 5.50), 1303-0 (13030, 3.00)
 --   receipts of store 101 on 1250310 at PDV 3: 1301 with 1301 (2 + 1 units) and 1302 (1 unit); 1302 with 1302 (2 units)
 --   salesperson 130-9 (TIP_LOJ_CLI R, TIP_NATUREZA VE); retail customer 98765432100; return reason 131 (MOTIVO0131)
@@ -573,7 +573,7 @@ INSERT INTO AA2CTABE (TAB_CODIGO, TAB_ACESSO, TAB_CONTEUDO) VALUES
 INSERT INTO AA2CPARA (PAR_CODIGO, PAR_ACESSO, PAR_CONTEUDO) VALUES
  (160, 'DEVCLINFIS', '1'), (160, 'DEVCLIFIS ', '1'), (30, 'ITNACRTV  ', 'S'), (30, 'TRCBLOQREC', 'N');
 
--- issue 12: store shelf replenishment and picking slots (wsReabastecimento, wsCadPicking, wsOrcamento; PC_SOLRITRA_REAB_GONDOLA)
+-- store shelf replenishment and picking slots (wsReabastecimento, wsCadPicking, wsOrcamento; PC_SOLRITRA_REAB_GONDOLA)
 --   items 3691-9 (36919, EAN 7890000036917, section 2, zone 2) and 4812-7 (48127, EAN 7890000048125, section 1) at 1015
 --   (store 101): sold and waiting on the sales floor (AG1REABR) 30 and 5, warehouse stock (AA1DESTQ) 50 and 20, total
 --   stock 80 and 100; gondola 30 of area 1, side 1, sequence 1 holds 3691 (min 6, max 24)
@@ -623,7 +623,7 @@ INSERT INTO AG5MOVDT (MIT_FILIAL, MIT_COD_ATIV, MIT_TIP_MOVIM, MIT_PALLET_EAN, M
   MIT_GALPAO_DEST, MIT_RUA_DEST, MIT_PREDIO_DEST, MIT_NIVEL_DEST, MIT_APTO_DEST, MIT_DOCA_DEST, MIT_LOTE, MIT_DT_VALID) VALUES
  (101, 9290, 'RP', 0, 4812, 0, 1, 0, 'AA', 3, 1, 3, 1, 1, 0, 3, 1, 2, 2, 1, 0, NULL, NULL);
 
--- issue 14: purchase suggestions (wsCompras), product and address look-ups (wsProduto, wsConsultas), packaging (wsEmbalagem)
+-- purchase suggestions (wsCompras), product and address look-ups (wsProduto, wsConsultas), packaging (wsEmbalagem)
 --   buyers (AA2CTABE 1, keyed by the code in 3 digits): 050 COMPRADOR MERCEARIA, 051 COMPRADOR BEBIDAS, 052 COMPRADOR
 --   LIMPEZA; OPERADOR1's buyers (AA2CTABE 1 keyed by the user): 050 and 051, blank-padded to 60 as Oracle's CHAR keeps it
 --   suppliers 140-6 (1406), distributor 141-4 (1414), 142-2 (1422, suspended: no visit day), 143-0 (1430, out of line)
@@ -719,7 +719,7 @@ INSERT INTO AA2CTIPO (TIP_CODIGO, TIP_DIGITO, TIP_RAZAO_SOCIAL, TIP_NOME_FANTASI
 INSERT INTO AA2CFORN (FOR_CODIGO, FOR_DIG_FOR, FOR_DTA_FLNHA, FOR_DIA_VISITA) VALUES
  (144, 9, NULL, 2), (145, 7, 10100 + MOD(YEAR(SYSDATE) + 1, 100), NULL);
 
--- issue 16: printing (wsAuditoria shelf labels, wsProduto, wsDevolucao, wsRecebimento pallet labels; printers are CUPS
+-- printing (wsAuditoria shelf labels, wsProduto, wsDevolucao, wsRecebimento pallet labels; printers are CUPS
 --   queues named as their EQP_NOME: ZEBRA01 raw ZPL, LASER01 cups-pdf; label formats = sections of web/etqs/etiquetas.ini)
 --   section 16 CAFES; item 1601-2 (16012) EAN 7890000016018, 18.90 at 1015, fiscal figure 16 (ICMS 18% in SP)
 --   label formats of store 101: gondola GONDOLA (ETQGON0101), device PRODUTO (ETQDEV0101)
@@ -761,12 +761,12 @@ INSERT INTO DEV_CLI_CP (CD_CLIVAR, CD_LOJ_EMTT, CGC_CPF_CLIVAR, CUPOM, DT_DEV, D
 INSERT INTO DEV_CLI_PROD (CD_LOJ_EMTT, CD_MTVO_DEV, CD_PROD, CUPOM, FIGURA_FISCAL, NR_SEQ_DEV, QTDE_DEV, VLR_PRC_UNIT,
   VLR_PRC_UNIT_CONC) VALUES (101, 161, 1601, 1601, 16, 1601, 2, 18.90, 18.90);
 
--- issue 14: item 14010 on offer at 1015 at 19.90 from 2025-01-01 to 2039-12-31, the campaign price that
+-- item 14010 on offer at 1015 at 19.90 from 2025-01-01 to 2039-12-31, the campaign price that
 -- PROC_CALCSTPR_CAMP answers for detProdutos
 UPDATE AA2CESTQ SET GET_PRC_OFERTA = 19.90, GET_DTA_INI_OFERTA = 1250101, GET_DTA_FIM_OFERTA = 1391231
  WHERE GET_COD_LOCAL = 1015 AND GET_COD_PRODUTO = 14010;
 
--- issue 21: last entry at a store the item never entered, the pack of a reserve address, product look-up by deposit
+-- last entry at a store the item never entered, the pack of a reserve address, product look-up by deposit
 --   items of supplier 140-6 (section 1/1/1): 2161-0 (21610, CD stock 30 at 1015, last entry 2025-11-15, no row at store
 --   3018); 2162-8 (21628, CX 12) on the reserve address 1.021.062.02-1 of 1015 (pallet 216201, 120 un, nothing
 --   reserved); 2163-6 (21636) reserved on the picking addresses 1.021.063.01-1 of 1015 and 1.021.063.02-1 of deposit 770000
@@ -794,7 +794,7 @@ INSERT INTO AG3CLEST (LES_DEPOSITO, LES_COD_ENTIDADE, LES_GALPAO, LES_RUA, LES_N
   LES_NRO_PALLET_3, LES_STATUS, LES_DTA_AGENDA, LES_VALIDADE, LES_AGENDA, LES_COD_ORG_1, LES_NRO_NOTA, LES_SERIE) VALUES
  (1015, 1015, 1, 21, 62, 21, 21628, 120, 216201, 1, 1251115, 1270331, 2162, 1406, 2162, '1');
 
--- issues 21 and 22: sections by description, components of a receipt line, a user's buyers, out-of-line dates,
+-- sections by description, components of a receipt line, a user's buyers, out-of-line dates,
 -- put-away of one truck of a supplier
 --   sections 2111 V76 BAZAR and 2112 V76 UTILIDADES
 --   receipt 2121 at store 101 (truck RCP2121): 6201 (100 in packs of 10), 6101 (60, 6) and 6202 (120, 12); receipt 2131 the
@@ -823,7 +823,7 @@ INSERT INTO AA2CTIPO (TIP_CODIGO, TIP_DIGITO, TIP_RAZAO_SOCIAL, TIP_NOME_FANTASI
 INSERT INTO AA2CFORN (FOR_CODIGO, FOR_DIG_FOR, FOR_DTA_FLNHA, FOR_DIA_VISITA) VALUES
  (2151, 2, 311200 + MOD(YEAR(SYSDATE) - 1, 100), 2), (2152, 0, 10100 + MOD(YEAR(SYSDATE) + 1, 100), 2);
 
--- issue 22: picking of a load invoiced in another box than the item's, a recount in a store inventory by lots, a new
+-- picking of a load invoiced in another box than the item's, a recount in a store inventory by lots, a new
 -- supplier pack with its DUN-14
 --   item 2291-8 (22918, CX 12) on the picking address 2.029.001.01-1 of 1015 (48 un); load 9229 (order 55229, dock 5) of
 --   12 un of 2291 to customer 7005, invoiced in boxes of 6

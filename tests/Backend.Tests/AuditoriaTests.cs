@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsAuditoria: the address audit (PC_SOLRITRA_RF_AUD) and the stock localisation list, on the seed rows of issue 9
+    // wsAuditoria: the address audit (PC_SOLRITRA_RF_AUD) and the stock localisation list, on its seed rows (seed.sql)
     // (stubs/oracle/seed.sql: audits 7301-7303 over addresses 1.073.001.01-1 / 02-1, items 7301-7303, section 73).
     public class AuditoriaTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests
 {
     // wsCadPicking and wsOrcamento (picking-slot assignment) on the galpao 3 addresses and items 3691-9 and 4812-7 of
-    // seed.sql (issue 12), through PC_SOLRITRA_RF_MOV.
+    // seed.sql, through PC_SOLRITRA_RF_MOV.
     public class CadPickingTests
     {
         const string P = "wsCadPicking";

@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests
 {
     // wsProduto, wsConsultas, wsEmbalagem, wsTraducao: product, address and packaging master data (PC_CAD_PRODUTO,
-    // PROC_CALCSTPR_CAMP, GRAVA_PALAVRA_TRAD; seed.sql, issue 14: item 14010 with campaign 1401, item 14036 on street 14
+    // PROC_CALCSTPR_CAMP, GRAVA_PALAVRA_TRAD; seed.sql: item 14010 with campaign 1401, item 14036 on street 14
     // of 1015 with pallet 140001, item 14044 whose packaging the tests rewrite).
     public class CadastroTests
     {
@@ -36,7 +36,7 @@ namespace Backend.Tests
         {
             XElement row = Rows("wsProduto", "RetornaUltEntEstqCD", "pItem", "14010", "pStore", "3018").Single();
             Assert.Equal(new[] { "1251201", "200.000" }, ComprasTests.Fields(row, "ULT_ENT", "ESTQ_CD"));
-            // An item that never entered the store (seed.sql, issue 21): no last entry there, the deposit's stock.
+            // An item that never entered the store (seed.sql): no last entry there, the deposit's stock.
             XElement never = Rows("wsProduto", "RetornaUltEntEstqCD", "pItem", "21610", "pStore", "3018").Single();
             Assert.Null(never.Element("ULT_ENT"));
             Assert.Equal("30.000", never.Element("ESTQ_CD").Value);
@@ -116,7 +116,7 @@ namespace Backend.Tests
                 "GIT_EMB_FOR, GIT_TPO_EMB_TRANSF, GIT_EMB_TRANSF, GIT_PESO, GIT_ALTURA_EMB, GIT_LARGURA_EMB, GIT_COMPRIMENTO_EMB"));
             Assert.Equal("D", Host.Db("SELECT EAN_TIPO_EAN FROM AA3CCEAN WHERE EAN_COD_EAN = 17890000014042 AND EAN_COD_PRO_ALT = 14044"));
 
-            // A new supplier pack FD 24 of item 22926 (FD 6, seed.sql, issue 22): its new DUN-14 row carries the new pack.
+            // A new supplier pack FD 24 of item 22926 (FD 6, seed.sql): its new DUN-14 row carries the new pack.
             Host.Run("wsEmbalagem", "grava_Fornec_emb", "SystemUser", "OPERADOR1", "codProd", "22926", "Dun14", "17890000022924",
                 "tipo_emb_for", "FD", "tipo_emb_tra", "FD", "tipo_emb_vnd", "UN", "qtd_emb_for", "24", "qtd_emb_tra", "24",
                 "qtd_emb_vnd", "1", "peso_for", "5", "altura_for", "20", "largura_for", "30", "comprimento_for", "40");

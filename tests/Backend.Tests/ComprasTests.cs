@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsCompras: purchase suggestions of OPERADOR1 at store 1015 (proc_grava_sug_manual; seed.sql, issue 14: buyers 050-052,
+    // wsCompras: purchase suggestions of OPERADOR1 at store 1015 (proc_grava_sug_manual; seed.sql: buyers 050-052,
     // suppliers 1406, 1414, 1422, 1430, items 14010 and 14028, open order 1401, payment terms 1401 and 1402).
     public class ComprasTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsConferencia: checking of picked orders (PC_SOLRITRA_RF_EXP), on the seed rows of issue 10
+    // wsConferencia: checking of picked orders (PC_SOLRITRA_RF_EXP), on its seed rows (seed.sql)
     // (items 35815 and 46922, customer 7404, load 8001 picked at dock 4, checkings 7002 and 7003 at dock 3).
     public class ConferenciaTests
     {

@@ -69,7 +69,7 @@ namespace Backend.Tests
             Assert.Equal("100001", storage.Element("palete").Value);
 
             // A reserve address with nothing reserved, 120 units of a product in CX 12, and a product's addresses at
-            // the given deposit (seed.sql, issue 21).
+            // the given deposit (seed.sql).
             XElement reserve = Rows(Host.Call("wsConsultas", "Select_Endereco",
                 "Store", "1015", "Endereco", "1.021.062.02-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
             Assert.Equal(new[] { "21628", "12", "10.00" }, ComprasTests.Fields(reserve, "codprod", "embal", "qtdemb"));

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsDevolucao: customer returns at the store (PC_SOLRITRA_RF_DEVCLI) on the seed rows of issue 13 (stubs/oracle/seed.sql:
+    // wsDevolucao: customer returns at the store (PC_SOLRITRA_RF_DEVCLI) on the seed rows (stubs/oracle/seed.sql:
     // receipts 1301 and 1302 of store 101 on 1250310 at PDV 3, items 1301-1303 of line L13, reason 131).
     public class DevolucaoTests
     {

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsEtiquetagem, wsConfEmbarque and wsConfEmbarque_Final: label check, load check and dispatch of the loads of issue 10's
-    // seed (PC_SOLRITRA_RF_EXP, PC_SOLRITRA_RF_EMB): 8002 labels to check, 8003 and 8004 in the load check, 8005 checked.
+    // wsEtiquetagem, wsConfEmbarque and wsConfEmbarque_Final: label check, load check and dispatch of the seed's
+    // loads (PC_SOLRITRA_RF_EXP, PC_SOLRITRA_RF_EMB): 8002 labels to check, 8003 and 8004 in the load check, 8005 checked.
     public class EmbarqueTests
     {
         // The row of the load in a SelCarga answer, or null.

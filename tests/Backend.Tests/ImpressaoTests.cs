@@ -12,7 +12,7 @@ namespace Backend.Tests
 {
     // Printing through the printers' stand-in, Debian's CUPS (start.sh): LASER01 is a cups-pdf queue, whose PDFs land in
     // ~/PDF of the user who prints (the host's, the tests'), ZEBRA01 takes raw ZPL and writes each job over
-    // /var/spool/zebra/ZEBRA01. Label formats: web/etqs. Item 1601-2, receipt 1601, return 1601 (seed.sql, issue 16).
+    // /var/spool/zebra/ZEBRA01. Label formats: web/etqs. Item 1601-2, receipt 1601, return 1601 (seed.sql).
     public class ImpressaoTests
     {
         static readonly string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");

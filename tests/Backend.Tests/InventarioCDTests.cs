@@ -5,7 +5,7 @@ using Xunit;
 namespace Backend.Tests
 {
     // DC inventory counts (wsInventario_inva by street and side, _invb by product then its addresses, _invc by address;
-    // PC_SOLRITRA_RF_INV) on the seed rows of issue 8: items 88013 (lots L8801A, L8801B) and 88021, street 8 of deposit
+    // PC_SOLRITRA_RF_INV) on the seed rows: items 88013 (lots L8801A, L8801B) and 88021, street 8 of deposit
     // 1015 (1.008.001.01-1 .. 1.008.005.01-1), inventories 801 (general, street 8), 803 and 804 (partial, by product)
     // and 805 (by address, inventory lots 1 and 2). Each test that counts has an inventory of its own.
     public class InventarioCDTests

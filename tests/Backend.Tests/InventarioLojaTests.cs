@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // Store inventory counts (wsInventario, wsInventario_lojb; PC_COLETA_INVENT) on the seed rows of issue 7:
+    // Store inventory counts (wsInventario, wsInventario_lojb; PC_COLETA_INVENT) on the seed rows:
     // inventories 701 (lists, frozen), 702 (updated), 703 (other store), 704 (counting), 706 (closing), 707 (store
     // 2011 in Portugal), 705 by lots at 1015 (lot 1 read only, lot 2 counting, lot 3 closing). Each test has its own
     // inventory or lot and user.
@@ -169,7 +169,7 @@ namespace Backend.Tests
 
             Assert.Contains("Erro ao atualizar o Inventário", Host.Fault(Lojb, "atualizaInventario", ContaLote("LOJB2", "56782", "1", "7890000056786", "G02-L1", "2")));
 
-            // A recount (Coleta 2) in inventory 722 (seed.sql, issue 22) is listed at its count number.
+            // A recount (Coleta 2) in inventory 722 (seed.sql) is listed at its count number.
             string[] recontagem = ContaLote("LOJB722", "12343", "5", "7890000012348", "G72-L1", "1");
             recontagem[1] = "722"; recontagem[17] = "2";
             Host.Run(Lojb, "atualizaInventario", recontagem);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsLote: store receiving batch of supplier 500-2 with item 6101-8 (PC_RCP_RF_LOTE; seed.sql, issue 6).
+    // wsLote: store receiving batch of supplier 500-2 with item 6101-8 (PC_RCP_RF_LOTE; seed.sql).
     public class LoteTests
     {
 

@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests
 {
     // wsMovimentacao (directed moves, put-away, picked pallets) and wsMovimentacaoLivre (free moves) on the tasks and
-    // stock of seed.sql (issue 11), through PC_SOLRITRA_RF_MOV and PC_SOLRITRA_RF_SEP.
+    // stock of seed.sql, through PC_SOLRITRA_RF_MOV and PC_SOLRITRA_RF_SEP.
     public class MovimentacaoTests
     {
         const string M = "wsMovimentacao", L = "wsMovimentacaoLivre";

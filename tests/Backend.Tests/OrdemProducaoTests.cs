@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests
 {
     // wsOrdemProducao: requisitions of production orders at store 1015, their delivery and production posting
-    // (PC_SOLRITRA_RF_ORDE, PC_SOLRITRA_RF_REQU; seed.sql, issue 15: requisitions 1501 open and 1502 closed, orders 15001 and 15002).
+    // (PC_SOLRITRA_RF_ORDE, PC_SOLRITRA_RF_REQU; seed.sql: requisitions 1501 open and 1502 closed, orders 15001 and 15002).
     public class OrdemProducaoTests
     {
         const string Ws = "wsOrdemProducao";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsReabastecimento (store shelf replenishment, gondola slots) on items 3691-9 and 4812-7 of seed.sql (issue 12),
+    // wsReabastecimento (store shelf replenishment, gondola slots) on items 3691-9 and 4812-7 of seed.sql,
     // through PC_SOLRITRA_REAB_GONDOLA.
     public class ReabastecimentoTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Backend.Tests
 {
     // wsRecebimento: DC receiving of receipts 6001 (truck RCP6001, dock 3) and 6002 (RCP6002, dock 4) of supplier 500-2,
-    // items 6201-4 (DUN-14, components) and 6202-2 (weighed) (PC_SOLRITRA_RF; seed.sql, issue 6).
+    // items 6201-4 (DUN-14, components) and 6202-2 (weighed) (PC_SOLRITRA_RF; seed.sql).
     public class RecebimentoTests
     {
         static readonly XNamespace ns = "http://localhost/wsRecebimento/";

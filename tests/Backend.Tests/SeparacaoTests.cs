@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsSeparacao: picking of the loads of seed.sql (issue 11) through PC_SOLRITRA_RF_MOV.
+    // wsSeparacao: picking of the loads of seed.sql through PC_SOLRITRA_RF_MOV.
     public class SeparacaoTests
     {
         const string S = "wsSeparacao";
@@ -63,7 +63,7 @@ namespace Backend.Tests
             Assert.Equal(15m, Num(Pallet(pallet, "1357").Single().Element("quant")));
             Assert.Contains("já finalizada", Host.Fault(S, "Fecha_Coleta", "Store", "1015", "CodMov", ativ));
 
-            // A load invoiced in boxes of 6 of an item boxed in 12 (seed.sql, issue 22): 12 units asked, 2 boxes of 6.
+            // A load invoiced in boxes of 6 of an item boxed in 12 (seed.sql): 12 units asked, 2 boxes of 6.
             string box6 = Host.Call(S, "Novo_Pallet").Value;
             string ativ6 = Host.Call(S, "Inicia_Coleta_Manual", "Store", "1015", "SystemUser", "OPERADOR1", "carga", "9229", "pedido", "55229",
                 "cliente_destino", "7005", "nro_pallet", box6, "galpao", "2", "rua_ini", "29", "rua_fim", "29", "crossdocking", "N").Value;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsQuaraRel's session, equipment, active tasking, user and store jobs (DAL.Funcoes), on the seed rows of issue 5:
+    // wsQuaraRel's session, equipment, active tasking, user and store jobs (DAL.Funcoes), on the seed rows:
     // deposit 1015 (active tasking on), store 3018 (active tasking off), equipment 1 COLETOR01 and 2 ZEBRA01, tasks 501/502.
     // Tests that open sessions use users of their own, so that they don't see each other's rows.
     public class SessionTests

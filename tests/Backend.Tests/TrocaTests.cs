@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // wsTroca: damaged-goods exchanges with suppliers (PROC_GRAVA_TROCA, PC_APR_FIS) on the seed rows of issue 13
+    // wsTroca: damaged-goods exchanges with suppliers (PROC_GRAVA_TROCA, PC_APR_FIS) on its seed rows (seed.sql)
     // (stubs/oracle/seed.sql: supplier 610-6 of items 1310 and 1311, reason 8131, recipe 1310-2 made of 2 x 1311-0).
     public class TrocaTests
     {
