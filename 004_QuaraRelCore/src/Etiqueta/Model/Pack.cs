@@ -53,42 +53,42 @@ namespace QuaraRel.Core.Etiqueta.Model
          public Pack(string Codigo)
          {
 
-             string min1;
+             string strFilial;
              int index;
 
-             min1 = Codigo.Substring(0, 5);
+             strFilial = Codigo.Substring(0, 5);
              index = 0;
              // Leading zeros are stripped before conversion, so "00012" becomes 12.
-             while ((index < min1.Length) && (min1[index] == '0'))
+             while ((index < strFilial.Length) && (strFilial[index] == '0'))
              {
                  index++;
              }
 
              // A field made only of zeros becomes empty after stripping, and ToInt32 then throws
              // FormatException.
-             this.Filial = System.Convert.ToInt32(min1.Remove(0, index));
+             this.Filial = System.Convert.ToInt32(strFilial.Remove(0, index));
 
              // The order number takes the 7 characters after the branch.
-             string strTeste = Codigo.Substring(5,7);
+             string strPedido = Codigo.Substring(5,7);
              int strIndex = 0;
-             while ((strIndex < strTeste.Length) && (strTeste[strIndex] == '0'))
+             while ((strIndex < strPedido.Length) && (strPedido[strIndex] == '0'))
              {
                  strIndex++;
              }
 
-             this.Pedido = System.Convert.ToInt32(strTeste.Remove(0, strIndex)); 
+             this.Pedido = System.Convert.ToInt32(strPedido.Remove(0, strIndex)); 
 
              // The package number takes the 8 characters after the order.
-             string strTeste1 = Codigo.Substring(12, 8);
+             string strPack = Codigo.Substring(12, 8);
 
              int strInd = 0;
-             while ((strInd < strTeste1.Length) && (strTeste1[strInd] == '0'))
+             while ((strInd < strPack.Length) && (strPack[strInd] == '0'))
              {
                  strInd++;
              }
              // Values above Int32.MaxValue, such as "99999999" in a wider field, throw
              // OverflowException; eight digits always fit.
-             this.CodPack = System.Convert.ToInt32(strTeste1.Remove(0, strInd));
+             this.CodPack = System.Convert.ToInt32(strPack.Remove(0, strInd));
 
              
          }
