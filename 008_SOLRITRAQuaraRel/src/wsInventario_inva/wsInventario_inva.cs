@@ -90,8 +90,8 @@ namespace SOLRITRA.QuaraRel.wsInventario_inva
         [WebMethod(Description = "Verifica se o Produto tem controle de Lote.")]
         public string Controle_Lote(decimal CodItem)
         {
-            SOLRITRA.QuaraRel.wsQuaraRel.BLL.Product objWsInventario_inva = new SOLRITRA.QuaraRel.wsQuaraRel.BLL.Product();
-            return objWsInventario_inva.Controle_Lote(CodItem);
+            SOLRITRA.QuaraRel.wsQuaraRel.BLL.Product objProduto = new SOLRITRA.QuaraRel.wsQuaraRel.BLL.Product();
+            return objProduto.Controle_Lote(CodItem);
         }
 
         [WebMethod(Description = "Recupera todos os lotes para o produto e endereço passados.")]
