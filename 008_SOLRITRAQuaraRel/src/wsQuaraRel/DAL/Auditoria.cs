@@ -555,36 +555,36 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     for (int i = 0; i < lCampos.Length / 2; i++)
                     {
                         if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_CODIGO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CODIGO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_RAZAO_SOCIAL}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_NOME_FANTAZIA}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_CNPJ}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CGC_CPF"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_ENDERECO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_BAIRRO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_CIDADE}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_ESTADO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_LOJA_CEP}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CEP"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_DATA_ATUAL}") lCampos.SetValue(DateTime.Now.ToString("dd/MM/yy").ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_RAZAO_SOCIAL}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_NOME_FANTAZIA}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_CNPJ}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CGC_CPF"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_ENDERECO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_BAIRRO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_CIDADE}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_ESTADO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_LOJA_CEP}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CEP"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_DATA_ATUAL}") lCampos.SetValue(DateTime.Now.ToString("dd/MM/yy").ToString(), i, 1);
                         // The hour and minute are not zero-padded, so 9:05 prints as "9:5".
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_HORA_ATUAL}") lCampos.SetValue(DateTime.Now.TimeOfDay.Hours.ToString() + ":" + DateTime.Now.TimeOfDay.Minutes.ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_DD}") lCampos.SetValue(DateTime.Now.Day.ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_MM}") lCampos.SetValue(DateTime.Now.Month.ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_AA}") lCampos.SetValue(DateTime.Now.ToString("yy").ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{HEADER_AAAA}") lCampos.SetValue(DateTime.Now.Year.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_HORA_ATUAL}") lCampos.SetValue(DateTime.Now.TimeOfDay.Hours.ToString() + ":" + DateTime.Now.TimeOfDay.Minutes.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_DD}") lCampos.SetValue(DateTime.Now.Day.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_MM}") lCampos.SetValue(DateTime.Now.Month.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_AA}") lCampos.SetValue(DateTime.Now.ToString("yy").ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{HEADER_AAAA}") lCampos.SetValue(DateTime.Now.Year.ToString(), i, 1);
 
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_CODIGO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CODIGO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_RAZAO_SOCIAL}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_NOME_FANTAZIA}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_ENDERECO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_BAIRRO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_CIDADE}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_ESTADO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_LOJA_CEP}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CEP"].ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_DATA_ATUAL}") lCampos.SetValue(((DateTime.Now.ToString("dd/MM/yy"))), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_HORA_ATUAL}") lCampos.SetValue(((DateTime.Now.TimeOfDay.Hours + ":" + DateTime.Now.TimeOfDay.Minutes)), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_DD}") lCampos.SetValue(DateTime.Now.Day.ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_MM}") lCampos.SetValue(DateTime.Now.Month.ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_AA}") lCampos.SetValue(DateTime.Now.ToString("yy").ToString(), i, 1);
-                        if (lCampos.GetValue(i, 0).ToString().ToString() == "{FOOTER_AAAA}") lCampos.SetValue(DateTime.Now.Year.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_CODIGO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CODIGO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_RAZAO_SOCIAL}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_NOME_FANTAZIA}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_ENDERECO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_BAIRRO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_CIDADE}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_ESTADO}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_LOJA_CEP}") lCampos.SetValue(lDadosLoja.Tables[0].Rows[0]["TIP_CEP"].ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_DATA_ATUAL}") lCampos.SetValue(((DateTime.Now.ToString("dd/MM/yy"))), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_HORA_ATUAL}") lCampos.SetValue(((DateTime.Now.TimeOfDay.Hours + ":" + DateTime.Now.TimeOfDay.Minutes)), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_DD}") lCampos.SetValue(DateTime.Now.Day.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_MM}") lCampos.SetValue(DateTime.Now.Month.ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_AA}") lCampos.SetValue(DateTime.Now.ToString("yy").ToString(), i, 1);
+                        if (lCampos.GetValue(i, 0).ToString() == "{FOOTER_AAAA}") lCampos.SetValue(DateTime.Now.Year.ToString(), i, 1);
                     }
                 }
 
@@ -1211,7 +1211,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                                 DataSet r = common.ExecuteDataSet(lTexto.ToString());
 
                                 linha += row["GIT_SECAO"].ToString().PadLeft(5, '0');
-                                linha += row["GIT_TPO_EMB_VENDA"].ToString().ToString().PadLeft(2, '0');
+                                linha += row["GIT_TPO_EMB_VENDA"].ToString().PadLeft(2, '0');
                                 linha += row["GIT_EMB_VENDA"].ToString().PadLeft(5, '0');
 
                                 #region ICMS

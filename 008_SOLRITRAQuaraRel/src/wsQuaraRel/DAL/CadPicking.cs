@@ -333,7 +333,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 LOG += " - CAD_CADP/GravaEndPicking: ";
                 LOG += "Filial: " + Store.ToString() + ", ";
                 LOG += "Usuario: " + SystemUser.ToString() + ", ";
-                LOG += "Produto: " + common.GetCode(Prod).ToString().ToString() + ", ";
+                LOG += "Produto: " + common.GetCode(Prod).ToString() + ", ";
 
                 cmdProc.Parameters["p_filial"].Value = Store;
                 cmdProc.Parameters["p_usuario"].Value = SystemUser;

@@ -925,62 +925,62 @@ if (myDataSet.Tables[0].Rows.Count > 0)
 for(int x = 0; x < (Campos.Length/2); x++)
 {
 if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_CODIGO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CODIGO"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_RAZAO_SOCIAL}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_NOME_FANTAZIA}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_CNPJ}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CGC_CPF"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_ENDERECO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), x,1);				
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_BAIRRO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), x,1);								
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_CIDADE}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), x,1);								
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_ESTADO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), x,1);								
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_LOJA_CEP}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CEP"].ToString(), x,1);	
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_DATA_ATUAL}") Campos.SetValue(DateTime.Now.ToString("dd/MM/yy").ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_HORA_ATUAL}") Campos.SetValue(DateTime.Now.TimeOfDay.Hours.ToString().PadLeft(2,'0')+":"+DateTime.Now.TimeOfDay.Minutes.ToString().PadLeft(2,'0'), x,1);									
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_DD}") Campos.SetValue(DateTime.Now.Day.ToString().PadLeft(2,'0'), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_MM}") Campos.SetValue(DateTime.Now.Month.ToString().PadLeft(2,'0'), x,1);									
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_AA}") Campos.SetValue(DateTime.Now.ToString("yy").PadLeft(2,'0').ToString(), x,1);					
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_AAAA}") Campos.SetValue(DateTime.Now.Year.ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_COD_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CD_CLIVAR"].ToString(), x,1);					
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_NOME_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CLV_RAZAO_SOCIAL"].ToString(), x,1);					
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_CPF_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CGC_CPF_CLIVAR"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_RAZAO_SOCIAL}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_NOME_FANTAZIA}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_CNPJ}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CGC_CPF"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_ENDERECO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), x,1);				
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_BAIRRO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), x,1);								
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_CIDADE}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), x,1);								
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_ESTADO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), x,1);								
+if (Campos.GetValue(x,0).ToString() == "{HEADER_LOJA_CEP}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CEP"].ToString(), x,1);	
+if (Campos.GetValue(x,0).ToString() == "{HEADER_DATA_ATUAL}") Campos.SetValue(DateTime.Now.ToString("dd/MM/yy").ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_HORA_ATUAL}") Campos.SetValue(DateTime.Now.TimeOfDay.Hours.ToString().PadLeft(2,'0')+":"+DateTime.Now.TimeOfDay.Minutes.ToString().PadLeft(2,'0'), x,1);									
+if (Campos.GetValue(x,0).ToString() == "{HEADER_DD}") Campos.SetValue(DateTime.Now.Day.ToString().PadLeft(2,'0'), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_MM}") Campos.SetValue(DateTime.Now.Month.ToString().PadLeft(2,'0'), x,1);									
+if (Campos.GetValue(x,0).ToString() == "{HEADER_AA}") Campos.SetValue(DateTime.Now.ToString("yy").PadLeft(2,'0').ToString(), x,1);					
+if (Campos.GetValue(x,0).ToString() == "{HEADER_AAAA}") Campos.SetValue(DateTime.Now.Year.ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_COD_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CD_CLIVAR"].ToString(), x,1);					
+if (Campos.GetValue(x,0).ToString() == "{HEADER_NOME_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CLV_RAZAO_SOCIAL"].ToString(), x,1);					
+if (Campos.GetValue(x,0).ToString() == "{HEADER_CPF_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CGC_CPF_CLIVAR"].ToString(), x,1);
 // DT_DEV and DT_VDA are numeric SOLRITRA dates, converted for display by GetDateSOLRITRA.
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_DATA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_DEV"].ToString())), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_DATA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_DEV"].ToString())), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_DATA_VENDA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_VDA"].ToString())), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_NUM_VALE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NRO_VALECOMPRA"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_NUM_CUPOM_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NR_SEQ_DEV"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_NUM_CUPOM_COMPRA}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["DET_NR_CUPOM"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_OBSERV_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["OBSERV"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_QTDE_ITENS_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["QTDE_DEV"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{HEADER_VALOR_TOTAL_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["VLR_TTL_DEV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{HEADER_DATA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_DEV"].ToString())), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_DATA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_DEV"].ToString())), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_DATA_VENDA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_VDA"].ToString())), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_NUM_VALE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NRO_VALECOMPRA"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_NUM_CUPOM_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NR_SEQ_DEV"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{HEADER_NUM_CUPOM_COMPRA}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["DET_NR_CUPOM"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{HEADER_OBSERV_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["OBSERV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{HEADER_QTDE_ITENS_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["QTDE_DEV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{HEADER_VALOR_TOTAL_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["VLR_TTL_DEV"].ToString(), x,1);						
 
 //Rodapé
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_CODIGO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CODIGO"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_RAZAO_SOCIAL}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_NOME_FANTAZIA}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_ENDERECO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), x,1);				
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_BAIRRO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), x,1);								
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_CIDADE}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), x,1);								
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_ESTADO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), x,1);								
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_LOJA_CEP}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CEP"].ToString(), x,1);	
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_DATA_ATUAL}") Campos.SetValue(DateTime.Now.ToString("dd/MM/yy"), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_HORA_ATUAL}") Campos.SetValue(DateTime.Now.TimeOfDay.Hours.ToString().PadLeft(2,'0')+":"+DateTime.Now.TimeOfDay.Minutes.ToString().PadLeft(2,'0'), x,1);									
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_DD}") Campos.SetValue(DateTime.Now.Day.ToString().PadLeft(2,'0'), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_MM}") Campos.SetValue(DateTime.Now.Month.ToString().PadLeft(2,'0'), x,1);									
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_AA}") Campos.SetValue(DateTime.Now.ToString("yy").ToString().PadLeft(2,'0'), x,1);					
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_AAAA}") Campos.SetValue(DateTime.Now.Year.ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_CODIGO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CODIGO"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_RAZAO_SOCIAL}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_RAZAO_SOCIAL"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_NOME_FANTAZIA}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_NOME_FANTASIA"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_ENDERECO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ENDERECO"].ToString(), x,1);				
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_BAIRRO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_BAIRRO"].ToString(), x,1);								
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_CIDADE}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CIDADE"].ToString(), x,1);								
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_ESTADO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_ESTADO"].ToString(), x,1);								
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_LOJA_CEP}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["TIP_CEP"].ToString(), x,1);	
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_DATA_ATUAL}") Campos.SetValue(DateTime.Now.ToString("dd/MM/yy"), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_HORA_ATUAL}") Campos.SetValue(DateTime.Now.TimeOfDay.Hours.ToString().PadLeft(2,'0')+":"+DateTime.Now.TimeOfDay.Minutes.ToString().PadLeft(2,'0'), x,1);									
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_DD}") Campos.SetValue(DateTime.Now.Day.ToString().PadLeft(2,'0'), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_MM}") Campos.SetValue(DateTime.Now.Month.ToString().PadLeft(2,'0'), x,1);									
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_AA}") Campos.SetValue(DateTime.Now.ToString("yy").ToString().PadLeft(2,'0'), x,1);					
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_AAAA}") Campos.SetValue(DateTime.Now.Year.ToString(), x,1);
 
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_COD_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CD_CLIVAR"].ToString(), x,1);					
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_CPF_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CGC_CPF_CLIVAR"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_DATA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_DEV"].ToString())), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_DATA_VENDA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_VDA"].ToString())), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_NUM_VALE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NRO_VALECOMPRA"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_NUM_CUPOM_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NR_SEQ_DEV"].ToString(), x,1);
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_NUM_CUPOM_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NR_SEQ_DEV"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_OBSERV_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["OBSERV"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_QTDE_ITENS_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["QTDE_DEV"].ToString(), x,1);						
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_VALOR_TOTAL_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["VLR_TTL_DEV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_COD_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CD_CLIVAR"].ToString(), x,1);					
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_CPF_CLIENTE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["CGC_CPF_CLIVAR"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_DATA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_DEV"].ToString())), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_DATA_VENDA_DEVOLUCAO}") Campos.SetValue(common.GetDateSOLRITRA(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["DT_VDA"].ToString())), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_NUM_VALE_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NRO_VALECOMPRA"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_NUM_CUPOM_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NR_SEQ_DEV"].ToString(), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_NUM_CUPOM_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["NR_SEQ_DEV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_OBSERV_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["OBSERV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_QTDE_ITENS_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["QTDE_DEV"].ToString(), x,1);						
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_VALOR_TOTAL_DEVOLUCAO}") Campos.SetValue(myDataSet.Tables[0].Rows[0]["VLR_TTL_DEV"].ToString(), x,1);						
 // The amount in words is built from the same VLR_TTL_DEV value printed as the total.
-if (Campos.GetValue(x,0).ToString().ToString() == "{FOOTER_VALOR_TOTAL_EXTENSO}") Campos.SetValue(common.GetValExtenso(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["VLR_TTL_DEV"].ToString())), x,1);
+if (Campos.GetValue(x,0).ToString() == "{FOOTER_VALOR_TOTAL_EXTENSO}") Campos.SetValue(common.GetValExtenso(Convert.ToDecimal(myDataSet.Tables[0].Rows[0]["VLR_TTL_DEV"].ToString())), x,1);
 }
 }
 
