@@ -146,14 +146,14 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.BLL
 
         public DataSet Clientes_Varejo(decimal Store, string CpfCnpj)
         {
-            wsQuaraRel.DAL.Purchaser objFuncao = new wsQuaraRel.DAL.Purchaser();
-            return objFuncao.SelecionarCLIENTE_VAREJO(Store, CpfCnpj);
+            wsQuaraRel.DAL.Purchaser objPurchaser = new wsQuaraRel.DAL.Purchaser();
+            return objPurchaser.SelecionarCLIENTE_VAREJO(Store, CpfCnpj);
         }
 
         public string Impressoras()
         {
-            wsQuaraRel.DAL.Impressao objFuncao = new wsQuaraRel.DAL.Impressao();
-            return objFuncao.Impressoras();
+            wsQuaraRel.DAL.Impressao objImpressao = new wsQuaraRel.DAL.Impressao();
+            return objImpressao.Impressoras();
         }
 
         public DataSet Formatos_Etiqueta()
