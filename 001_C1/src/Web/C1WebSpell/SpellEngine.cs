@@ -149,9 +149,9 @@ namespace C1.Web.C1WebSpell {
         internal void ApplySettings(bool loadUserDictionaries) {
             this.spellChecker.MainDictionaryPath = this.settings.MainDictionary;
             this.spellChecker.SuggestionsEnabled = this.settings.HasSuggestion;
-            this.spellChecker.IgnoreInvalid = this.settings.IgnoreMixedCase;
-            this.spellChecker.IgnoreCapitalized = this.settings.IgnoreWithNumbers;
-            this.spellChecker.IgnoreUnlisted = this.settings.IgnoreUpperCase;
+            this.spellChecker.IgnoreMixedCase = this.settings.IgnoreMixedCase;
+            this.spellChecker.IgnoreWithNumbers = this.settings.IgnoreWithNumbers;
+            this.spellChecker.IgnoreUpperCase = this.settings.IgnoreUpperCase;
             int count = this.settings.CustomDictionaryCount();
             // With no entries, user dictionaries are cleared and loading is skipped even when
             // loadUserDictionaries is true.
@@ -539,8 +539,8 @@ namespace C1.Web.C1WebSpell {
         
         /// <summary>
         /// Returns true for words to accept. All-digit words are always accepted. Also accepted:
-        /// words with a digit when Engine.IgnoreCapitalized is set, words with no lowercase letter
-        /// when IgnoreUnlisted is set, and mixed-case words when IgnoreInvalid is set. Custom words
+        /// words with a digit when Engine.IgnoreWithNumbers is set, words with no lowercase letter
+        /// when IgnoreUpperCase is set, and mixed-case words when IgnoreMixedCase is set. Custom words
         /// match ignoring case.
         /// </summary>
         internal bool CheckWord(string word) {
@@ -549,11 +549,11 @@ namespace C1.Web.C1WebSpell {
             C1.Win.C1Spell.AccessFlags flags = C1.Win.C1Spell.C1SpellBase.SpellUtils.GetWordFlags(word);
             bool ignored;
             if (((((flags & C1.Win.C1Spell.AccessFlags.Write) == 0) 
-                        && ((this.Engine.IgnoreCapitalized == false) 
+                        && ((this.Engine.IgnoreWithNumbers == false) 
                         || ((flags & C1.Win.C1Spell.AccessFlags.Read) == 0))) 
-                        && ((this.Engine.IgnoreUnlisted == false) 
+                        && ((this.Engine.IgnoreUpperCase == false) 
                         || ((flags & C1.Win.C1Spell.AccessFlags.Execute) != 0)))) {
-                if (this.Engine.IgnoreInvalid) {
+                if (this.Engine.IgnoreMixedCase) {
                     ignored = !(((flags & C1.Win.C1Spell.AccessFlags.Hidden) == 0));
                 }
                 else {

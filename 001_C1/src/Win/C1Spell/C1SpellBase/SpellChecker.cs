@@ -28,9 +28,9 @@ namespace C1.Win.C1Spell.C1SpellBase
 		private	string						_dictFile					= String.Empty;
 		private	IndexedDictionary			_mainDictionary				= null;
 		private	bool						_suggestionsEnabled			= true;
-		private	bool						_ignoreUnlisted				= false;
-		private	bool						_ignoreInvalid				= false;
-		private bool						_ignoreCapitalized			= false;
+		private	bool						_ignoreUpperCase			= false;
+		private	bool						_ignoreMixedCase			= false;
+		private bool						_ignoreWithNumbers			= false;
 		private bool						_suggestionCanceled			= false;
 		/// <summary>
 		/// Uppercase A to Z plus the apostrophe, used as candidate characters for replacements and
@@ -123,22 +123,22 @@ namespace C1.Win.C1Spell.C1SpellBase
 			set { _suggestionsEnabled = value;}
 		}
 
-		internal bool IgnoreInvalid
+		internal bool IgnoreMixedCase
 		{
-			get { return _ignoreInvalid;}
-			set { _ignoreInvalid = value;}
+			get { return _ignoreMixedCase;}
+			set { _ignoreMixedCase = value;}
 		}
 
-		internal bool IgnoreCapitalized
+		internal bool IgnoreWithNumbers
 		{
-			get { return _ignoreCapitalized;}
-			set { _ignoreCapitalized = value;}
+			get { return _ignoreWithNumbers;}
+			set { _ignoreWithNumbers = value;}
 		}
 
-		internal bool IgnoreUnlisted
+		internal bool IgnoreUpperCase
 		{
-			get { return _ignoreUnlisted;}
-			set { _ignoreUnlisted = value;}
+			get { return _ignoreUpperCase;}
+			set { _ignoreUpperCase = value;}
 		}
 
 		internal string MainDictionaryPath
@@ -284,9 +284,9 @@ namespace C1.Win.C1Spell.C1SpellBase
 
 			// Words filtered out by the ignore options count as correct and get no suggestions.
 			if ((type & AccessFlags.Write) != 0
-				|| (_ignoreCapitalized && (type & AccessFlags.Read) != 0)
-				|| (_ignoreUnlisted && (type & AccessFlags.Execute) == 0)
-				|| (_ignoreInvalid && (type & AccessFlags.Hidden) != 0)
+				|| (_ignoreWithNumbers && (type & AccessFlags.Read) != 0)
+				|| (_ignoreUpperCase && (type & AccessFlags.Execute) == 0)
+				|| (_ignoreMixedCase && (type & AccessFlags.Hidden) != 0)
 				)
 				return true;
 
