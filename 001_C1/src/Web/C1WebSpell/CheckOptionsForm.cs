@@ -7,7 +7,7 @@ namespace C1.Web.C1WebSpell
 {
 	internal class CheckOptionsForm : System.Windows.Forms.Form
 	{
-        public C1.Web.C1WebSpell.Settings.CheckMode MissingOption
+        public C1.Web.C1WebSpell.Settings.CheckMode Scope
         {
             get
             {

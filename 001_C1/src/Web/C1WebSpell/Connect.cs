@@ -216,7 +216,7 @@ namespace C1.Web.C1WebSpell{
 					if(CurrentKind != DocumentKind.VB && CurrentKind != DocumentKind.CS)
 					{
 						CheckOptionsForm dialog = new CheckOptionsForm();
-						dialog.MissingOption = settings.CheckObject;
+						dialog.Scope = settings.CheckObject;
 
 						DialogResult result = dialog.ShowDialog();
 						
@@ -224,7 +224,7 @@ namespace C1.Web.C1WebSpell{
 						if (result == DialogResult.OK && Engine.ValidateDictionaries())
 						{
 							//assign the dialog settings to the settings
-							settings.CheckObject = dialog.MissingOption;
+							settings.CheckObject = dialog.Scope;
 
 							switch (settings.CheckObject)
 							{
