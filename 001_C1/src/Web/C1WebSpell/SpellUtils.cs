@@ -91,7 +91,7 @@ namespace C1.Web.C1WebSpell
 		/// The short form of a file path shown in lists: its file name, e.g. "user.txt" for a custom
 		/// dictionary file of that name.
 		/// </summary>
-		public static string shortMailFormat(string path)
+		public static string ShortFileName(string path)
 		{
 			return System.IO.Path.GetFileName(path);
 		}

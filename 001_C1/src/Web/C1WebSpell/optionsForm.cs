@@ -418,7 +418,7 @@ namespace C1.Web.C1WebSpell
         C1.Web.C1WebSpell.Settings.DictionaryItem temp = m_parse.GetCustomDictionary(i);
         // The list shows a shortened name; the full path is fetched by index when an item is
         // selected.
-        lstCustomDict.Items.Add(SpellUtils.shortMailFormat(temp.ItemText),temp.IsChecked);
+        lstCustomDict.Items.Add(SpellUtils.ShortFileName(temp.ItemText),temp.IsChecked);
       }
       // Cleared first so an empty list shows no stale path; selecting item 0 below fills it
       // through SelectedIndexChanged.
@@ -498,7 +498,7 @@ namespace C1.Web.C1WebSpell
         {
           // Items.Add returns the new index; selecting it shows the full path at once.
           lstCustomDict.SelectedIndex = lstCustomDict.Items.Add(
-                                        SpellUtils.shortMailFormat(OpenDlg.FileName),
+                                        SpellUtils.ShortFileName(OpenDlg.FileName),
                                         CheckState.Checked);
         }
         else
