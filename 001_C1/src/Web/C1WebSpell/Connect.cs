@@ -298,10 +298,10 @@ namespace C1.Web.C1WebSpell{
 						Engine.CheckText(Engine.ParseHtmlWithSettings(oText),oText, out Blocked);
 						break;
 					case "vb":
-						Engine.CheckText(Engine.GetVBC(oText, type),oText, out Blocked);
+						Engine.CheckText(Engine.ExtractStringConstants(oText, type),oText, out Blocked);
 						break;
 					case "cs":
-						Engine.CheckText(Engine.GetVBC(oText, type),oText, out Blocked);
+						Engine.CheckText(Engine.ExtractStringConstants(oText, type),oText, out Blocked);
 						break;
 					default:
 						break;

@@ -398,7 +398,7 @@ namespace C1.Web.C1WebSpell {
         /// double quote, and an empty literal adds nothing. Each offset points at the first
         /// character inside the quotes.
         /// </summary>
-        internal WordPositionList GetVBC(string code, string language) {
+        internal WordPositionList ExtractStringConstants(string code, string language) {
             WordPositionList result = new WordPositionList();
             int pairIndex;
             char[] whitespace = new char[4];
