@@ -99,13 +99,13 @@ namespace C1.Web.C1WebSpell
 		/// <summary>
 		/// A start of -1 propagates so chained searches stop once one misses.
 		/// </summary>
-		public static int IndexOfFrom(string source, string search, int start, bool ignorecase)
+		public static int IndexOfFrom(string source, string search, int start, bool caseSensitive)
 		{
 			if (start == -1) 
 			{
 				return -1;
 			}
-			if (ignorecase == false) 
+			if (caseSensitive == false) 
 			{
 				return source.ToLower().IndexOf(search.ToLower(),start);
 			} 
