@@ -79,17 +79,17 @@ namespace C1.Win.C1Spell.C1SpellBase
 		
 			// A hit on a block's index word is a match; otherwise i gives the block to narrow down
 			// with BinSearch.
-			if (m_BlockPointer.SearchSpell(strWord, out i))
+			if (m_BlockPointer.FindWord(strWord, out i))
 				return true;
 
 			string strFirst, strLast;
 			long lSpellStart = m_BlockPointer.GetStart(i);
-			strFirst = m_BlockPointer.Index(i);
+			strFirst = m_BlockPointer.GetWordText(i);
 			long lSpellEnd = m_BlockPointer.GetEnd(i);
 			
 			// The last block has no following index word, so "Zzzzz" closes its range.
 			if (i < (INITBLOCKS - 1)) 
-				strLast = m_BlockPointer.Index(i+1);
+				strLast = m_BlockPointer.GetWordText(i+1);
 			else 
 				strLast = "Zzzzz";
 
@@ -215,13 +215,13 @@ namespace C1.Win.C1Spell.C1SpellBase
 				{
 					// Each block's end is set to the next block's start; the last block ends at
 					// the file size. A block with no suitable word keeps no record.
-					m_BlockPointer.Record(i, strWord, lFilePos, 0);
+					m_BlockPointer.SetWordDetails(i, strWord, lFilePos, 0);
 					if (i > 0)
-						m_BlockPointer.UpdateEndAddress(i-1, lFilePos);
+						m_BlockPointer.SetEndPos(i-1, lFilePos);
 				}
 			}
 
-			m_BlockPointer.UpdateEndAddress(INITBLOCKS-1, m_lMaxPosition);
+			m_BlockPointer.SetEndPos(INITBLOCKS-1, m_lMaxPosition);
 		}
 
 		//-------------------------------------------------------------
@@ -489,9 +489,9 @@ namespace C1.Win.C1Spell.C1SpellBase
 			return result;
 		}
 
-		private bool SearchSpell(string word, out int position)
+		private bool FindWord(string word, out int position)
 		{
-			return m_BlockPointer.SearchSpell(word, out position);
+			return m_BlockPointer.FindWord(word, out position);
 		}
 
 		//---------------------------------------------------------------------
@@ -501,17 +501,17 @@ namespace C1.Win.C1Spell.C1SpellBase
 		private long GetDictPosition(string Word)
 		{
 			int iPos;
-			if (SearchSpell(Word, out iPos) == true)
+			if (FindWord(Word, out iPos) == true)
 				return m_BlockPointer.GetStart(iPos);
 
 			long lCurStart;
 			string strFirst, strLast;
 			lCurStart = m_BlockPointer.GetStart(iPos);
-			strFirst = m_BlockPointer.Index(iPos);
+			strFirst = m_BlockPointer.GetWordText(iPos);
 			long lCurEnd= m_BlockPointer.GetEnd(iPos);
 			
 			if (iPos < (INITBLOCKS - 1)) 
-				strLast = m_BlockPointer.Index(iPos+1);
+				strLast = m_BlockPointer.GetWordText(iPos+1);
 			else 
 				strLast = "Zzzzz";
 

@@ -57,7 +57,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		/// <summary>
 		/// Gets an element in an OffsetIndex.
 		/// </summary>
-		public string Index(int iIndex)
+		public string GetWordText(int iIndex)
 		{ 
 			if(iIndex<0 || iIndex>=size) 
 				throw(new ArgumentException("Augument Out of Range"));
@@ -99,7 +99,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		/// <summary>
 		/// Sets a word and its StartPos in an OffsetIndex.
 		/// </summary>
-		public void Record(int iIndex, string word, long StartPos, long EndPos)
+		public void SetWordDetails(int iIndex, string word, long StartPos, long EndPos)
 		{ 
 			if(iIndex<0 || iIndex>=size) 
 				throw(new ArgumentException("Augument Out of Range"));
@@ -134,7 +134,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		/// <summary>
 		/// Sets a word in an OffsetIndex.
 		/// </summary>
-		public void UpdateEndAddress(int iIndex, long EndPos)
+		public void SetEndPos(int iIndex, long EndPos)
 		{ 
 			if(iIndex<0 || iIndex>=size) 
 				throw(new ArgumentException("Augument Out of Range"));
@@ -144,7 +144,7 @@ namespace C1.Win.C1Spell.C1SpellBase
 		/// <summary>
 		/// Find a word in an OffsetIndex by binary search.
 		/// </summary>
-		public bool SearchSpell(string wd, out int index)
+		public bool FindWord(string wd, out int index)
 		{
 			SpellWord myWord = new SpellWord(wd);
 			return(FindWordIndex(myWord, out index));
