@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
 using System.Xml.Linq;
 using MySqlConnector;
 
@@ -68,6 +70,26 @@ namespace Backend.Tests
             HttpResponseMessage response = Post(service, method, fields);
             Xunit.Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             return WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
+        }
+
+        // Fault, from another address of this machine: the host keeps a terminal's files under its address.
+        public static string FaultFrom(string address, string service, string method, params string[] fields)
+        {
+            List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i < fields.Length; i += 2)
+                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            string body = new FormUrlEncodedContent(form).ReadAsStringAsync().Result;
+            Uri uri = new Uri(url + service + ".asmx/" + method);
+            using (TcpClient tcp = new TcpClient(new IPEndPoint(IPAddress.Parse(address), 0)))
+            {
+                tcp.Connect(uri.Host, uri.Port);
+                byte[] request = Encoding.UTF8.GetBytes("POST " + uri.AbsolutePath + " HTTP/1.0\r\nHost: " + uri.Authority
+                    + "\r\nContent-Type: application/x-www-form-urlencoded\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
+                tcp.GetStream().Write(request, 0, request.Length);
+                string answer = new System.IO.StreamReader(tcp.GetStream(), Encoding.UTF8).ReadToEnd();
+                Xunit.Assert.Contains(" 500 ", answer.Substring(0, answer.IndexOf('\n')));
+                return WebUtility.HtmlDecode(answer);
+            }
         }
     }
 }

@@ -60,6 +60,18 @@ namespace Backend.Tests
                 // A refused login opens no session, so it records none to be logged off later.
                 Assert.Empty(Directory.GetFiles(web, "login_*.txt"));
             }
+
+            // A log that can't be written, here as a folder stands in its place, is done without.
+            string log = Path.Combine(web, "log", "log_127.0.0.2_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            Directory.CreateDirectory(log);
+            try
+            {
+                Assert.Contains("Licença Expirada", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
+            }
+            finally
+            {
+                Directory.Delete(log);
+            }
         }
 
         [Fact]

@@ -172,7 +172,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
 
                 bRetValue = true;
             }
-            catch (System.IO.IOException)
+            catch (Exception)
             {
                 //Nao esta conseguindo gravar o log, deixa sem fazer nada
             }
