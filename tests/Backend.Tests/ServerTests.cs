@@ -61,16 +61,23 @@ namespace Backend.Tests
                 Assert.Empty(Directory.GetFiles(web, "login_*.txt"));
             }
 
-            // A log that can't be written, here as a folder stands in its place, is done without.
+            // Files that can't be written, here as folders stand in their place: a log is done without,
+            // but a connection file that isn't written fails the login.
             string log = Path.Combine(web, "log", "log_127.0.0.2_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            string connection = Path.Combine(web, "Conn_127_0_0_2.con");
             Directory.CreateDirectory(log);
             try
             {
                 Assert.Contains("Licença Expirada", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
+                File.Delete(connection);
+                Directory.CreateDirectory(connection);
+                Assert.Contains("Conn_127_0_0_2.con", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
             }
             finally
             {
                 Directory.Delete(log);
+                if (Directory.Exists(connection))
+                    Directory.Delete(connection);
             }
         }
 

@@ -312,7 +312,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel
                 fstream.Write(szBuffer, 0, szBuffer.Length);
                 fstream.Close();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                WriteSystemLog("Common", "SetConnectionString", "ERRO ***", ex.Message);
+                throw new Exception(ex.Message);
+            }
             WriteSystemLog("Common", "SetConnectionString", "SetConnectionString", "FIM");
         }
 
