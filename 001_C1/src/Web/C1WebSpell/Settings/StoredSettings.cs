@@ -386,10 +386,10 @@ namespace C1.Web.C1WebSpell.Settings
 
 		public override void Save()
 		{
-			// The whole tree is removed first so words and dictionaries dropped in memory do not
-			// survive in the registry; an empty Root makes this call and the rewrite below depend
-			// on CreateBasePath returning null.
-			Registry.CurrentUser.DeleteSubKeyTree(Root);
+			// The whole tree, if saved before, is removed first so words and dictionaries dropped in
+			// memory do not survive in the registry; an empty Root makes this call and the rewrite
+			// below depend on CreateBasePath returning null.
+			Registry.CurrentUser.DeleteSubKeyTree(Root, false);
 
 			RegistryKey key = CreateBasePath();
 			key = CreateBasePath();
