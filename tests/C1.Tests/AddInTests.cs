@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
 using EnvDTE;
+using Extensibility;
 using StandInHost;
 using Xunit;
 
@@ -40,6 +42,14 @@ namespace C1.Tests
             settings.Load(Jobs.SettingsFile);
             Assert.Equal("true", settings.SelectSingleNode("Settings/Options/IgnoreUpperCase").InnerText);
             Assert.Equal("alt", settings.SelectSingleNode("Settings/Attributes").InnerText);
+
+            // A settings file that can't be read is shown, and the options open as with none.
+            File.WriteAllText(Jobs.SettingsFile, "<Settings><Options>");
+            Dialogs unread = new Dialogs().On("OptionsForm", form => form.DialogResult = DialogResult.Cancel);
+            VisualStudio vs = new VisualStudio();
+            vs.Load(ext_ConnectMode.ext_cm_AfterStartup);
+            unread.Run(delegate { vs.Exec(Jobs.OptionsCommand); });
+            Assert.StartsWith("OptionsForm", unread.Shown[1]);
         }
 
         [Fact]

@@ -479,9 +479,10 @@ namespace C1.Web.C1WebSpell.Settings
 				}
 				catch(Exception e)
 				{
-					// A load failure is only shown to the user; the queries below then run against
-					// the partially or un-loaded document.
+					// A load failure is shown to the user and, as a missing file, leaves all current
+					// values unchanged.
 					MessageBox.Show(e.Message);
+					return;
 				}
 
 				XmlNode xmlTemp = xmlDoc.SelectSingleNode(SettingsRoot + "/" + OptionsKey + "/" + HasSuggestionKey);
