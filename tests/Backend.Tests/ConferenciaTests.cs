@@ -25,6 +25,7 @@ namespace Backend.Tests
             XElement carga = Cargas("7404", "4").Single(r => r.Element("CEX_CARGA").Value == "8001");
             Assert.Equal("AB", carga.Element("CEX_STA_CONFER").Value);
             Assert.Equal("2", carga.Element("CEX_QTD_ITENS").Value);
+            Assert.Contains("Int32", Host.Fault(S, "SelectCargas", "Cliente", "99999999999", "doca", "4"));
             string ordem = carga.Element("CEX_COD_ATIV").Value;
 
             Host.Run(S, "Inicia_Conferencia", "Store", "1015", "SystemUser", "OPERADOR1", "ordem", ordem);

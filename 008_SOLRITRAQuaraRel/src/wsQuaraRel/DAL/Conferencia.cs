@@ -19,8 +19,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 
         /// <summary>
         /// Lists the loads at one dock that are not in status 'FC', with each load's summed
-        /// CIT_CONFIRMA. On any failure it logs the error and returns an empty DataSet instead of
-        /// throwing, so callers cannot tell a failure from "no loads".
+        /// CIT_CONFIRMA. On any failure it logs the error and rethrows it.
         /// </summary>
         public DataSet SelectCargas(decimal pCliente, decimal pDoca)
         {
@@ -65,6 +64,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
             catch (Exception oExcep)
             {
                 common.WriteSystemLog("Conferencia", "SelectCargas", "ERRO ***", oExcep.Message);
+                throw (oExcep);
             }
 
             common.WriteSystemLog("Conferencia", "SelectCargas", "SelectCargas", "FIM");
