@@ -76,7 +76,7 @@ namespace Backend.Tests
             Assert.Equal("-1", ProxEnderecoB("803", "88013")[0]);
             Assert.Equal("88021", ProxItem("803"));
 
-            Assert.Contains("Produto 1234 não pertence ao inventário", Host.Fault(B, "Grava_invent", Endereco("803", "12343", "1.008.001.01-1", "")));
+            Assert.Contains("Erro ao consultar a dados do produto", Host.Fault(B, "Grava_invent", Endereco("803", "12343", "1.008.001.01-1", "")));
             string[] all = { "NumInv", "803", "Store", "1015", "Rua", "0", "lado", "0", "SystemUser", "OPERADOR1" };
             Host.Run(B, "Finaliza_invent", all);
             Assert.Contains("Não há contagens a finalizar", Host.Fault(B, "Finaliza_invent", all));

@@ -228,10 +228,9 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
 			}
 			catch(Exception)
 			{
-				// These are integer zeros while the success path stores strings. Both are bound to
-				// Numeric parameters below.
-				prod_dados[0]=0;
-				prod_dados[1]=0;
+				// Without the product's lot and section the count is not saved; the error goes to
+				// the caller.
+				throw;
 			}
 
 			try
