@@ -168,10 +168,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     // Product codes carry a check digit in the last position. Dividing by 10 and
                     // truncating drops it to get the item code, and git_digito must equal dac of
                     // that item code.
-                    sWrk += " and    tprod.git_cod_item  (+) = trunc(nvl(ende.ees_prod_rese, 0) / 10) ";
-                    sWrk += " and    tprod.git_digito    (+) = dac(trunc(ende.ees_prod_rese / 10))  ";
-                    sWrk += " and    prod_ende.git_cod_item    (+) = trunc(lest.les_produto / 10)  ";
-                    sWrk += " and    prod_ende.git_digito      (+) = dac(trunc(lest.les_produto / 10)) ";
+                    sWrk += " and    prod_ende.git_cod_item  (+) = trunc(nvl(ende.ees_prod_rese, 0) / 10) ";
+                    sWrk += " and    prod_ende.git_digito    (+) = dac(trunc(ende.ees_prod_rese / 10))  ";
+                    sWrk += " and    tprod.git_cod_item    (+) = trunc(lest.les_produto / 10)  ";
+                    sWrk += " and    tprod.git_digito      (+) = dac(trunc(lest.les_produto / 10)) ";
                     sWrk += " and  endp.ees_deposito (+)= nvl(les_deposito,0) ";
                     sWrk += " and  endp.ees_tipo_endereco_1 (+)= 1 ";
                     sWrk += " and  endp.ees_prod_rese       (+)= nvl(les_produto ,0) ";
