@@ -73,10 +73,14 @@ namespace Backend.Tests
             XElement reserve = Rows(Host.Call("wsConsultas", "Select_Endereco",
                 "Store", "1015", "Endereco", "1.021.062.02-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
             Assert.Equal(new[] { "21628", "12", "10.00" }, ComprasTests.Fields(reserve, "codprod", "embal", "qtdemb"));
-            // Reserved for 21610 but holding 21628: every product field is the stocked product's.
+            // Reserved for 21610 but holding 21628: every product field is the stocked product's; an empty address with
+            // nothing reserved has no product.
             XElement other = Rows(Host.Call("wsConsultas", "Select_Endereco",
                 "Store", "1015", "Endereco", "1.021.062.03-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
             Assert.Equal(new[] { "21628", "7890000021623", "OLEO DE SOJA 900ML", "12", "2.00" }, ComprasTests.Fields(other, "codprod", "ean", "descprod", "embal", "qtdemb"));
+            XElement empty = Rows(Host.Call("wsConsultas", "Select_Endereco",
+                "Store", "1015", "Endereco", "1.021.062.04-1", "CodProd", "0", "SystemUser", "OPERADOR1")).Single();
+            Assert.Equal(new[] { null, "0.000" }, new[] { empty.Element("codprod")?.Value, empty.Element("Saida").Value });
             Assert.Equal(new[] { "1.021.063.02-1" }, Rows(Host.Call("wsConsultas", "Select_Endereco",
                 "Store", "770000", "Endereco", "", "CodProd", "21636", "SystemUser", "OPERADOR1")).Select(r => r.Element("endpick").Value));
         }

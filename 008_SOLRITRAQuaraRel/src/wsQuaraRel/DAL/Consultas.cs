@@ -230,9 +230,9 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                     for (int i = 0; i < Ds.Tables[0].Rows.Count; i++){                        
                         Ds.Tables[0].Rows[i]["Permissao_Alteracao"] = Permissao_Alt.Trim();
                         Ds.Tables[0].Rows[i]["Entrada"] = Entrada(Store, Ds.Tables[0].Rows[i]["endereco"].ToString());
-                        // Saida uses the row's product code. A null codprod makes
-                        // Convert.ToDecimal return 0.
-                        Ds.Tables[0].Rows[i]["Saida"] = Saidas(Store, Convert.ToDecimal(Ds.Tables[0].Rows[i]["codprod"]));                       
+                        // Saida uses the row's product code. A null codprod is passed as 0,
+                        // which matches no item.
+                        Ds.Tables[0].Rows[i]["Saida"] = Saidas(Store, Ds.Tables[0].Rows[i].IsNull("codprod") ? 0 : Convert.ToDecimal(Ds.Tables[0].Rows[i]["codprod"]));                       
                     }
                 }
 
