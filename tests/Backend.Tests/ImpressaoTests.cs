@@ -140,7 +140,9 @@ namespace Backend.Tests
         {
             string text = Pdf(() => Host.Run("wsDevolucao", "Impressao", "loja", "1015", "PrintName", "LASER01", "TipoEtiqueta", "PRODUTO",
                 "codigo", "1601"), "Devolucao 1601");
-            Assert.Contains("CAFE 500G", text);
+            // Its one item, once; return 1601 of store 301 is another store's, and none of its items is printed.
+            Assert.Single(text.Split(new[] { "CAFE 500G" }, StringSplitOptions.None).Skip(1));
+            Assert.DoesNotContain("FEIJAO", text);
             Assert.Contains("2.000", text);
             Assert.Contains("Total R$ 37.80", text);
             Assert.Contains("Dados não encontrados", Host.Fault("wsDevolucao", "Impressao", "loja", "1015", "PrintName", "LASER01",

@@ -1016,6 +1016,8 @@ mySQL += "        NVL(RMSTO_DATE(F_CALCSTPR(7, GIT_COD_ITEM, DATETO_SOLRITRA7(SY
 mySQL += "    FROM DEV_CLI_PROD PROD, DEV_CLI_CP CAPA, AA3CITEM ITEM, AA2CTABE MOT, AA2CTIPO FORN ";
 mySQL += "   WHERE PROD.NR_SEQ_DEV                               = "+codigo.ToString();
 mySQL += "     AND PROD.NR_SEQ_DEV                               = CAPA.NR_SEQ_DEV ";
+mySQL += "     AND PROD.CD_LOJ_EMTT                              = ? ";
+mySQL += "     AND PROD.CD_LOJ_EMTT                              = CAPA.CD_LOJ_EMTT ";
 mySQL += "	  AND PROD.CD_PROD                                  = ITEM.GIT_COD_ITEM ";
 mySQL += "     AND MOT.TAB_CODIGO                                = 76";
 mySQL += "     AND SUBSTR(MOT.TAB_ACESSO,1,6)                    = 'MOTIVO' ";
@@ -1029,7 +1031,9 @@ someString += " - DEV_MCLI/Impressao 2: ";
 someString += mySQL;
 common.Log(someString);
 
-DataSet myDataSet2 = common.ExecuteDataSet(mySQL);
+OleDbParameter paLoja = new OleDbParameter("cd_loj_emtt", OleDbType.Numeric);
+paLoja.Value = common.GetCode(loja);
+DataSet myDataSet2 = common.ExecuteDataSet(mySQL, paLoja);
 
 if (myDataSet2.Tables[0].Rows.Count > 0)
 {
