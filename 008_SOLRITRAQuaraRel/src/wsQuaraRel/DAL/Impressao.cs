@@ -425,7 +425,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                                         if (_Atualiza2 > 0) _Atualiza += _Atualiza2; else _Atualiza += 20;
                                     }
                                     if (lFonte.Limite > 0)
-                                        fi.SetValue(fi.GetValue(x, 1).ToString().PadRight(16, ' ').Substring(0, lFonte.Limite - 1), x, 1);
+                                        fi.SetValue(fi.GetValue(x, 1).ToString().PadRight(lFonte.Limite, ' ').Substring(0, lFonte.Limite - 1), x, 1);
                                     if (fi.GetValue(x, 1) == null) fi.SetValue(" ", x, 1);
                                     string _teste = lFonte.Valor.Replace(fi.GetValue(x, 0).ToString(), fi.GetValue(x, 1).ToString().Trim());
                                     common.WriteSystemLog("Impressao", "pd_PrintPage_Dinamico", "pd_PrintPage_Dinamico", "Campo:" + _Linha.Trim() + "; Conteudo:" + _teste.Trim() + ";");
