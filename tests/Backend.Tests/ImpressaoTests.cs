@@ -98,6 +98,7 @@ namespace Backend.Tests
             Assert.Contains("Cod. 16012", text);
             Assert.Contains("R$ 18.90", text);
             Assert.Contains("CAFE 500G", text);
+            Assert.Contains("Loja 1015", text);
             Assert.Equal("7890000016018", Barcode(pdf));
 
             string zpl = Zpl(() => Host.Run("wsAuditoria", "ImpressaoDinamico", "pStore", "1015", "pPrintName", "ZEBRA01",

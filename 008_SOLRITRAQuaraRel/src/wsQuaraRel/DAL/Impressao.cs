@@ -359,11 +359,11 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                                 if (lFonte.Limite < lCampos.GetValue(i, 1).ToString().Length) lCampos.SetValue(lCampos.GetValue(i, 1).ToString().Trim().Substring(0, lFonte.Limite - 1), i, 1);
                             }
                             if (lCampos.GetValue(i, 1) == null) lCampos.SetValue(" ", i, 1);
-                            String x = lCampos.GetValue(1, 1).ToString().Trim();
-                            String valor = lFonte.Valor.Replace("{", "").Replace("}", "").Replace(lCampos.GetValue(i, 0).ToString(), lCampos.GetValue(i, 1).ToString().Trim());
-                            ev.Graphics.DrawString(x,
-                                       new Font("Arial", 10), Brushes.Black,
-                                        ev.MarginBounds.Left, 0, new StringFormat());
+                            String x = lCampos.GetValue(i, 1).ToString().Trim();
+                            String valor = lFonte.Valor.Replace("{", "").Replace("}", "").Replace(lCampos.GetValue(i, 0).ToString().Replace("{", "").Replace("}", ""), x);
+                            ev.Graphics.DrawString(valor,
+                                       lPrintFont, Brushes.Black,
+                                        lFonte.Coluna, lFonte.Linha, new StringFormat());
                             ev.HasMorePages = false;
                         }
                     }
