@@ -466,7 +466,7 @@ INSERT INTO AG2WCINV (INV_NUMERO, INV_SEQUENCIA, INV_LOJA, INV_LOCFISICA, INV_NL
 
 -- production-order requisitions, delivery and production posting (wsOrdemProducao; PC_SOLRITRA_RF_ORDE, _REQU)
 --   section 15 PADARIA; recipes 1501-6 PAO FRANCES KG and 1504-0 BOLO DE FUBA UN (section 15); components 1502-4 FARINHA
---   DE TRIGO 5KG (section 1) and 1503-2 FERMENTO BIOLOGICO 500G (section 15), stocked at 1015
+--   DE TRIGO 5KG (section 1) and 1503-2 FERMENTO BIOLOGICO 500G (section 15), stocked at 1015; 1504 sold at 1015 at 6.50
 --   production orders of 2025-03-10 (1250310) at store 1015 (RMSRSV_001 10150: the DAL compares its first 8 of 9 digits
 --   with the store): romaneio 15001, 50 of 1501, open and not counted; romaneio 15002, 12 of 1504, posted (ORPRO_ATU 'S')
 --   requisition (picking document) 1501, open: 10 of 15024 and 2 of 15032 for romaneio 15001 (associated item = component)
@@ -498,7 +498,8 @@ INSERT INTO AA1DITEM (DET_COD_ITEM, DET_ANTI_FURTO, DET_BASE_PALLET, DET_CONTROL
 INSERT INTO AA2CESTQ (GET_COD_LOCAL, GET_COD_PRODUTO, GET_ESTOQUE, GET_QTD_PEND, GET_SAI_MEDIA_UN, GET_CUS_MED, GET_CUS_MED_C,
   GET_CUS_ULT_ENT, GET_DT_ULT_ENT, GET_PRC_VENDA, GET_PRC_OFERTA, GET_DTA_INI_OFERTA, GET_DTA_FIM_OFERTA) VALUES
  (1015, 15024, 40, 0, 2, 11.5, 11.5, 11.5, 250301, 16.90, 0, 0, 0),
- (1015, 15032, 12, 0, 1, 8.3, 8.3, 8.3, 250301, 12.50, 0, 0, 0);
+ (1015, 15032, 12, 0, 1, 8.3, 8.3, 8.3, 250301, 12.50, 0, 0, 0),
+ (1015, 15040, 6, 0, 1, 3.2, 3.2, 3.2, 250301, 6.50, 0, 0, 0);
 INSERT INTO AA2ORPRO (ORPRO_NUM_ROMANEIO, ORPRO_DATA_PROD, ORPRO_COD_RECEITA, ORPRO_SECAO, ORPRO_QTDE_RECESOL, ORPRO_RFCOLPROD,
   ORPRO_QTDE_RFCOLPROD, ORPRO_ATU, RMSRSV_001) VALUES
  (15001, 1250310, 1501, 15, 50, 'N', 0, 'N', 10150),

@@ -106,6 +106,8 @@ namespace Backend.Tests
             Assert.StartsWith("^XA", zpl);
             Assert.Contains("^FDR$ 18.90^FS", zpl);
             Assert.Contains("^FD7890000016018^FS", zpl);
+            Assert.Contains("^FDP/UN:R$6,50^FS", Zpl(() => Host.Run("wsAuditoria", "ImpressaoDinamico", "pStore", "1015", "pPrintName", "ZEBRA01",
+                "pCodigoEtiqueta", format, "pEAN", "7890000015042", "pZebra", "true"), "^FDBOLO DE FUBA UN^FS"));
 
             Assert.Contains("Dados não encontrados", Host.Fault("wsAuditoria", "ImpressaoDinamico", "pStore", "9990", "pPrintName", "LASER01",
                 "pCodigoEtiqueta", format, "pEAN", "7890000016018", "pZebra", "false"));

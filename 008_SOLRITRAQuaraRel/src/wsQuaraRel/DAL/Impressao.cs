@@ -1149,7 +1149,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 // Separators are stripped and rebuilt in Brazilian form. For example, 1234.56
                 // becomes "123456", then "1234,56", then "1.234,56". Only one thousands dot is
                 // ever added.
-                string valorUnitario = preco.ToString().Replace(".", "").Replace(",", "");
+                string valorUnitario = preco.ToString("0.00").Replace(".", "").Replace(",", "");
                 if (valorUnitario.Length > 2)
                     valorUnitario = valorUnitario.Insert(valorUnitario.Length - 2, ",");
                 if (valorUnitario.Length > 6)
