@@ -122,6 +122,7 @@ namespace Backend.Tests
             Assert.Contains("16012", text);
             Assert.Contains("18.90", text);
             Assert.Contains("7890000016018", text);
+            Assert.Equal(text.IndexOf("CAFE EM OFERTA"), text.LastIndexOf("CAFE EM OFERTA"));
             Assert.Equal("7890000016018", Barcode(pdf));
         }
 

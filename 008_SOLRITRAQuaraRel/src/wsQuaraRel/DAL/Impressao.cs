@@ -576,63 +576,63 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao1.Trim() + lFonte.Descricao1, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao1.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao2", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao2.Trim() + lFonte.Descricao2, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao2.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao3", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao3.Trim() + lFonte.Descricao3, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao3.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao4", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao4.Trim() + lFonte.Descricao4, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao4.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao5", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao5.Trim() + lFonte.Descricao5, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao5.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao6", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao6.Trim() + lFonte.Descricao6, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao6.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao7", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao7.Trim() + lFonte.Descricao7, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao7.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao8", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao8.Trim() + lFonte.Descricao8, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao8.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Descricao9", strDiretorio);
                 if (!_Linha.Trim().Equals("-1") && _Linha.Trim().Length > 0)
                 {
                     Carrega_Fonte(_Linha);
-                    ev.Graphics.DrawString(lFonte.Descricao9.Trim() + lFonte.Descricao9, lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
+                    ev.Graphics.DrawString(lFonte.Descricao9.Trim(), lPrintFont, Brushes.Black, lFonte.Coluna, lFonte.Linha, new StringFormat());
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Codigo", strDiretorio);
