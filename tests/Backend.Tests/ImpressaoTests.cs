@@ -124,6 +124,12 @@ namespace Backend.Tests
             Assert.Contains("7890000016018", text);
             Assert.Equal(text.IndexOf("CAFE EM OFERTA"), text.LastIndexOf("CAFE EM OFERTA"));
             Assert.Equal("7890000016018", Barcode(pdf));
+            // Store 700's format PAISAGEM prints across the page.
+            Pdf(() => Host.Run("wsAuditoria", "Impressao", "loja", "7005", "PrintName", "LASER01", "codigo", "16012",
+                "EAN", "7890000016018", "Descricao1", "CAFE DEITADO", "Descricao2", "", "Descricao3", "", "Descricao4", "", "Descricao5", "",
+                "Descricao6", "", "Descricao7", "", "Descricao8", "", "Descricao9", "", "Valor", "18.90"), "CAFE DEITADO");
+            Process info = Process.Start(new ProcessStartInfo("pdfinfo", "\"" + pdf + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Contains("841 x 595", info.StandardOutput.ReadToEnd());
         }
 
         [Fact]

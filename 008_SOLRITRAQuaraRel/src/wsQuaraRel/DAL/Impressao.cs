@@ -149,6 +149,7 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 strDiretorio = ConfigurationSettings.AppSettings["ArquivoEtiqueta"];
                 pd.PrinterSettings.PrinterName = pPrintName;
                 pd.PrintPage += new PrintPageEventHandler(pd_PrintPage);
+                pd.DefaultPageSettings.Landscape = Orienta_Impressao();
                 pd.Print();
             }
             catch (System.Exception ex)
@@ -556,8 +557,8 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 }
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "Orientacao", strDiretorio);
-                // The orientation is changed on the event's page settings only when the key is
-                // exactly "1".
+                // The page has started already: the orientation that prints is the one Impressao
+                // set on the document from this key (Orienta_Impressao).
                 if (_Linha.Trim().Equals("1")) ev.PageSettings.Landscape = true;
 
                 _Linha = Funcao.Recupera("Configuracoes " + gTipoEtiqueta, "AlturaBarra", strDiretorio);
