@@ -71,10 +71,10 @@ namespace SOLRITRA.QuaraRel.wsQuaraRel.DAL
                 string _tipo = pd.DefaultPageSettings.PaperSize.Width.GetType().ToString();
 
                 // The side margins are cleared and the width is widened after the continuous
-                // height is set, so both changes apply to the same PaperSize.
+                // height is set, so the widened custom PaperSize keeps that height.
                 pd.DefaultPageSettings.Margins.Left = 0;
                 pd.DefaultPageSettings.Margins.Right = 0;
-                pd.DefaultPageSettings.PaperSize.Width = pd.DefaultPageSettings.PaperSize.Width + 263;
+                pd.DefaultPageSettings.PaperSize = new PaperSize("User Defined", pd.DefaultPageSettings.PaperSize.Width + 263, pd.DefaultPageSettings.PaperSize.Height);
 
                 // Orientation is read last so the label's configuration section decides it, after
                 // the paper size is fixed.
