@@ -49,29 +49,30 @@ namespace Backend.Tests
         [Fact]
         public void LoginRefusesAWrongVersionAndTheLicence()
         {
+            // From an address of its own: a login rewrites its address's connection file, which the other jobs' calls read.
             string[] login = { "user", "wms", "password", "x", "contexto", "1", "servidor", "127.0.0.1", "versao", "0.0", "programa", "WMS" };
-            Assert.Contains("Versão incompatível no servidor", Host.Fault("wsQuaraRel", "GetLogin", login));
+            Assert.Contains("Versão incompatível no servidor", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
 
             login[9] = version;
             string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../008_SOLRITRAQuaraRel/web"));
             for (int i = 0; i < 2; i++)
             {
-                Assert.Contains("Licença Expirada", Host.Fault("wsQuaraRel", "GetLogin", login));
+                Assert.Contains("Licença Expirada", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
                 // A refused login opens no session, so it records none to be logged off later.
                 Assert.Empty(Directory.GetFiles(web, "login_*.txt"));
             }
 
             // Files that can't be written, here as folders stand in their place: a log is done without,
             // but a connection file that isn't written fails the login.
-            string log = Path.Combine(web, "log", "log_127.0.0.2_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
-            string connection = Path.Combine(web, "Conn_127_0_0_2.con");
+            string log = Path.Combine(web, "log", "log_127.0.0.3_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            string connection = Path.Combine(web, "Conn_127_0_0_3.con");
             Directory.CreateDirectory(log);
             try
             {
-                Assert.Contains("Licença Expirada", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
+                Assert.Contains("Licença Expirada", Host.FaultFrom("127.0.0.3", "wsQuaraRel", "GetLogin", login));
                 File.Delete(connection);
                 Directory.CreateDirectory(connection);
-                Assert.Contains("Conn_127_0_0_2.con", Host.FaultFrom("127.0.0.2", "wsQuaraRel", "GetLogin", login));
+                Assert.Contains("Conn_127_0_0_3.con", Host.FaultFrom("127.0.0.3", "wsQuaraRel", "GetLogin", login));
             }
             finally
             {
