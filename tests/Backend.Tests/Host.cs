@@ -19,10 +19,16 @@ namespace Backend.Tests
 
         public static HttpResponseMessage Post(string service, string method, params string[] fields)
         {
+            return client.PostAsync(url + service + ".asmx/" + method, Form(fields)).Result;
+        }
+
+        // The form of name, value pairs that a call posts.
+        private static FormUrlEncodedContent Form(string[] fields)
+        {
             List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < fields.Length; i += 2)
                 form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            return client.PostAsync(url + service + ".asmx/" + method, new FormUrlEncodedContent(form)).Result;
+            return new FormUrlEncodedContent(form);
         }
 
         // A page of the host, e.g. a service's WSDL.
@@ -75,10 +81,7 @@ namespace Backend.Tests
         // Fault, from another address of this machine: the host keeps a terminal's files under its address.
         public static string FaultFrom(string address, string service, string method, params string[] fields)
         {
-            List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i < fields.Length; i += 2)
-                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            string body = new FormUrlEncodedContent(form).ReadAsStringAsync().Result;
+            string body = Form(fields).ReadAsStringAsync().Result;
             Uri uri = new Uri(url + service + ".asmx/" + method);
             using (TcpClient tcp = new TcpClient(new IPEndPoint(IPAddress.Parse(address), 0)))
             {
